@@ -343,9 +343,9 @@ namespace PrivaDor
             switch (inStat)
             {
                 // 未定義状態へ
-                case DataRecStat_EN.REC_UNDEF:
-                    // REC_UNDEF clears the record back to an empty header-only state, but the
-                    // stored status becomes REC_NEW, not REC_UNDEF. The sub-index record is
+                case DataRecStat_EN.REC_NEW:
+                    // REC_NEW clears the record back to an empty header-only state, but the
+                    // stored status becomes REC_NEW. The sub-index record is
                     // disposed.
                     ParentFile = null; BuildID = 0; RecStat = DataRecStat_EN.REC_NEW;
                     IsHeaderOnly = true; RecPos = 0; IdxNum = 1;

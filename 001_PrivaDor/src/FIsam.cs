@@ -1086,7 +1086,7 @@ namespace PrivaDor
 				wExc.ErrorCode2 = 2;
 				throw wExc;
 			}
-			if ((inKey.Length != getKeyLen(inIdxNum))&&(getKeyType(inIdxNum) != keyType_EN.KEY_UNICODE)) {
+			if ((inKey.Length != getKeyLen(inIdxNum))&&(getKeyType(inIdxNum) != keyType_EN.ISKEY_UNICODE)) {
 				wExc = new PrivaDorException("キー長が不正です。");
 				wExc.ErrorCode = 1101;
 				wExc.ErrorCode2 = 3;
@@ -1582,7 +1582,7 @@ namespace PrivaDor
 				wExc.ErrorCode2 = 2;
 				throw wExc;
 			}
-			if (getKeyType(inIdxNum) != keyType_EN.KEY_UNICODE) {
+			if (getKeyType(inIdxNum) != keyType_EN.ISKEY_UNICODE) {
 				wExc = new PrivaDorException("キータイプがUNICODEではありません。");
 				wExc.ErrorCode = 1701;
 				wExc.ErrorCode2 = 3;

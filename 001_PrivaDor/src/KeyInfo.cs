@@ -193,8 +193,8 @@ namespace PrivaDor
 
                             switch (inKeyType)
                             {
-                                case keyType_EN.C:
-                                    // Type C needs an even byte length. For example, 10 is
+                                case keyType_EN.ISKEY_UNICODE:
+                                    // A Unicode key needs an even byte length. For example, 10 is
                                     // accepted and 9 throws code 9.
                                     if ((inKeyLen % 2) == 1)
                                     {
@@ -205,9 +205,9 @@ namespace PrivaDor
                                     }
 
                                     break;
-                                case keyType_EN.Ixp:
-                                case keyType_EN.UIxp:
-                                    // Ixp and UIxp allow only the integer widths 1, 2, 4 or 8
+                                case keyType_EN.ISKEY_SNUM:
+                                case keyType_EN.ISKEY_USNUM:
+                                    // Signed and unsigned numbers allow only the integer widths 1, 2, 4 or 8
                                     // bytes.
                                     if (inKeyLen == 1 || inKeyLen == 2 || inKeyLen == 4 || inKeyLen == 8)
                                     {

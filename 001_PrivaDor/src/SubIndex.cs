@@ -522,7 +522,7 @@ namespace PrivaDor
 			int myKeyLen = SubKeyInfo.getKeyLen();
 			// String keys may be shorter or longer than the key length. Other key types must match
 			// it exactly.
-			if ((inKey.Length != myKeyLen) && (SubKeyInfo.getKeyType() != keyType_EN.TYPE_STRING))
+			if ((inKey.Length != myKeyLen) && (SubKeyInfo.getKeyType() != keyType_EN.ISKEY_UNICODE))
 				throw new PrivaDorException("キー長が不正です。") { ErrorCode = 3101, ErrorCode2 = 2 };
 			if (RecCnt == 0)
 				return null;
@@ -728,7 +728,7 @@ namespace PrivaDor
 			SubIndexRecord myRec;
 			if (inKey == null)
 				throw new PrivaDorException("キーが未指定です。") { ErrorCode = 3701, ErrorCode2 = 1 };
-			if (SubKeyInfo.getKeyType() != keyType_EN.TYPE_STRING)
+			if (SubKeyInfo.getKeyType() != keyType_EN.ISKEY_UNICODE)
 				throw new PrivaDorException("キータイプがUNICODEではありません。") { ErrorCode = 3701, ErrorCode2 = 2 };
 
 			int myKeyLen = SubKeyInfo.getKeyLen();

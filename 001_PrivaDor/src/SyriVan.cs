@@ -60,10 +60,10 @@ namespace PrivaDor
                 throw new PrivaDorException("インデックス番号が不正です。") { ErrorCode = 5001, ErrorCode2 = 4 };
             }
 
-            // Norm compares only the main key and returns 0 when it matches. All uses the sort key
+            // Key compares only the main key and returns 0 when it matches. All uses the sort key
             // as a tie-breaker when the main keys are equal. Srt skips the main key and compares
             // only the sort key.
-            if (Opt == KeyCmpOpt_EN.Norm || Opt == KeyCmpOpt_EN.All)
+            if (Opt == KeyCmpOpt_EN.Key || Opt == KeyCmpOpt_EN.All)
             {
                 //主キー・複合キーの比較
                 mKeyLen = inKeyInfo.getKeyLen();
@@ -380,7 +380,7 @@ namespace PrivaDor
                 }
                 else
                 {
-                    if (Opt == KeyCmpOpt_EN.Norm)
+                    if (Opt == KeyCmpOpt_EN.Key)
                     {
                         // 比較対象が同一なので０を返す
                         return 0;

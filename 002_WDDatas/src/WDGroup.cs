@@ -174,9 +174,9 @@ namespace WDDatas
             try{
                 // The record status picks the file operation: a New record is added and an Edit
                 // record is updated. Any other status is refused.
-                if(base.getRecord().getRecStat()==DataRecStat_EN.New){
+                if(base.getRecord().getRecStat()==DataRecStat_EN.REC_NEW){
                     x_IFile.AddRecord(getRecord());
-                }else if(base.getRecord().getRecStat()==DataRecStat_EN.Edit){
+                }else if(base.getRecord().getRecStat()==DataRecStat_EN.REC_OLD){
                     x_IFile.UpdateRecord(getRecord());
                 }else{
                     throw new WDDatasException("レコード削除はできません。"){ErrorCode=10304,ErrorCode2=2};
@@ -233,8 +233,8 @@ namespace WDDatas
             try{
                 // A New record has never been stored in the file, so nothing is deleted there, but
                 // the fields are still cleared below.
-                if(base.getRecord().getRecStat()==DataRecStat_EN.New){
-                }else if(base.getRecord().getRecStat()==DataRecStat_EN.Edit){
+                if(base.getRecord().getRecStat()==DataRecStat_EN.REC_NEW){
+                }else if(base.getRecord().getRecStat()==DataRecStat_EN.REC_OLD){
                     x_IFile.DeleteRecord(getRecord());
                 }else{
                     throw new WDDatasException("レコード削除はできません。"){ErrorCode=10305,ErrorCode2=2};

@@ -663,13 +663,13 @@ public class WDMean : WDRec {
 			v_Rec = getRecord(inIdx);
 			// SET means a new record and is added; UPDATE means an existing one and is rewritten.
 			// Any other status throws.
-			if ( v_Rec.getRecStat() == DataRecStat_EN.SET ) {
+			if ( v_Rec.getRecStat() == DataRecStat_EN.REC_NEW ) {
 				// -------------------------------------- //
 				// データ追加
 				// -------------------------------------- //
 				v_File.AddRecord(v_Rec);
 			}
-			else if ( v_Rec.getRecStat() == DataRecStat_EN.UPDATE ) {
+			else if ( v_Rec.getRecStat() == DataRecStat_EN.REC_OLD ) {
 				// -------------------------------------- //
 				// 上書き
 				// -------------------------------------- //
@@ -747,7 +747,7 @@ public class WDMean : WDRec {
 				// passed getRecord(), which rebuilds group 0.
 				v_File = (FIsam)(base.getRecord().getParentFile());
 				if ( v_File != null &&
-					base.getRecord().getRecStat() == DataRecStat_EN.UPDATE ) {
+					base.getRecord().getRecStat() == DataRecStat_EN.REC_OLD ) {
 					v_File.DeleteRecord(getRecord());
 				}
 				// The group's source record is disposed whether or not a file delete happened.

@@ -236,13 +236,13 @@ namespace WDDatas
             try
             {
 
-                if (base.getRecord().getRecStat() == DataRecStat_EN.New)
+                if (base.getRecord().getRecStat() == DataRecStat_EN.REC_NEW)
                 {
                     // getRecord() is called here rather than base.getRecord() so that the current
                     // field values are packed into the record before it is stored.
                     targetIsam.AddRecord(getRecord());
                 }
-                else if (base.getRecord().getRecStat() == DataRecStat_EN.Modified)
+                else if (base.getRecord().getRecStat() == DataRecStat_EN.REC_OLD)
                 {
                     targetIsam.UpdateRecord(getRecord());
                 }
@@ -305,10 +305,10 @@ namespace WDDatas
 
             try
             {
-                if (base.getRecord().getRecStat() == DataRecStat_EN.New)
+                if (base.getRecord().getRecStat() == DataRecStat_EN.REC_NEW)
                 {
                 }
-                else if (base.getRecord().getRecStat() == DataRecStat_EN.Modified)
+                else if (base.getRecord().getRecStat() == DataRecStat_EN.REC_OLD)
                 {
                     targetIsam.DeleteRecord(getRecord());
                 }

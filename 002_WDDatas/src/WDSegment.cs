@@ -159,9 +159,9 @@ namespace WDDatas
             try{
                 // A New record is added and an Edit record is updated. Any other status is refused
                 // and wrapped under 10404/3.
-                if(base.getRecord().getRecStat()==DataRecStat_EN.New){
+                if(base.getRecord().getRecStat()==DataRecStat_EN.REC_NEW){
                     x_IFile.AddRecord(getRecord());
-                }else if(base.getRecord().getRecStat()==DataRecStat_EN.Edit){
+                }else if(base.getRecord().getRecStat()==DataRecStat_EN.REC_OLD){
                     x_IFile.UpdateRecord(getRecord());
                 }else{
                     throw new WDDatasException("レコード削除はできません。"){ErrorCode=10404,ErrorCode2=2};
@@ -211,8 +211,8 @@ namespace WDDatas
             }
             try{
                 // A New record is not yet in the file, so only the fields are cleared.
-                if(base.getRecord().getRecStat()==DataRecStat_EN.New){
-                }else if(base.getRecord().getRecStat()==DataRecStat_EN.Edit){
+                if(base.getRecord().getRecStat()==DataRecStat_EN.REC_NEW){
+                }else if(base.getRecord().getRecStat()==DataRecStat_EN.REC_OLD){
                     x_IFile.DeleteRecord(getRecord());
                 }else{
                     throw new WDDatasException("レコード削除はできません。"){ErrorCode=10405,ErrorCode2=2};

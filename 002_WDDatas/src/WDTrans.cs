@@ -193,13 +193,13 @@ namespace WDDatas
                 // An unused slot is inserted and a used one is updated in place. Any other state
                 // is refused. That refusal is caught below and rethrown with ErrorCode2 = 3, with
                 // the code 2 exception kept as its inner exception.
-                if (base.getRecord().getRecStat() == DataRecStat_EN.DRC_UNUSE)
+                if (base.getRecord().getRecStat() == DataRecStat_EN.REC_NEW)
                 {
                     // getRecord() is called here rather than base.getRecord() so that the current
                     // field values are serialized before the record is written.
                     isam.AddRecord(this.getRecord());
                 }
-                else if (base.getRecord().getRecStat() == DataRecStat_EN.DRC_USED)
+                else if (base.getRecord().getRecStat() == DataRecStat_EN.REC_OLD)
                 {
                     isam.UpdateRecord(this.getRecord());
                 }
@@ -254,11 +254,11 @@ namespace WDDatas
             {
                 // A record that was never stored needs no file operation. It still has its fields
                 // reset after this block.
-                if (base.getRecord().getRecStat() == DataRecStat_EN.DRC_UNUSE)
+                if (base.getRecord().getRecStat() == DataRecStat_EN.REC_NEW)
                 {
                     // 何もしない
                 }
-                else if (base.getRecord().getRecStat() == DataRecStat_EN.DRC_USED)
+                else if (base.getRecord().getRecStat() == DataRecStat_EN.REC_OLD)
                 {
                     // ISAMから削除する
                     isam.DeleteRecord(this.getRecord());

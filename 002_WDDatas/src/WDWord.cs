@@ -315,13 +315,13 @@ namespace WDDatas
             {
                 // The record status picks the operation: NEW adds a record, UPDATE rewrites one,
                 // and any other status is refused.
-                if (base.getRecord().getRecStat() == DataRecStat_EN.DRS_NEW)
+                if (base.getRecord().getRecStat() == DataRecStat_EN.REC_NEW)
                 {
                     // getRecord() re-encodes the current field values into the attached record
                     // before it is handed to the file.
                     isam.AddRecord(getRecord());
                 }
-                else if (base.getRecord().getRecStat() == DataRecStat_EN.DRS_UPDATE)
+                else if (base.getRecord().getRecStat() == DataRecStat_EN.REC_OLD)
                 {
                     isam.UpdateRecord(getRecord());
                 }
@@ -430,11 +430,11 @@ namespace WDDatas
             {
                 // A NEW record was never added to the file, so there is nothing to delete there.
                 // The fields are still cleared below.
-                if (base.getRecord().getRecStat() == DataRecStat_EN.DRS_NEW)
+                if (base.getRecord().getRecStat() == DataRecStat_EN.REC_NEW)
                 {
                     // 何もしない
                 }
-                else if (base.getRecord().getRecStat() == DataRecStat_EN.DRS_UPDATE)
+                else if (base.getRecord().getRecStat() == DataRecStat_EN.REC_OLD)
                 {
                     // Only UPDATE records are removed from the file. Any other status throws, and
                     // the fields are then left as they were.
