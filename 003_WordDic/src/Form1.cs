@@ -568,6 +568,13 @@ namespace WordDic
           dlgWDConfig.ShowDialog();
       }
 
+      // -----ヘルプ-----
+      private void ヘルプLToolStripButton_Click(object sender, EventArgs e)
+      {
+          // マニュアル・バージョン情報のメニューをボタンの下に表示
+          contextMenuHelp.Show(toolStripMain, HelpLToolStripButton.Bounds.Left, HelpLToolStripButton.Bounds.Bottom);
+      }
+
       // -----取説-----
       private void ToolStripMenuItemHelpMan_Click(object sender, EventArgs e)
       {
@@ -897,10 +904,11 @@ namespace WordDic
               // The radio button must be set before PerformClick, because WordSearch reads it to
               // choose the language.
               radioButtonWordA.Checked = true;
-              buttonSchWord.PerformClick();
               // The word tab is selected and the window activated, because the click comes from
-              // the taskbar while the form may be in the background.
+              // the taskbar while the form may be in the background. The tab comes first: a hidden
+              // button ignores PerformClick.
               this.tabCtrlSearch.SelectTab(0);
+              buttonSchWord.PerformClick();
               this.Activate();
           }
       }
@@ -922,8 +930,8 @@ namespace WordDic
               textBoxSchWord.Text = TmpAry[0].Trim();
               // The language radio button is set before the search runs.
               radioButtonWordB.Checked = true;
-              buttonSchWord.PerformClick();
               this.tabCtrlSearch.SelectTab(0);
+              buttonSchWord.PerformClick();
               this.Activate();
           }
       }
@@ -953,10 +961,10 @@ namespace WordDic
           else
           {
 
-              // After this call the folder no longer exists. getXMLFname only checks File.Exists
-              // and XmlTextWriter writes into this path, so the folder has to be present again
-              // before the first entry is shown.
+              // DeleteXmlFiles also deletes the folder, and XmlTextWriter writes into this path,
+              // so the folder is created again.
               DeleteXmlFiles();
+              System.IO.Directory.CreateDirectory(DispXMLForder);
           }
       }
       // *** メニューの初期化用の処理 ***
@@ -1051,9 +1059,9 @@ namespace WordDic
 
           try
           {
-              // Every FIsam here is opened read-only (IM_INPUT) with 4096 passed as the second
+              // Every FIsam here is opened read-only (READ_ONLY) with 4096 passed as the second
               // argument.
-              wkGroupFile = new FIsam(WDConfigParm.GroupFName, 4096, IsamOpenMode.IM_INPUT);
+              wkGroupFile = new FIsam(WDConfigParm.GroupFName, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -1072,6 +1080,7 @@ namespace WordDic
                   ErrExp = new WordDicException("分類データがありません。");
                   ErrExp.ErrorCode = 31001;    // 呼出し元のエラーコードを設定
                   ErrExp.ErrorCode2 = 2;        // Catch部のエラーコードを設定
+                  throw ErrExp;
               }
               // The first record is the root node itself, not a category.
               tmpGroup = new WDGroup(tmpRec);
@@ -1086,6 +1095,7 @@ namespace WordDic
                   ErrExp = new WordDicException("分類データの1つ目の情報がありません。");
                   ErrExp.ErrorCode = 31001;    // 呼出し元のエラーコードを設定
                   ErrExp.ErrorCode2 = 3;        // Catch部のエラーコードを設定
+                  throw ErrExp;
               }
               tmpGroup = new WDGroup(tmpRec);
               tmpNode = new WDGroupTreeNode(tmpGroup);
@@ -1156,7 +1166,7 @@ namespace WordDic
           WordDicException ErrExp;
           try
           {
-              wkSegmentFileA = new FIsam(WDConfigParm.SegmentFNameA, 4096, IsamOpenMode.IM_INPUT);
+              wkSegmentFileA = new FIsam(WDConfigParm.SegmentFNameA, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -1179,6 +1189,7 @@ namespace WordDic
                   ErrExp = new WordDicException(String.Format("区分データA({0})がありません。",WDConfigParm.SegmentFNameA));
                   ErrExp.ErrorCode = 31002;    // 呼出し元のエラーコードを設定
                   ErrExp.ErrorCode2 = 2;        // Catch部のエラーコードを設定
+                  throw ErrExp;
               }
               // Every record is kept, in file order.
               tmpSegment = new WDSegment(tmpRec);
@@ -1211,7 +1222,7 @@ namespace WordDic
 
           try
           {
-              wkSegmentFileB = new FIsam(WDConfigParm.SegmentFNameB, 4096, IsamOpenMode.IM_INPUT);
+              wkSegmentFileB = new FIsam(WDConfigParm.SegmentFNameB, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -1233,6 +1244,7 @@ namespace WordDic
                   ErrExp = new WordDicException(String.Format("区分データB({0})がありません。",WDConfigParm.SegmentFNameB));
                   ErrExp.ErrorCode = 31002;    // 呼出し元のエラーコードを設定
                   ErrExp.ErrorCode2 = 2;        // Catch部のエラーコードを設定
+                  throw ErrExp;
               }
               tmpSegment = new WDSegment(tmpRec);
               this.SegmentListB.Add(tmpSegment);
@@ -1268,7 +1280,7 @@ namespace WordDic
           {
               // The eight dictionary files stay open for the form's lifetime and are read on every
               // search and display.
-              WordFileA = new FIsam(WDConfigParm.WordFNameA, 4096, IsamOpenMode.IM_INPUT);
+              WordFileA = new FIsam(WDConfigParm.WordFNameA, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -1279,7 +1291,7 @@ namespace WordDic
           }
           try
           {
-              MeanFileA = new FIsam(WDConfigParm.MeanFNameA, 4096, IsamOpenMode.IM_INPUT);
+              MeanFileA = new FIsam(WDConfigParm.MeanFNameA, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -1290,7 +1302,7 @@ namespace WordDic
           }
           try
           {
-              TransFileA = new FIsam(WDConfigParm.TransFNameA, 4096, IsamOpenMode.IM_INPUT);
+              TransFileA = new FIsam(WDConfigParm.TransFNameA, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -1301,7 +1313,7 @@ namespace WordDic
           }
           try
           {
-              RelationFileA = new FIsam(WDConfigParm.RelationFNameA, 4096, IsamOpenMode.IM_INPUT);
+              RelationFileA = new FIsam(WDConfigParm.RelationFNameA, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -1312,7 +1324,7 @@ namespace WordDic
           }
           try
           {
-              WordFileB = new FIsam(WDConfigParm.WordFNameB, 4096, IsamOpenMode.IM_INPUT);
+              WordFileB = new FIsam(WDConfigParm.WordFNameB, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -1323,7 +1335,7 @@ namespace WordDic
           }
           try
           {
-              MeanFileB = new FIsam(WDConfigParm.MeanFNameB, 4096, IsamOpenMode.IM_INPUT);
+              MeanFileB = new FIsam(WDConfigParm.MeanFNameB, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -1334,7 +1346,7 @@ namespace WordDic
           }
           try
           {
-              TransFileB = new FIsam(WDConfigParm.TransFNameB, 4096, IsamOpenMode.IM_INPUT);
+              TransFileB = new FIsam(WDConfigParm.TransFNameB, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -1345,7 +1357,7 @@ namespace WordDic
           }
           try
           {
-              RelationFileB = new FIsam(WDConfigParm.RelationFNameB, 4096, IsamOpenMode.IM_INPUT);
+              RelationFileB = new FIsam(WDConfigParm.RelationFNameB, 4096, IsamOpenMode.READ_ONLY);
           }
           catch (Exception tmpExp)
           {
@@ -2648,6 +2660,8 @@ namespace WordDic
                   if (chkPattern != wakeWordCls.getReadPattern())
                   {
                       chkPattern = wakeWordCls.getReadPattern();
+                      // 新しいグループの見出しは全項目から作り直す
+                      tmpIdx = -1;
                       writeXml.WriteEndElement();     // WriteStartElement("PRATICALS");
                       writeXml.WriteEndElement();     // WriteStartElement("PRGROUP");
                       writeXml.WriteStartElement("PRGROUP");
@@ -3017,6 +3031,8 @@ namespace WordDic
                   if (chkPattern != wakeWordCls.getReadPattern())
                   {
                       chkPattern = wakeWordCls.getReadPattern();
+                      // 新しいグループの見出しは全項目から作り直す
+                      tmpIdx = -1;
                       writeXml.WriteEndElement();     // WriteStartElement("PRATICALS");
                       writeXml.WriteEndElement();     // WriteStartElement("PRGROUP");
 
@@ -3721,16 +3737,9 @@ namespace WordDic
                     {
                         // XMLリストに移っているかどうかのチェック
                         WNcls = (WDWordGrp)this.listBoxWordList.Items[i];
-                        foreach (WDWordGrp ReadedList in this.ReadedWordList)
+                        if (WNcls != null && !this.ReadedWordList.Contains(WNcls))
                         {
-                            if (ReadedList != WNcls)
-                            {
-                                if (WNcls != null)
-                                {
-                                    WNcls.Dispose();
-                                }
-                                break;
-                            }
+                            WNcls.Dispose();
                         }
                     }
                     // Clearing after the loop leaves no disposed group in the list.
@@ -4151,9 +4160,8 @@ namespace WordDic
 
           int StrNo = 0;
           int OutCnt = 2;
-          // Each byte takes 3 characters, and one more slot holds a final '\0'. For "ab" the array
-          // has 2×3+1 = 7 chars.
-          char[] outCh = new char[bytes.Length * 3 + 1];
+          // Each byte takes 3 characters. For "ab" the array has 2×3 = 6 chars.
+          char[] outCh = new char[bytes.Length * 3];
           string outStr;
 
           // UTF-8で変換
@@ -4167,10 +4175,6 @@ namespace WordDic
               outCh[OutCnt] = outStr[2];
               OutCnt = OutCnt + 3;
           }
-          // The last slot is set to '\0', and new string(char[]) keeps it as a character in the
-          // result.
-          outCh[bytes.Length * 3] = '\0';
-
           return new string(outCh);
       }
       #endregion

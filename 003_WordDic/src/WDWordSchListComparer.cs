@@ -206,7 +206,7 @@ namespace WordDic
             }
 
             /* ソート単語１チェック */
-            if ((inSrtWord1 < 0) && (inSrtWord1 > 3))
+            if ((inSrtWord1 < 0) || (inSrtWord1 > 3))
             {
                 
                 WDDatasException Ex = new WDDatasException("ソート単語１が不正です。");
@@ -216,7 +216,7 @@ namespace WordDic
             }
 
             /* ソート単語２チェック */
-            if ((inSrtWord2 < 0) && (inSrtWord1 > 3))
+            if ((inSrtWord2 < 0) || (inSrtWord2 > 3))
             {
                 WDDatasException Ex = new WDDatasException("ソート単語２が不正です。");
                 Ex.ErrorCode = 22001;
