@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using PrivaDor;
 using Xunit;
@@ -54,6 +56,304 @@ namespace Tests
                 r = file.NextRecord(r);
                 Assert.Equal("Mori", Name(r));
             }
+        }
+
+        // Customer file: index 1 CUSTOMERCODE (0, 12, Unicode, sort key AGE), index 2 NAME
+        // (12, 20, Unicode, duplicates, no sort key), index 3 AGE (32, 4, int, duplicates,
+        // sort key NAME compared as bytes). A record is 36 bytes plus Extra filler bytes.
+        private class Row
+        {
+            public string Code, Name; public int Age, Extra;
+            public Row(string code, string name, int age, int extra = 0) { Code = code; Name = name; Age = age; Extra = extra; }
+            public override string ToString() { return Code + "/" + Name + "/" + Age + "/" + (36 + Extra); }
+        }
+
+        private string Path1 { get { return Path.Combine(Dir, "cust.fis"); } }
+
+        private FIsam CreateCustomers()
+        {
+            FIsam f = new FIsam();
+            f.Create(Path1, "CUST", new KeyInfo("CUSTOMERCODE", 0, 12, keyType_EN.ISKEY_UNICODE, 0x41, 0xff, 32, 4, keyType_EN.ISKEY_SNUM, 0x41), "users", 4096, null);
+            f.CreateSubIndex(new KeyInfo("NAME", 12, 20, keyType_EN.ISKEY_UNICODE, 0x41, 0x00, 0, 0, keyType_EN.ISKEY_UNICODE, 0x41));
+            f.CreateSubIndex(new KeyInfo("AGE", 32, 4, keyType_EN.ISKEY_SNUM, 0x41, 0x00, 12, 20, keyType_EN.ISKEY_BYTE, 0x41));
+            return f;
+        }
+
+        private static FIsam Reopen(FIsam f, string path, IsamOpenMode mode)
+        {
+            f.Close();
+            f.Dispose();
+            return new FIsam(path, 4096, mode);
+        }
+
+        private static byte[] Data(Row r)
+        {
+            byte[] data = new byte[36 + r.Extra];
+            Encoding.Unicode.GetBytes(r.Code).CopyTo(data, 0);
+            Encoding.Unicode.GetBytes(r.Name).CopyTo(data, 12);
+            SyriVan.Int32ToArray(r.Age).CopyTo(data, 32);
+            return data;
+        }
+
+        private static void Add(FIsam f, params Row[] rows)
+        {
+            foreach (Row r in rows)
+            {
+                DataRecord rec = new DataRecord();
+                byte[] data = Data(r);
+                rec.setData(data, data.Length);
+                f.AddRecord(rec);
+            }
+        }
+
+        private static string Str(byte[] d, int pos, int len) { return Encoding.Unicode.GetString(d, pos, len).TrimEnd('\0'); }
+
+        private static string Show(DataRecord rec)
+        {
+            byte[] d = rec.getData(null);
+            return Str(d, 0, 12) + "/" + Str(d, 12, 20) + "/" + BitConverter.ToInt32(d, 32) + "/" + rec.getDataLength();
+        }
+
+        private static byte[] Key(Row r, int idx)
+        {
+            return idx == 1 ? Encoding.Unicode.GetBytes(r.Code) : idx == 2 ? Encoding.Unicode.GetBytes(r.Name) : BitConverter.GetBytes(r.Age);
+        }
+
+        // Rows in insertion order; a stable sort gives each index's order, duplicates of NAME
+        // staying in insertion order.
+        private static List<Row> Ordered(Row[] rows, int idx)
+        {
+            if (idx == 1) return rows.OrderBy(r => r.Code.ToUpperInvariant(), StringComparer.Ordinal).ThenBy(r => r.Age).ToList();
+            if (idx == 2) return rows.OrderBy(r => r.Name.ToUpperInvariant(), StringComparer.Ordinal).ToList();
+            return rows.OrderBy(r => r.Age).ThenBy(r => r.Name, StringComparer.Ordinal).ToList();
+        }
+
+        // Every index walks to exactly these rows both ways and finds each row's key at the
+        // head of its key group.
+        private static void Check(FIsam f, params Row[] rows)
+        {
+            Assert.Equal((uint)rows.Length, f.getRecCnt());
+            for (int idx = 1; idx <= 3; idx++)
+            {
+                List<Row> exp = Ordered(rows, idx);
+                List<string> fw = new List<string>(), bw = new List<string>();
+                for (DataRecord r = f.FirstRecord(idx); r != null; r = f.NextRecord(r)) fw.Add(Show(r));
+                for (DataRecord r = f.LastRecord(idx); r != null; r = f.PrevRecord(r)) bw.Insert(0, Show(r));
+                Assert.Equal(exp.Select(r => r.ToString()).ToList(), fw);
+                Assert.Equal(fw, bw);
+                foreach (Row row in rows)
+                {
+                    DataRecord hit = f.ReadRecord(Key(row, idx), idx);
+                    Assert.NotNull(hit);
+                    Assert.Equal(exp.First(e => Key(e, idx).SequenceEqual(Key(row, idx))).ToString(), Show(hit));
+                }
+            }
+        }
+
+        private static void Gone(FIsam f, Row r, params int[] idxs)
+        {
+            foreach (int idx in idxs) Assert.Null(f.ReadRecord(Key(r, idx), idx));
+        }
+
+        [Fact]
+        public void CreateWithSubIndexesAndReopenReadOnlyAndReadWrite()
+        {
+            Row a = new Row("C02", "Tanaka", 40), b = new Row("C01", "Abe", 30), c = new Row("C03", "Mori", 50);
+            FIsam f = CreateCustomers();
+            Add(f, a, b);
+            f = Reopen(f, Path1, IsamOpenMode.READ_ONLY);
+            Assert.Equal(3, f.getIdxCnt());
+            Check(f, a, b);
+            f = Reopen(f, Path1, IsamOpenMode.READ_WRITE);
+            Add(f, c);
+            Check(f, a, b, c);
+            f = Reopen(f, Path1, IsamOpenMode.READ_ONLY);
+            Check(f, a, b, c);
+            f.Dispose();
+        }
+
+        [Fact]
+        public void AddAndReadByKeyOnEveryIndex()
+        {
+            Row[] rows = { new Row("C05", "Mori", 40), new Row("C02", "Abe", 30), new Row("C08", "Yamada", 60), new Row("C01", "Sato", 20), new Row("C09", "Kato", 50) };
+            using (FIsam f = CreateCustomers())
+            {
+                Add(f, rows);
+                Check(f, rows);
+                Assert.Equal("C08/Yamada/60/36", Show(f.ReadRecord(Encoding.Unicode.GetBytes("yamada"), 2)));
+                Assert.Equal("C01/Sato/20/36", Show(f.ReadRecord(BitConverter.GetBytes(20), 3)));
+                Assert.Null(f.ReadRecord(Encoding.Unicode.GetBytes("C03"), 1));
+                Assert.Null(f.ReadRecord(Encoding.Unicode.GetBytes("Ueda"), 2));
+                Assert.Null(f.ReadRecord(BitConverter.GetBytes(35), 3));
+            }
+        }
+
+        [Fact]
+        public void SubIndexWalksDuplicatesInSortKeyOrderBothWays()
+        {
+            // Same age, sort key NAME compared as bytes: every byte counts ("Ax" before "Ay").
+            Row[] rows = { new Row("C01", "Ay", 30), new Row("C02", "B", 30), new Row("C03", "Ax", 30), new Row("C04", "Axe", 30), new Row("C05", "Old", 70), new Row("C06", "Kid", 10) };
+            using (FIsam f = CreateCustomers())
+            {
+                Add(f, rows);
+                Check(f, rows);
+                List<string> names = new List<string>();
+                for (DataRecord r = f.LastRecord(3); r != null; r = f.PrevRecord(r)) names.Add(Str(r.getData(null), 12, 20));
+                Assert.Equal(new[] { "Old", "B", "Ay", "Axe", "Ax", "Kid" }, names);
+                Assert.Equal("C03/Ax/30/36", Show(f.ReadRecord(BitConverter.GetBytes(30), 3)));
+            }
+        }
+
+        [Fact]
+        public void ReadRecordWordsSearchesPrefixFoldingCaseAndAccents()
+        {
+            Row[] rows = { new Row("C01", "Bravo", 30), new Row("c02", "Álvarez", 40), new Row("C03", "alonso", 50), new Row("D01", "Ðora", 60), new Row("C04", "Dario", 70) };
+            using (FIsam f = CreateCustomers())
+            {
+                Add(f, rows);
+                Func<List<DataRecord>, string> codes = l => l == null ? null : string.Join(",", l.Select(r => Str(r.getData(null), 0, 12)));
+                Assert.Equal("C03,c02", codes(f.ReadRecordWords("AL", 2)));
+                Assert.Equal("C04,D01", codes(f.ReadRecordWords("d", 2)));
+                Assert.Equal("C01,c02,C03,C04", codes(f.ReadRecordWords("c", 1)));
+                Assert.Equal("D01", codes(f.ReadRecordWords("d0", 1)));
+                Assert.Null(f.ReadRecordWords("Z", 2));
+            }
+        }
+
+        [Fact]
+        public void HeaderGettersAfterReopenAndSetUserInfo()
+        {
+            FIsam f = CreateCustomers();
+            Add(f, new Row("C01", "Abe", 30), new Row("C02", "Sato", 40, 10));
+            f.setUserInfo("owner: sales");
+            f = Reopen(f, Path1, IsamOpenMode.READ_ONLY);
+            Assert.Equal("CUST", f.getFID(null).TrimEnd('\0'));
+            Assert.Equal("owner: sales", f.getUserInfo(null).TrimEnd('\0'));
+            Assert.Equal(new uint[] { 2, 2, 2, 0 }, new[] { f.getRecCnt(), f.getAllRecCnt(), f.getKeyCnt(), f.getDelRecCnt() });
+            Assert.Equal(new[] { 46, 36, 3 }, new[] { f.getRecMaxLen(), f.getRecMinLen(), f.getIdxCnt() });
+            string[] names = { "CUSTOMERCODE", "NAME", "AGE" };
+            for (int i = 1; i <= 3; i++)
+            {
+                Assert.Equal(names[i - 1], f.getKeyName(i, null).TrimEnd('\0'));
+                Assert.Equal(i, f.getIdxNum(names[i - 1]));
+            }
+            Assert.Equal(new[] { 0, 12, 12, 20, 32, 4 }, new[] { f.getKeyPos(1), f.getKeyLen(1), f.getKeyPos(2), f.getKeyLen(2), f.getKeyPos(3), f.getKeyLen(3) });
+            Assert.Equal(new[] { 32, 4, 0, 0, 12, 20 }, new[] { f.getSrtKeyPos(1), f.getSrtKeyLen(1), f.getSrtKeyPos(2), f.getSrtKeyLen(2), f.getSrtKeyPos(3), f.getSrtKeyLen(3) });
+            Assert.Equal(new[] { keyType_EN.ISKEY_UNICODE, keyType_EN.ISKEY_UNICODE, keyType_EN.ISKEY_SNUM }, new[] { f.getKeyType(1), f.getKeyType(2), f.getKeyType(3) });
+            Assert.Equal(new[] { keyType_EN.ISKEY_SNUM, keyType_EN.ISKEY_BYTE }, new[] { f.getSrtKeyType(1), f.getSrtKeyType(3) });
+            Assert.Equal(new byte[] { 0x41, 0xff, 0x41, 0x00, 0x41, 0x00, 0x41 }, new[] { f.getKeyOrder(1), f.getKeyUniqueFlg(1), f.getKeyOrder(2), f.getKeyUniqueFlg(2), f.getKeyOrder(3), f.getKeyUniqueFlg(3), f.getSrtKeyOrder(3) });
+            f.Dispose();
+        }
+
+        [Fact]
+        public void ErrorPathsRefuseWithoutHarm()
+        {
+            Row a = new Row("C01", "Abe", 30), b = new Row("C02", "Sato", 40);
+            FIsam f = CreateCustomers();
+            Add(f, a);
+            Assert.Equal(1003, Assert.Throws<PrivaDorException>(() => f.CreateSubIndex(new KeyInfo("CITY", 0, 12, keyType_EN.ISKEY_UNICODE, 0x41, 0x00, 0, 0, keyType_EN.ISKEY_UNICODE, 0x41))).ErrorCode);
+            DataRecord shortRec = new DataRecord();
+            shortRec.setData(new byte[30], 30);
+            Assert.Equal(3, Assert.Throws<PrivaDorException>(() => f.AddRecord(shortRec)).ErrorCode2);
+            Add(f, b);
+            Assert.Equal(2, Assert.Throws<PrivaDorException>(() => f.ReadRecord(Key(a, 1), 4)).ErrorCode2);
+            Assert.Equal(1, Assert.Throws<PrivaDorException>(() => f.FirstRecord(0)).ErrorCode2);
+            f = Reopen(f, Path1, IsamOpenMode.READ_ONLY);
+            Assert.Equal(3, f.getIdxCnt());
+            Assert.Equal(5, Assert.Throws<PrivaDorException>(() => Add(f, new Row("C03", "Mori", 50))).ErrorCode2);
+            Check(f, a, b);
+            f.Dispose();
+        }
+
+        private static void Update(FIsam f, int idx, Row from, Row to)
+        {
+            DataRecord rec = f.ReadRecord(Key(from, idx), idx);
+            Assert.Equal(from.ToString(), Show(rec));
+            byte[] data = Data(to);
+            rec.setData(data, data.Length);
+            f.UpdateRecord(rec);
+        }
+
+        [Fact]
+        public void UpdateKeepsEveryIndexRight()
+        {
+            Row a = new Row("C03", "Tanaka", 25), b = new Row("C01", "Abe", 40), c = new Row("C04", "Mori", 30), d = new Row("C02", "Sato", 40);
+            FIsam f = CreateCustomers();
+            Add(f, a, b, c, d);
+            // Into the root's main key group ahead of the root, read through index 2, and back.
+            Row d0 = new Row("C03", "Sato", 20);
+            Update(f, 2, d, d0);
+            Check(f, a, b, c, d0);
+            Update(f, 1, d0, d);
+            Check(f, a, b, c, d);
+            // Longer records with unchanged keys move to the end of the file: root, first, last.
+            Row a1 = new Row("C03", "Tanaka", 25, 8), b1 = new Row("C01", "Abe", 40, 8), c1 = new Row("C04", "Mori", 30, 8);
+            Update(f, 1, a, a1); Update(f, 1, b, b1); Update(f, 1, c, c1);
+            Check(f, a1, b1, c1, d);
+            // The main key of the last record: it becomes the first.
+            Row c2 = new Row("C00", "Mori", 30, 8);
+            Update(f, 1, c1, c2);
+            Check(f, a1, b1, c2, d);
+            Gone(f, c1, 1);
+            // A sub-index key of the root, read through that index.
+            Row a2 = new Row("C03", "Yamada", 25, 8);
+            Update(f, 2, a1, a2);
+            Check(f, a2, b1, c2, d);
+            Gone(f, a1, 2);
+            // The int key (and the main sort key) of the root of index 3.
+            Row a3 = new Row("C03", "Yamada", 60, 8);
+            Update(f, 3, a2, a3);
+            Check(f, a3, b1, c2, d);
+            Gone(f, a2, 3);
+            // Longer and renamed at once, read through index 2.
+            Row d1 = new Row("C02", "Baba", 40, 20);
+            Update(f, 2, d, d1);
+            Check(f, a3, b1, c2, d1);
+            Gone(f, d, 2);
+            f = Reopen(f, Path1, IsamOpenMode.READ_WRITE);
+            Check(f, a3, b1, c2, d1);
+            Assert.Equal(new uint[] { 4, 8, 4 }, new[] { f.getRecCnt(), f.getAllRecCnt(), f.getDelRecCnt() });
+            f.Dispose();
+        }
+
+        private static void Delete(FIsam f, int idx, Row r)
+        {
+            DataRecord rec = f.ReadRecord(Key(r, idx), idx);
+            Assert.Equal(r.ToString(), Show(rec));
+            f.DeleteRecord(rec);
+        }
+
+        [Fact]
+        public void DeleteKeepsEveryIndexRight()
+        {
+            // r is the root of every index and heads a group on each: C05 (x), Mori (x), 40 (y).
+            Row r = new Row("C05", "Mori", 40), x = new Row("C05", "Mori", 41), y = new Row("C06", "Nomura", 40);
+            Row leaf = new Row("C02", "Abe", 30), g = new Row("C09", "Ueda", 60);
+            FIsam f = CreateCustomers();
+            Add(f, r, x, y, leaf, g);
+            Check(f, r, x, y, leaf, g);
+            Delete(f, 2, leaf);
+            Check(f, r, x, y, g);
+            Gone(f, leaf, 1, 2, 3);
+            Delete(f, 1, r);
+            Check(f, x, y, g);
+            // x is now the root of indexes 1 and 2 with one child; then y is, on every index.
+            Delete(f, 3, x);
+            Check(f, y, g);
+            Gone(f, x, 1, 2, 3);
+            Delete(f, 2, y);
+            Check(f, g);
+            Gone(f, y, 1, 2, 3);
+            f = Reopen(f, Path1, IsamOpenMode.READ_WRITE);
+            Check(f, g);
+            Assert.Equal(new uint[] { 1, 5, 4 }, new[] { f.getRecCnt(), f.getAllRecCnt(), f.getDelRecCnt() });
+            Add(f, leaf);
+            Check(f, g, leaf);
+            Delete(f, 1, g);
+            Delete(f, 1, leaf);
+            Assert.Null(f.FirstRecord(2));
+            Assert.Null(f.LastRecord(3));
+            f.Dispose();
         }
     }
 }

@@ -503,9 +503,7 @@ namespace PrivaDor
                 return otBuff;
             if (otBuff == null)
             {
-                // Sized to Data.Length, which can be larger than DataLen after setData shortened
-                // the data. Only DataLen bytes are copied, so the tail stays zero.
-                otBuff = new byte[Data.Length];
+                otBuff = new byte[DataLen];
             }
             else
             {

@@ -1045,7 +1045,7 @@ namespace PrivaDor
 
 			UserInfo = String.Copy(inUInfo);
 
-			wA = SyriVan.StringToArray(UserInfo, null, 0, fis_USER_INFO_LEN);
+			wA = SyriVan.StringToArray(UserInfo, null, 0, fis_USER_INFO_LEN * 2);
 
 			// This offset is where user info starts in the header: 64 bytes of strings, 76 bytes
 			// of counters and positions, then the key info block.
@@ -1092,6 +1092,7 @@ namespace PrivaDor
 				wExc.ErrorCode2 = 3;
 				throw wExc;
 			}
+			if (inKey.Length < getKeyLen(inIdxNum)) Array.Resize(ref inKey, getKeyLen(inIdxNum));
 
 			if (RecCnt == 0) return null;
 
@@ -1526,9 +1527,8 @@ namespace PrivaDor
 				throw wExc;
 			}
 
-			// Through a sub index this goes forward with NextRecord, the same as NextRecord does.
 			try {
-				wSubIdxRec = wSubIdx.NextRecord(wSubIdxRec);
+				wSubIdxRec = wSubIdx.PrevRecord(wSubIdxRec);
 			}
 			catch (Exception e) {
 				wExc = new PrivaDorException(String.Format("サブインデックスレコード読込に失敗しました。インデックス({0:d2})",wIdx), e);
@@ -1791,7 +1791,7 @@ namespace PrivaDor
 				throw wExc;
 			}
 
-			if (inRec.getRecLength() < (KeyLastPos + 1)) {
+			if (inRec.getDataLength() < (KeyLastPos + 1)) {
 				wExc = new PrivaDorException("データ部が短すぎます。");
 				wExc.ErrorCode = 1301;
 				wExc.ErrorCode2 = 3;
@@ -1909,7 +1909,7 @@ namespace PrivaDor
 					try {
 						wKeyInfo = wSubIdx.getKeyInfo();
 						wKeyData = inRec.getKeyData(null, wKeyInfo, true);
-						wSrtKeyData = inRec.getSrtKeyData(null, wKeyInfo);
+						wSrtKeyData = (wKeyInfo.getSrtKeyLen() != 0) ? inRec.getSrtKeyData(null, wKeyInfo) : new byte[0];
 						wSubIdxRec = new SubIndexRecord(wSubIdx);
 						wSubIdxRec.setDataRecPos(inRec.getRecPos());
 						wSubIdxRec.setKeyData(wKeyData);
@@ -1985,6 +1985,7 @@ namespace PrivaDor
 			try {
 				wRec = getRecord(inRec.getRecPos());
 				wRec2 = new DataRecord();
+				wRec2.setParentFile(this);
 				wRec2.setRecPos(wRec.getRecPos());
 				wRec2.setPrevRecPos(wRec.getPrevRecPos());//更新するレコードとしてはUpdateしないが、このデータを元に処理を進める
 				wRec2.setNextRecPos(wRec.getNextRecPos());
@@ -2011,10 +2012,10 @@ namespace PrivaDor
 
 			wNewData = inRec.getData(null);
 			wOldData = wRec.getData(null);
-			// An index of -1 compares main and sort keys over the whole record. If they are
+			// Index 0 compares main and sort keys over the whole record. If they are
 			// unchanged, the record keeps its place in the tree and list, and only its data is
 			// rewritten.
-			wI = SyriVan.KeyCompare(wNewData, wOldData, ISKeyInfo, -1, KeyCmpOpt_EN.All);
+			wI = SyriVan.KeyCompare(wNewData, wOldData, ISKeyInfo, 0, KeyCmpOpt_EN.All);
 			if (wI == 0) {
 				if (b_Size_Up == false) {
 					wDelPos = null;
@@ -2090,6 +2091,15 @@ namespace PrivaDor
 					if (wDelPos.LtChildPos != null) WriteRecHeader(wDelPos.LtChildPos);
 					if (wDelPos.GtChildPos != null) WriteRecHeader(wDelPos.GtChildPos);
 					if (wDelPos.ExtRecPos != null) WriteRecHeader(wDelPos.ExtRecPos);
+					// Until it is inserted again the record counts as removed, so first, last and
+					// root move off it as in DeleteRecord, and onto it as in AddRecord below.
+					RecCnt = RecCnt - 1u;
+					if (RecFirstPos == wRec2.getRecPos()) RecFirstPos = wRec2.getNextRecPos();
+					if (RecLastPos == wRec2.getRecPos()) RecLastPos = wRec2.getPrevRecPos();
+					if (RecRootPos == wRec2.getRecPos()) {
+						if (wRec.getEachKeyFlg() == 1) RecRootPos = wDelPos.NextPos.getRecPos();
+						else if (RecCnt == 0) RecRootPos = 0;
+					}
 
 					// Without growth, the record is inserted again at its old position. Only a
 					// longer record takes the end of the file.
@@ -2109,6 +2119,13 @@ namespace PrivaDor
 					if (wAddPos.ExtRecPos != null) WriteRecHeader(wAddPos.ExtRecPos);
 
 					WriteRecord(inRec);
+					RecCnt = RecCnt + 1u;
+					if (RecCnt == 1) RecRootPos = inRec.getRecPos();
+					// The displaced group head tells that the record took the root's place: inRec's
+					// own flag is the sub index's one when it was read through a sub index.
+					if ((wAddPos.NextPos != null)&&(wAddPos.NextPos.getRecPos() == RecRootPos)&&(wAddPos.NextPos.getEachKeyFlg() > 1)) RecRootPos = inRec.getRecPos();
+					if (RecFirstPos == inRec.getNextRecPos()) RecFirstPos = inRec.getRecPos();
+					if (RecLastPos == inRec.getPrevRecPos()) RecLastPos = inRec.getRecPos();
 				}
 				catch (Exception e) {
 					wExc = new PrivaDorException("レコードのキー変更検索中にエラーが発生しました。", e);
@@ -2177,12 +2194,9 @@ namespace PrivaDor
 			if (b_Size_Up == true) {
 				AllRecCnt = AllRecCnt + 1u;
 				DelRecCnt = DelRecCnt + 1u;
-				if (RecFirstPos == wRec2.getRecPos()) RecFirstPos = wRec2.getNextRecPos();
-				if (RecLastPos == wRec2.getRecPos()) RecLastPos = wRec2.getPrevRecPos();
-				if (RecRootPos == wRec2.getRecPos()) {
-					if (wDelPos.ParentPos == null) RecRootPos = 0;
-					else RecRootPos = wDelPos.ParentPos.getRecPos();
-				}
+				if (RecFirstPos == wRec2.getRecPos()) RecFirstPos = inRec.getRecPos();
+				if (RecLastPos == wRec2.getRecPos()) RecLastPos = inRec.getRecPos();
+				if (RecRootPos == wRec2.getRecPos()) RecRootPos = inRec.getRecPos();
 				if (DelRecFirstPos == 0) DelRecFirstPos = wRec.getRecPos();
 				DelRecLastPos = wRec.getRecPos();
 			}
@@ -2204,13 +2218,13 @@ namespace PrivaDor
 						// A sub index is left alone when its own key is unchanged and the record
 						// did not move. A record that moved changes the data position stored in
 						// every sub index.
-						if (SyriVan.KeyCompare(wNewData, wOldData, wKeyInfo, -1, KeyCmpOpt_EN.All) == 0
+						if (SyriVan.KeyCompare(wNewData, wOldData, wKeyInfo, 0, KeyCmpOpt_EN.All) == 0
 							&&  b_Size_Up == false) continue;
 
 						wNewKeyData = inRec.getKeyData(null, wKeyInfo, false);
 						wOldKeyData = wRec.getKeyData(null, wKeyInfo, false);
 
-						if (inRec.getIdxNum() == wIdx) {
+						if (inRec.getIdxNum() != wIdx) {
 							wSubIdx.UpdateRecord(wOldKeyData, wNewKeyData, wRec.getRecPos(), inRec.getRecPos(), 0);
 						}
 						else {
@@ -2241,24 +2255,12 @@ namespace PrivaDor
 			}
 
 			if (wAddPos != null) {
-				if (wAddPos.PrevPos != null) {
-					if (wDelPos.PrevPos != null) ((IDisposable)wDelPos.PrevPos).Dispose();
-				}
-				if (wAddPos.NextPos != null) {
-					if (wDelPos.NextPos != null) ((IDisposable)wDelPos.NextPos).Dispose();
-				}
-				if (wAddPos.ParentPos != null) {
-					if (wDelPos.ParentPos != null) ((IDisposable)wDelPos.ParentPos).Dispose();
-				}
-				if (wAddPos.LtChildPos != null) {
-					if (wDelPos.LtChildPos != null) ((IDisposable)wDelPos.LtChildPos).Dispose();
-				}
-				if (wAddPos.GtChildPos != null) {
-					if (wDelPos.GtChildPos != null) ((IDisposable)wDelPos.GtChildPos).Dispose();
-				}
-				if (wAddPos.ExtRecPos != null) {
-					if (wDelPos.ExtRecPos != null) ((IDisposable)wDelPos.ExtRecPos).Dispose();
-				}
+				if (wAddPos.PrevPos != null) ((IDisposable)wAddPos.PrevPos).Dispose();
+				if (wAddPos.NextPos != null) ((IDisposable)wAddPos.NextPos).Dispose();
+				if (wAddPos.ParentPos != null) ((IDisposable)wAddPos.ParentPos).Dispose();
+				if (wAddPos.LtChildPos != null) ((IDisposable)wAddPos.LtChildPos).Dispose();
+				if (wAddPos.GtChildPos != null) ((IDisposable)wAddPos.GtChildPos).Dispose();
+				if (wAddPos.ExtRecPos != null) ((IDisposable)wAddPos.ExtRecPos).Dispose();
 			}
 		}
 
@@ -2320,6 +2322,7 @@ namespace PrivaDor
 				}
 
 				wRec2 = new DataRecord();
+				wRec2.setParentFile(this);
 				wRec2.setRecPos(wRec.getRecPos());
 				wRec2.setPrevRecPos(wRec.getPrevRecPos());
 				wRec2.setNextRecPos(wRec.getNextRecPos());
@@ -2407,7 +2410,7 @@ namespace PrivaDor
 			// When the root is a group head, the promoted next member takes the root's place. A
 			// root without a group was already replaced inside ChkDeleteRecordPos.
 			if (RecRootPos == wRec2.getRecPos()) {
-				if (wRec2.getEachKeyFlg() == 1) RecRootPos = wDelPos.NextPos.getRecPos();
+				if (wRec.getEachKeyFlg() == 1) RecRootPos = wDelPos.NextPos.getRecPos();
 				else if (RecCnt == 0) RecRootPos = 0;
 			}
 			if (DelRecFirstPos == 0) DelRecFirstPos = wRec.getRecPos();
@@ -2429,7 +2432,7 @@ namespace PrivaDor
 						wKeyInfo = wSubIdx.getKeyInfo();
 						wKeyData = wRec.getKeyData(null, wKeyInfo, false);
 
-						if (inRec.getIdxNum() == wIdx) {
+						if (inRec.getIdxNum() != wIdx) {
 							wSubIdx.DeleteRecord(wKeyData, wRec.getRecPos(), 0);
 						}
 						else {

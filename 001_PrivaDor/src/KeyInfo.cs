@@ -293,9 +293,9 @@ namespace PrivaDor
 
             try
             {
-                // The name is read as 20 characters, but the cursor then moves 40 bytes. The
-                // layout reserves 40 bytes for the name field.
-                this.KeyName = SyriVan.ArrayToString(inBuff, offset, 20);
+                // The name is read as 20 characters from the 40-byte name field, without the
+                // padding, so that it passes Set again when the key info is copied.
+                this.KeyName = SyriVan.ArrayToString(inBuff, offset, 40).TrimEnd('\0');
                 offset = (offset + 40);
                 this.KeyPos = SyriVan.ArrayToInt32(inBuff, offset);
                 offset = (offset + 4);
@@ -434,7 +434,7 @@ namespace PrivaDor
             {
                 // The name is written as 20 characters into the 40-byte field. The cursor always
                 // moves 40 bytes whatever the name length.
-                SyriVan.StringToArray(this.KeyName, otBuff, offset, 20);
+                SyriVan.StringToArray(this.KeyName, otBuff, offset, 40);
                 offset = (offset + 40);
                 SyriVan.Int32ToArray(this.KeyPos, otBuff, offset);
                 offset = (offset + 4);

@@ -84,8 +84,11 @@ namespace PrivaDor
 			try
 			{
 
-				// The new file gets the same access rules as the parent data file.
-				FileSecurity fSecurity = new FileSecurity(myParent.getFilePath(null), AccessControlSections.Access);
+				// The new file gets the same access rules as the parent data file, where the
+				// platform can read them.
+				FileSecurity fSecurity = null;
+				try { fSecurity = new FileSecurity(myParent.getFilePath(null), AccessControlSections.Access); }
+				catch (PlatformNotSupportedException) { }
 				FStream = File.Create(inFname, FileBuff.Length, FileOptions.RandomAccess, fSecurity);
 			}
 			catch (Exception e)
@@ -520,9 +523,9 @@ namespace PrivaDor
 			if (inKey == null)
 				throw new PrivaDorException("キーが未指定です。") { ErrorCode = 3101, ErrorCode2 = 1 };
 			int myKeyLen = SubKeyInfo.getKeyLen();
-			// String keys may be shorter or longer than the key length. Other key types must match
-			// it exactly.
-			if ((inKey.Length != myKeyLen) && (SubKeyInfo.getKeyType() != keyType_EN.ISKEY_UNICODE))
+			// String keys may be shorter or longer than the key length. Other key types must hold
+			// the key, and a sort key after it is not compared.
+			if ((inKey.Length < myKeyLen) && (SubKeyInfo.getKeyType() != keyType_EN.ISKEY_UNICODE))
 				throw new PrivaDorException("キー長が不正です。") { ErrorCode = 3101, ErrorCode2 = 2 };
 			if (RecCnt == 0)
 				return null;
@@ -1078,15 +1081,17 @@ namespace PrivaDor
 				outOldRec.setLtChildRecPos(Rec.getLtChildRecPos());
 				outOldRec.setGtChildRecPos(Rec.getGtChildRecPos());
 				outOldRec.setDataRecPos(Rec.getDataRecPos());
+				Rec.setDataRecPos(inNewRecPos);
 			}
 			catch (Exception e)
 			{
 				throw new PrivaDorException("サブインデックスレコード状況検索中にエラーが発生しました。", e) { ErrorCode = 3401, ErrorCode2 = 9 };
 			}
 
-			// キーが一致しない場合は、ここで処理終了
-			if (SyriVan.KeyCompare(inKey, inNewKey, SubKeyInfo, IdxNum, KeyCmpOpt_EN.All) != 0)
+			// キーが一致する場合は、データレコード位置のみ更新して処理終了
+			if (SyriVan.KeyCompare(inKey, inNewKey, SubKeyInfo, IdxNum, KeyCmpOpt_EN.All) == 0)
 			{
+				WriteRecHeader(Rec);
 				if (Rec != null)
 				{
 					((IDisposable)Rec).Dispose();
@@ -1142,6 +1147,21 @@ namespace PrivaDor
 				throw new PrivaDorException("レコードのキー変更検索中にエラーが発生しました。", e) { ErrorCode = 3401, ErrorCode2 = 10 };
 			}
 
+			// Until it is inserted again the record counts as removed, so first, last and root
+			// move off it as in DeleteRecord, and onto it as in AddRecord below.
+			RecCnt--;
+			if (RecFirstPos == outOldRec.getRecPos())
+				RecFirstPos = outOldRec.getNextRecPos();
+			if (RecLastPos == outOldRec.getRecPos())
+				RecLastPos = outOldRec.getPrevRecPos();
+			if (RecRootPos == outOldRec.getRecPos())
+			{
+				if (Rec.getEachKeyFlg() == 1)
+					RecRootPos = ChkdelPos.NextPos.getRecPos();
+				else if (RecCnt == 0)
+					RecRootPos = 0;
+			}
+
 			// レコードの値を引数で与えられた値に更新する
 			//	このメソッドでのみ可能な関係の直接書換を行っている。
 			try
@@ -1166,7 +1186,7 @@ namespace PrivaDor
 				// inNewKey must hold the key followed by the sort key, and its length must be at
 				// least keyLen + srtKeyLen.
 				Buffer.BlockCopy(inNewKey, keyLen, work, 0, srtKeyLen);
-				Rec.setKeyData(work);
+				Rec.setSrtKeyData(work);
 				work = null;
 			}
 			catch (Exception e)
@@ -1197,6 +1217,13 @@ namespace PrivaDor
 			{
 				throw new PrivaDorException("レコードのキー変更検索中にエラーが発生しました。", e) { ErrorCode = 3401, ErrorCode2 = 10 };
 			}
+			RecCnt++;
+			if ((Rec.getEachKeyFlg() == 1) && (Rec.getNextRecPos() == RecRootPos))
+				RecRootPos = Rec.getRecPos();
+			if (RecFirstPos == Rec.getNextRecPos())
+				RecFirstPos = Rec.getRecPos();
+			if (RecLastPos == Rec.getPrevRecPos())
+				RecLastPos = Rec.getRecPos();
 
 			// ヘッダ部を書き込む
 			try
@@ -1448,7 +1475,7 @@ namespace PrivaDor
 			{
 				// Removing a chain head that is the root hands the root to the next record of the
 				// same key.
-				if (outOldRec.getEachKeyFlg() == 1)
+				if (DelRec.getEachKeyFlg() == 1)
 					RecRootPos = myPos.NextPos.getRecPos();
 				else if (RecCnt == 0)
 					RecRootPos = 0;
@@ -2169,7 +2196,7 @@ namespace PrivaDor
 		{
 			// Unlinks inRec from both the key-order chain and the tree, working only on in-memory
 			// copies of the neighbours. It collects those copies in inDelPos for the caller to
-			// write. When the deleted record is the tree root with two children, it updates
+			// write. When the deleted record is the tree root with one or two children, it updates
 			// RecRootPos directly. Each neighbour position appears in at most one slot, so each
 			// header image is written exactly once.
 			SubIndexRecord myRec = null;
@@ -2370,6 +2397,7 @@ namespace PrivaDor
 					{
 						//構造上の親が無いので代わりの大子供は先頭
 						myLtChildPos.setParentRecPos(0);
+						RecRootPos = myLtChildPos.getRecPos();
 						if (myLtChildPos.Equals(inDelPos.NextPos))
 						{
 							//DelPos.ParentPosに設定しなおして
@@ -2417,6 +2445,7 @@ namespace PrivaDor
 					if (parentRec == null)
 					{
 						myGtChildPos.setParentRecPos(0);
+						RecRootPos = myGtChildPos.getRecPos();
 						if (myGtChildPos.Equals(inDelPos.PrevPos))
 						{
 							inDelPos.ParentPos = inDelPos.PrevPos;

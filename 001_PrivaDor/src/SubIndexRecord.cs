@@ -568,7 +568,7 @@ namespace PrivaDor
 				return -1;
 			}
 			// サブインデックスレコード開始位置が不正
-			if (inRecPos < (KeyTypeSize * 2 + 179))
+			if ((inRecPos != 0) && (inRecPos < (KeyTypeSize * 2 + 179)))
 			{
 				return -1;
 			}
@@ -601,7 +601,7 @@ namespace PrivaDor
 				return -1;
 			}
 			// サブインデックスレコード開始位置が不正
-			if (inRecPos < (KeyTypeSize * 2 + 179))
+			if ((inRecPos != 0) && (inRecPos < (KeyTypeSize * 2 + 179)))
 			{
 				return -1;
 			}
@@ -633,7 +633,7 @@ namespace PrivaDor
 				return -1;
 			}
 			// サブインデックスレコード開始位置が不正
-			if (inRecPos < (KeyTypeSize * 2 + 179))
+			if ((inRecPos != 0) && (inRecPos < (KeyTypeSize * 2 + 179)))
 			{
 				return -1;
 			}
@@ -665,7 +665,7 @@ namespace PrivaDor
 				return -1;
 			}
 			// サブインデックスレコード開始位置が不正
-			if (inRecPos < (KeyTypeSize * 2 + 179))
+			if ((inRecPos != 0) && (inRecPos < (KeyTypeSize * 2 + 179)))
 			{
 				return -1;
 			}
@@ -698,7 +698,7 @@ namespace PrivaDor
 				return -1;
 			}
 			// サブインデックスレコード開始位置が不正
-			if (inRecPos < (KeyTypeSize * 2 + 179))
+			if ((inRecPos != 0) && (inRecPos < (KeyTypeSize * 2 + 179)))
 			{
 				return -1;
 			}

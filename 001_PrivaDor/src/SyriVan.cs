@@ -500,9 +500,7 @@ namespace PrivaDor
                         // 英数混合文字列（ソートしない）
                         {
                             rc = 0;
-                            // 比較対象キー長は可変長のため 比較 ×
-                            lpIdx = 0;
-                            if (lpIdx < mKeyLen)
+                            for (lpIdx = 0; lpIdx < mKeyLen && rc == 0; lpIdx++)
                             {
                                 byte cKey, Data;
 
@@ -1558,6 +1556,9 @@ namespace PrivaDor
                         break;
 
                     case 'Ð':
+                        buff[mData] = 'D';
+                        break;
+
                     case 'Ñ':
                         buff[mData] = 'N';
                         break;

@@ -233,9 +233,10 @@ public class WDMean : WDRec {
 			// ------------------------------------------------------ //
 			v_Rec = v_MeanGrp.DataRec;
 			// The record the group was read from is reused, so its file and status carry over to
-			// Write; a group made by setGroup gets a new, unattached record.
+			// Write; a group made by setGroup gets a new record here and keeps it.
 			if ( v_Rec == null ) {
 				v_Rec = new DataRecord();
+				v_MeanGrp.DataRec = v_Rec;
 			}
 			
 			// ------------------------------------------------------ //
@@ -628,8 +629,8 @@ public class WDMean : WDRec {
 			v_Ex2.ErrorCode2 = 2;
 			throw v_Ex2;
 		}
-		// A group with no source record, for example one added through setGroup, is silently not
-		// written.
+		// A group with no record yet, one added through setGroup and never passed to getRecord, is
+		// silently not written.
 		if ( MeanGroup[inIdx].DataRec == null ) {
 			return;
 		}
@@ -743,12 +744,10 @@ public class WDMean : WDRec {
 		try {
 			v_Rec = MeanGroup[inIdx].DataRec;
 			if ( v_Rec != null ) {
-				// The file and status checked here come from the base record, and DeleteRecord is
-				// passed getRecord(), which rebuilds group 0.
-				v_File = (FIsam)(base.getRecord().getParentFile());
+				v_File = (FIsam)(v_Rec.getParentFile());
 				if ( v_File != null &&
-					base.getRecord().getRecStat() == DataRecStat_EN.REC_OLD ) {
-					v_File.DeleteRecord(getRecord());
+					v_Rec.getRecStat() == DataRecStat_EN.REC_OLD ) {
+					v_File.DeleteRecord(getRecord(inIdx));
 				}
 				// The group's source record is disposed whether or not a file delete happened.
 				if ( v_Rec as IDisposable != null ) {
@@ -1246,7 +1245,7 @@ public class WDMean : WDRec {
 			v_Rc = inData;
 		}
 		else {
-			if ( Mean.Length > 0 ) {
+			if ( Mean != null && Mean.Length > 0 ) {
 				v_Rc = Mean.Trim(new char[]{'\x0'});
 			}
 			else {
@@ -1273,7 +1272,7 @@ public class WDMean : WDRec {
 			v_Rc = inData;
 		}
 		else {
-			if ( Example.Length > 0 ) {
+			if ( Example != null && Example.Length > 0 ) {
 				v_Rc = Example.Trim(new char[]{'\x0'});
 			}
 			else {
@@ -1337,8 +1336,8 @@ public class WDMean : WDRec {
 	public void
 	setGroup(int inMeanFlg, byte[] inGroupGt, byte[] inGroupLt,
 		int inGroupRank) {
-		// Adds a new group with no source record; Write skips it until a stored record is
-		// attached.
+		// Adds a new group with no source record; getRecord gives it one to attach to a file
+		// before Write.
 		WDMeanGroup		v_MeanGrp = null;
 		WDDatasException		v_Ex;
 		WDDatasException		v_Ex2 = null;
@@ -1455,7 +1454,7 @@ public class WDMean : WDRec {
 	// ランク設定
 	// ---------------------------------------------------------- //
 	public void
-	setRank(byte inData) {
+	setRank(int inData) {
 		WDDatasException		v_Ex = null;
 
 		if ( inData < 0 ) {
@@ -1625,10 +1624,10 @@ public class WDMean : WDRec {
 		// 意味・例文を設定
 		// 単語ID, 意味Noが同じなので、意味は同じと考え下記のとおり設定する
 		//--------------------------
-		if ( this.Mean == null ) {
+		if ( this.Mean == null && inData.Mean != null ) {
 			this.Mean = string.Copy(inData.Mean);
 		}
-		if ( this.Example == null ) {
+		if ( this.Example == null && inData.Example != null ) {
 			this.Example = string.Copy(inData.Example);
 		}
 	}

@@ -735,7 +735,7 @@ namespace WDDatas
                 throw err;
             }
 
-            if ((inRec.Length < 12) && ((inRec.Length - 12) % 8) != 0)
+            if ((inRec.Length < 12) || ((inRec.Length - 12) % 12) != 0)
             {
                 WDDatasException err = new WDDatasException("コピー元データ長が正しくありません。");
                 err.ErrorCode = 10615;

@@ -222,12 +222,13 @@ namespace WDDatas
             FIsam isam = null;
 
             // Without a backing file, Delete only resets the in-memory word ID, meaning number and
-            // ID list.
+            // both lists.
             if (base.getRecord() == null)
             {
                 this.WordID = 0;
                 this.MeanNo = 0;
                 TransID.Clear();
+                TransNo.Clear();
                 return;
             }
 
@@ -240,6 +241,7 @@ namespace WDDatas
                     this.WordID = 0;
                     this.MeanNo = 0;
                     TransID.Clear();
+                    TransNo.Clear();
                     return;
                 }
             }
@@ -280,6 +282,7 @@ namespace WDDatas
             this.WordID = 0;
             this.MeanNo = 0;
             TransID.Clear();
+            TransNo.Clear();
         }
 
         // データ列の長さを返す
