@@ -432,7 +432,7 @@ namespace PrivaDor
 
             try
             {
-                // The name is written as 20 characters into the 40-byte field. The cursor always
+                // The name is written as up to 20 characters, the whole 40-byte field. The cursor always
                 // moves 40 bytes whatever the name length.
                 SyriVan.StringToArray(this.KeyName, otBuff, offset, 40);
                 offset = (offset + 40);
