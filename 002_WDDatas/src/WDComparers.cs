@@ -82,6 +82,13 @@ namespace WDDatas
              *   意味のソート順序は単語ID、意味Noの小さいものを前に。
              *   0は同じ意味(単語ID、意味Noが同じ)を示す。
              */
+            return CompareWordMean(x, y, r => r.getWordID(), r => r.getMeanNo());
+        }
+
+        // 単語ID、意味Noの順に比較する(翻訳・関連語と共通)
+        internal static int CompareWordMean<T>(T x, T y, Func<T, int> getWordID, Func<T, int> getMeanNo) where T : class
+        {
+            // Null entries sort after all non-null ones, and two nulls compare as equal.
             if (x == null)
             {
                 return (y == null) ? 0 : 1;
@@ -91,10 +98,10 @@ namespace WDDatas
                 return -1;
             }
 
-            int ret = x.getWordID().CompareTo(y.getWordID());
+            int ret = getWordID(x).CompareTo(getWordID(y));
             if (ret == 0)
             {
-                ret = x.getMeanNo().CompareTo(y.getMeanNo());
+                ret = getMeanNo(x).CompareTo(getMeanNo(y));
             }
             return ret;
         }
@@ -109,21 +116,7 @@ namespace WDDatas
              *   翻訳のソート順序は単語ID、意味Noの小さいものを前に。
              *   0は同じ翻訳(単語ID、意味Noが同じ)を示す。
              */
-            if (x == null)
-            {
-                return (y == null) ? 0 : 1;
-            }
-            if (y == null)
-            {
-                return -1;
-            }
-
-            int ret = x.getWordID().CompareTo(y.getWordID());
-            if (ret == 0)
-            {
-                ret = x.getMeanNo().CompareTo(y.getMeanNo());
-            }
-            return ret;
+            return WDMeanComparer.CompareWordMean(x, y, r => r.getWordID(), r => r.getMeanNo());
         }
     }
 
@@ -136,21 +129,7 @@ namespace WDDatas
              *   関連語のソート順序は単語ID、意味Noの小さいものを前に。
              *   0は同じ関連語(単語ID、意味Noが同じ)を示す。
              */
-            if (x == null)
-            {
-                return (y == null) ? 0 : 1;
-            }
-            if (y == null)
-            {
-                return -1;
-            }
-
-            int ret = x.getWordID().CompareTo(y.getWordID());
-            if (ret == 0)
-            {
-                ret = x.getMeanNo().CompareTo(y.getMeanNo());
-            }
-            return ret;
+            return WDMeanComparer.CompareWordMean(x, y, r => r.getWordID(), r => r.getMeanNo());
         }
     }
 }
