@@ -344,9 +344,8 @@ namespace PrivaDor
             {
                 // 未定義状態へ
                 case DataRecStat_EN.REC_NEW:
-                    // REC_NEW clears the record back to an empty header-only state, but the
-                    // stored status becomes REC_NEW. The sub-index record is
-                    // disposed.
+                    // REC_NEW clears the record back to an empty header-only state with the
+                    // status REC_NEW. The sub-index record is disposed.
                     ParentFile = null; BuildID = 0; RecStat = DataRecStat_EN.REC_NEW;
                     IsHeaderOnly = true; RecPos = 0; IdxNum = 1;
                     if (IdxRec != null) IdxRec.Dispose();
