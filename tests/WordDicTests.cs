@@ -213,6 +213,8 @@ namespace Tests
             Assert.True(menu.Visible);
             menu.Close();
             Assert.True(File.Exists(Path.GetDirectoryName(Application.ExecutablePath) + @"\ことばの辞典 マニュアル.pdf"));
+            // The version dialog shows the program's informational version: a plain number, not a revision hash.
+            Assert.Equal("1.0.0", typeof(Form1).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion);
             foreach (var pair in new[] { Tuple.Create("ToolStripMenuItemHelpVer_Click", "dlgWDVerDialog"), Tuple.Create("toolStripButtonConfig_Click", "dlgWDConfig") })
             {
                 Form dialog = Field<Form>(pair.Item2);
