@@ -74,7 +74,9 @@ namespace Tests
             using (FIsam file = Create("WORDA", Key("WORD", 0, 100, U), Key("WORDID", 300, 4, N), Key("READ1", 100, 100, U), Key("READ2", 200, 100, U)))
             {
                 WDWord word = new WDWord();
+                Assert.Equal(new[] { "", "", "" }, new[] { word.getWord(null), word.getRead1(null), word.getRead2(null) });
                 word.setWord("犬"); word.setRead1("いぬ"); word.setRead2("inu"); word.setWordID(7);
+                Assert.Equal(new[] { "犬", "いぬ", "inu" }, new[] { word.getWord("x"), word.getRead1("x"), word.getRead2("x") });
                 word.setReadPattern(1); word.setBaseFlg(true); word.setPractical(2); word.setPlurality(1);
                 word.setGramatical(3); word.setSex(4); word.setType(5);
                 WDWord back = WriteAndRead(file, word, Id(7), 2, r => new WDWord(r));
@@ -114,6 +116,7 @@ namespace Tests
                 WDMean grpBack = WriteAndRead(file, grp, Code("0304"), 2, r => new WDMean(r));
                 Assert.Equal("", grpBack.getMean(null));
                 Assert.Equal("", grpBack.getExample(null));
+                Assert.Equal(new[] { "", "" }, new[] { grpBack.getMean("x"), grpBack.getExample("x") });
                 grpBack.MergeMean(grp);
                 Assert.Equal(1, grpBack.MeanGroupCount());
 
@@ -186,7 +189,9 @@ namespace Tests
             using (FIsam file = Create("GROUP", Key("GROUP", 0, 4, B)))
             {
                 WDGroup grp = new WDGroup();
+                Assert.Equal(new[] { "", "" }, new[] { grp.getName(null), grp.getShortName(null) });
                 grp.setGroupGt(Code("01")); grp.setGroupLt(Code("02")); grp.setName("動物"); grp.setShortName("動");
+                Assert.Equal(new[] { "動物", "動" }, new[] { grp.getName("x"), grp.getShortName("x") });
                 WDGroup back = WriteAndRead(file, grp, Code("0102"), 1, r => new WDGroup(r));
                 Assert.Equal("動物", back.getName(null));
 
@@ -205,7 +210,9 @@ namespace Tests
             using (FIsam file = Create("SEGA", Key("SEGID", 0, 4, N, 4, 4)))
             {
                 WDSegment seg = new WDSegment();
+                Assert.Equal(new[] { "", "" }, new[] { seg.getName(null), seg.getShortName(null) });
                 seg.setSegmentID(6); seg.setSegmentNo(2); seg.setName("名詞"); seg.setShortName("名");
+                Assert.Equal(new[] { "名詞", "名" }, new[] { seg.getName("x"), seg.getShortName("x") });
                 WDSegment back = WriteAndRead(file, seg, Id(6), 1, r => new WDSegment(r));
                 Assert.Equal(2, back.getSegmentNo());
 

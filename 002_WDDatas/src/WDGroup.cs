@@ -337,15 +337,15 @@ namespace WDDatas
         public string getName(string inData)
         {
             if(inData != null){
-                // Strings are immutable, so Remove and Insert return new strings. inData is
-                // returned unchanged.
-                inData.Remove(0);
-                inData.Insert(0,Name);
+                // Strings are immutable, so Remove and Insert return new strings; their result
+                // holds the name and is returned.
+                inData = inData.Remove(0);
+                inData = inData.Insert(0,Name ?? "");
                 return(inData);
             }else{
-                if(Name.Length>0){
+                if(Name != null && Name.Length>0){
                     // Stored text comes back with its trailing NUL padding, so the padding is
-                    // trimmed. This path expects Name to be non-null, as it is after setData.
+                    // trimmed. A name not yet set comes back empty.
                     return(Name.Trim('\0'));
                 }else{
                     return("");
@@ -359,11 +359,11 @@ namespace WDDatas
         public string getShortName(string inData)
         {
             if(inData != null){
-            inData.Remove(0);
-            inData.Insert(0,ShortName);
+            inData = inData.Remove(0);
+            inData = inData.Insert(0,ShortName ?? "");
                 return(inData);
             }else{
-                if(ShortName.Length>0){
+                if(ShortName != null && ShortName.Length>0){
                     return(ShortName.Trim('\0'));
                 }else{
                     return("");

@@ -1240,7 +1240,7 @@ public class WDMean : WDRec {
 		
 		if ( inData != null ) {
 			inData = inData.Remove(0);
-			inData = inData.Insert(0, this.Mean);
+			inData = inData.Insert(0, this.Mean ?? "");
 
 			v_Rc = inData;
 		}
@@ -1267,7 +1267,7 @@ public class WDMean : WDRec {
 		
 		if ( inData != null ) {
 			inData = inData.Remove(0);
-			inData = inData.Insert(0, this.Example);
+			inData = inData.Insert(0, this.Example ?? "");
 
 			v_Rc = inData;
 		}

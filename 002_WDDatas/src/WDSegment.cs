@@ -275,11 +275,11 @@ namespace WDDatas
         public string  getName(string inData)
         {
             if(inData != null){
-                inData.Remove(0);
-                inData.Insert(0,Name);
+                inData = inData.Remove(0);
+                inData = inData.Insert(0,Name ?? "");
                 return(inData);
             }else{
-                if(Name.Length>0){
+                if(Name != null && Name.Length>0){
                     return(Name.Trim('\0'));
                 }else{
                     return("");
@@ -293,13 +293,13 @@ namespace WDDatas
         public string  getShortName(string inData)
         {
             if(inData != null){
-                inData.Remove(0);
-                inData.Insert(0,ShortName);
+                inData = inData.Remove(0);
+                inData = inData.Insert(0,ShortName ?? "");
                 return(inData);
             }else{
-                if(ShortName.Length>0){
-                    // The trailing NUL padding from the fixed-width field is trimmed. This path
-                    // expects ShortName to be non-null.
+                if(ShortName != null && ShortName.Length>0){
+                    // The trailing NUL padding from the fixed-width field is trimmed. A short name
+                    // not yet set comes back empty.
                     return(string.Copy(ShortName).Trim('\0'));
                 }else{
                     return("");

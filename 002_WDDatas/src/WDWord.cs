@@ -517,12 +517,13 @@ namespace WDDatas
             string ret;
             if (inData != null)
             {				// Inparam指定ならばここに保存する
-                // This branch returns the string that was passed in, not the stored word.
-                inData.Remove(0);
-                inData.Insert(0, Word);
+                // Strings are immutable, so the stored word is returned in a new string, not
+                // written into the one passed in.
+                inData = inData.Remove(0);
+                inData = inData.Insert(0, Word ?? "");
                 ret = inData;
             }
-            else if (Word.Length > 0)
+            else if (Word != null && Word.Length > 0)
             {								// null指定ならばデータレコード用に作成する
                 ret = Word.Trim('\0');
             }
@@ -545,11 +546,11 @@ namespace WDDatas
             string ret;
             if (inData != null)
             {				// Inparam指定ならばここに保存する
-                inData.Remove(0);
-                inData.Insert(0, Read1);
+                inData = inData.Remove(0);
+                inData = inData.Insert(0, Read1 ?? "");
                 ret = inData;
             }
-            else if (Read1.Length > 0)
+            else if (Read1 != null && Read1.Length > 0)
             {								// null指定ならばデータレコード用に作成する
                 ret = Read1.Trim('\0');
             }
@@ -572,11 +573,11 @@ namespace WDDatas
             string ret;
             if (inData != null)
             {				// Inparam指定ならばここに保存する
-                inData.Remove(0);
-                inData.Insert(0, Read2);
+                inData = inData.Remove(0);
+                inData = inData.Insert(0, Read2 ?? "");
                 ret = inData;
             }
-            else if (Read2.Length > 0)
+            else if (Read2 != null && Read2.Length > 0)
             {								// null指定ならばデータレコード用に作成する
                 ret = Read2.Trim('\0');
             }
