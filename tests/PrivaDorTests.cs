@@ -353,6 +353,16 @@ namespace Tests
             Delete(f, 1, leaf);
             Assert.Null(f.FirstRecord(2));
             Assert.Null(f.LastRecord(3));
+            // Inner nodes of index 2 with two children whose key-order neighbour lies a level
+            // further down: Mori's predecessor Fuji, then Tanaka's successor Ueda.
+            Row[] t = { new Row("C01", "Mori", 10), new Row("C02", "Doi", 20), new Row("C03", "Tanaka", 30), new Row("C04", "Fuji", 40), new Row("C05", "Pak", 50), new Row("C06", "Ono", 60) };
+            Add(f, t);
+            Delete(f, 2, t[0]);
+            Row rin = new Row("C07", "Rin", 70), uno = new Row("C08", "Uno", 80), ueda = new Row("C09", "Ueda", 90);
+            Add(f, rin, uno, ueda);
+            Check(f, t[1], t[2], t[3], t[4], t[5], rin, uno, ueda);
+            Delete(f, 2, t[2]);
+            Check(f, t[1], t[3], t[4], t[5], rin, uno, ueda);
             f.Dispose();
         }
     }

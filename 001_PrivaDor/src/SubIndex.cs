@@ -288,7 +288,7 @@ namespace PrivaDor
 			if (otPath == null)
 				return String.Copy(FilePath);
 			otPath.Remove(0);
-			otPath.CopyTo(0, FilePath.ToCharArray(), 0, FilePath.Length);
+			otPath = String.Copy(FilePath);
 			return otPath;
 		}
 
@@ -325,7 +325,7 @@ namespace PrivaDor
 		{
 			if (otFID == null)
 				return String.Copy(FID);
-			otFID.CopyTo(0, FID.ToCharArray(), 0, 16);
+			otFID = String.Copy(FID);
 			return otFID;
 		}
 
@@ -339,7 +339,7 @@ namespace PrivaDor
 		{
 			if (otVer == null)
 				return String.Copy(ISAMVer);
-			otVer.CopyTo(0, ISAMVer.ToCharArray(), 0, 16);
+			otVer = String.Copy(ISAMVer);
 			return otVer;
 		}
 
@@ -1410,8 +1410,9 @@ namespace PrivaDor
 				if (myPos.ExtRecPos != null)
 					WriteRecHeader(myPos.ExtRecPos);
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				throw new PrivaDorException("リレーションレコードヘッダ書込時にエラーが発生しました。", e) { ErrorCode = 3501, ErrorCode2 = 9 };
 			}
 
 			// 削除済みレコードリストの最後に繋ぐ
@@ -2524,7 +2525,11 @@ namespace PrivaDor
 									("削除二分木キー小レコード深度検索時にエラーが発生しました。", e) { ErrorCode = 3502, ErrorCode2 = 12 };
 							}
 						}
-						preMyGtChildPos = myRec;
+						// The record just before is already loaded, and its copy is edited instead.
+						if (myRec.getRecPos() == inRec.getPrevRecPos())
+							preMyGtChildPos = inDelPos.PrevPos;
+						else
+							preMyGtChildPos = myRec;
 					}
 
 					//大側の子を読む
@@ -2581,7 +2586,11 @@ namespace PrivaDor
 									("削除二分木キー大レコード深度検索時にエラーが発生しました。", e) { ErrorCode = 3502, ErrorCode2 = 15 };
 							}
 						}
-						nextMyLtChildPos = myRec;
+						// The record just after is already loaded, and its copy is edited instead.
+						if (myRec.getRecPos() == inRec.getNextRecPos())
+							nextMyLtChildPos = inDelPos.NextPos;
+						else
+							nextMyLtChildPos = myRec;
 					}
 
 					// The child whose extreme node lies fewer steps down is lifted. On a tie the
@@ -2617,7 +2626,7 @@ namespace PrivaDor
 						//大側の木を小側の木の最も大きいレコードの下に繋ぐ
 						preMyGtChildPos.setGtChildRecPos(myLtChildPos.getRecPos());
 						myLtChildPos.setParentRecPos(preMyGtChildPos.getRecPos());
-						if (preMyGtChildPos.Equals(myGtChildPos) == false)
+						if ((preMyGtChildPos.Equals(myGtChildPos) == false) && (preMyGtChildPos.Equals(inDelPos.PrevPos) == false))
 							inDelPos.ExtRecPos = preMyGtChildPos;	//最終確認位置
 					}
 					else
@@ -2650,7 +2659,7 @@ namespace PrivaDor
 						//小側の木を大側の木の最も小さいレコードの下に繋ぐ
 						nextMyLtChildPos.setLtChildRecPos(myGtChildPos.getRecPos());
 						myGtChildPos.setParentRecPos(nextMyLtChildPos.getRecPos());
-						if (nextMyLtChildPos.Equals(myLtChildPos) == false)
+						if ((nextMyLtChildPos.Equals(myLtChildPos) == false) && (nextMyLtChildPos.Equals(inDelPos.NextPos) == false))
 							inDelPos.ExtRecPos = nextMyLtChildPos;	//最終確認位置
 					}
 				}

@@ -113,7 +113,7 @@ namespace PrivaDor
 			
 			// メンバの初期化
 			this.RecStat = DataRecStat_EN.REC_NEW;  // サブインデックスレコード状態
-			this.IsHeaderOnly = false;
+			this.IsHeaderOnly = true;
 			this.RecPos = 0;
 			this.DelFLG = 0;
 			this.EachKeyFLG = 0;
@@ -471,6 +471,7 @@ namespace PrivaDor
 				this.ParentRecPos = 0;
 				this.LtChildRecPos = 0;
 				this.GtChildRecPos = 0;
+				this.DataRecPos = 0;
 				// キーデータ
 				if (this.KeyData != null)
 				{
