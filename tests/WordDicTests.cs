@@ -106,6 +106,10 @@ namespace Tests
                 Assert.True(Field<FIsam>(file).isOpen(), file);
             }
             Assert.True(Directory.Exists(XmlFolder));
+            // Starting with the folder left over from an earlier run empties it and keeps it.
+            File.WriteAllText(Path.Combine(XmlFolder, "old.xml"), "");
+            Call("CreateDatas");
+            Assert.Empty(Directory.GetFiles(XmlFolder));
         }
 
         [Fact]
@@ -198,11 +202,17 @@ namespace Tests
         {
             Search("猫", true);
             ShowEntry("猫");
+            // A second shown entry, not the first in the cache, is kept whole too.
+            Search("cão", false);
+            ShowEntry("cão");
             Call("buttonWordListClear_Click", null, EventArgs.Empty);
             Assert.Empty(Items);
             // The entry shown before is still whole: its links still resolve.
             Search("neko", true);
             Assert.Equal("猫", ShowEntry("猫").SelectSingleNode("/WORDS/BASE/WORD").InnerText);
+            // 犬's translation cão is read from cão's cached group.
+            Search("inu", true);
+            Assert.Contains("cão", ShowEntry("犬").SelectSingleNode("//TRANSES").InnerText);
         }
 
         [Fact]

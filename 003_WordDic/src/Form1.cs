@@ -899,8 +899,8 @@ namespace WordDic
           {
               TmpAry = sTmpRcv.Split(TmpSep, System.StringSplitOptions.RemoveEmptyEntries);
               // Only the first line is used. Trim also removes a trailing '\r' left by splitting
-              // CRLF text on '\n'.
-              textBoxSchWord.Text = TmpAry[0].Trim();
+              // CRLF text on '\n'. Newlines alone leave the box empty, and nothing is searched.
+              textBoxSchWord.Text = TmpAry.Length > 0 ? TmpAry[0].Trim() : String.Empty;
               // The radio button must be set before PerformClick, because WordSearch reads it to
               // choose the language.
               radioButtonWordA.Checked = true;
@@ -927,7 +927,7 @@ namespace WordDic
           if (String.IsNullOrEmpty(sTmpRcv) != BlnFlg)
           {
               TmpAry = sTmpRcv.Split(TmpSep, System.StringSplitOptions.RemoveEmptyEntries);
-              textBoxSchWord.Text = TmpAry[0].Trim();
+              textBoxSchWord.Text = TmpAry.Length > 0 ? TmpAry[0].Trim() : String.Empty;
               // The language radio button is set before the search runs.
               radioButtonWordB.Checked = true;
               this.tabCtrlSearch.SelectTab(0);
@@ -1143,6 +1143,7 @@ namespace WordDic
           }
           catch (Exception tmpExp)
           {
+              wkGroupFile.Dispose();
               ErrExp = new WordDicException("分類TreeView作成に失敗しました。", tmpExp);
               ErrExp.ErrorCode = 31001;    // 呼出し元のエラーコードを設定
               ErrExp.ErrorCode2 = 4;        // Catch部のエラーコードを設定
@@ -1199,8 +1200,8 @@ namespace WordDic
                   tmpRec = wkSegmentFileA.NextRecord(tmpRec);
                   if (tmpRec == null)
                   {
-                      // The file is closed only on reaching the end. If a record fails, the
-                      // exception is rethrown without closing it.
+                      // The file is closed on reaching the end; if a record fails, the catch
+                      // below closes it.
                       wkSegmentFileA.Close();
                       wkSegmentFileA.Dispose();
                       break;
@@ -1212,6 +1213,7 @@ namespace WordDic
           catch (Exception tmpExp)
           {
               // リストの追加に失敗した場合
+              wkSegmentFileA.Dispose();
               ErrExp = new WordDicException("区分リストAの作成に失敗しました。", tmpExp);
               ErrExp.ErrorCode = 31002;    // 呼出し元のエラーコードを設定
               ErrExp.ErrorCode2 = 3;        // Catch部のエラーコードを設定
@@ -1264,6 +1266,7 @@ namespace WordDic
           catch (Exception tmpExp)
           {
               // リストの追加に失敗した場合
+              wkSegmentFileB.Dispose();
               ErrExp = new WordDicException("区分リストBの作成に失敗しました。", tmpExp);
               ErrExp.ErrorCode = 31002;    // 呼出し元のエラーコードを設定
               ErrExp.ErrorCode2 = 6;        // Catch部のエラーコードを設定
@@ -4612,10 +4615,23 @@ namespace WordDic
       {
         if (ReadedWordList != null)
         {
+            foreach (WDWordGrp wkGrp in ReadedWordList)
+            {
+                wkGrp.Dispose();
+            }
+            // List<T> is not IDisposable, so this branch does not run.
             IDisposable HelpIDisp = ReadedWordList as IDisposable;
             if (HelpIDisp != null)
             {
                 HelpIDisp.Dispose();
+            }
+        }
+        // 辞書ファイルのクローズ
+        foreach (FIsam DicFile in new FIsam[] { WordFileA, MeanFileA, TransFileA, RelationFileA, WordFileB, MeanFileB, TransFileB, RelationFileB })
+        {
+            if (DicFile != null)
+            {
+                DicFile.Dispose();
             }
         }
       }

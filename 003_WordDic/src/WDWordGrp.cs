@@ -945,10 +945,8 @@ namespace WordDic
             //単語一覧に表示する単語の設定
             if (inDispNum > 0)
             {
-                // Both conditions can never be true at once, so this fallback never runs and any
-                // positive value is stored as given; ToString falls back to the word for values
-                // above 3.
-                if (inDispNum < 1 && inDispNum > 3)
+                // A value above 3 falls back to the word.
+                if (inDispNum < 1 || inDispNum > 3)
                 {
                     this.DispNum = 1;   //単語
                 }
@@ -961,9 +959,8 @@ namespace WordDic
             //補助表示する単語の設定
             if (inSubDispNum > -1)
             {
-                // As above, this fallback never runs; any value 0 or more is stored, and values
-                // above 3 show the word as subsidiary text.
-                if (inSubDispNum < 0 && inSubDispNum > 3)
+                // A value above 3 turns subsidiary display off.
+                if (inSubDispNum < 0 || inSubDispNum > 3)
                 {
                     this.SubDispNum = 0;     //補助表示なし
                 }
