@@ -45,6 +45,13 @@ namespace Tests
                     rec.setParentFile(file);
                     file.AddRecord(rec);
                 }
+                // A copy of a new record without data, and a record read as its header only,
+                // take data.
+                DataRecord empty = new DataRecord(new DataRecord());
+                Assert.Equal(0, empty.getDataLength());
+                DataRecord head = new DataRecord(SyriVan.Int32ToArray(40, new byte[46]), file, FIsam.Length(), true, 1, null);
+                head.setData(Rec("Kudo", 20).getData(null), 40);
+                Assert.Equal("Kudo", Name(head));
                 file.Close();
             }
             using (FIsam file = new FIsam(path, 4096, IsamOpenMode.READ_ONLY))
@@ -229,12 +236,15 @@ namespace Tests
             f = Reopen(f, Path1, IsamOpenMode.READ_ONLY);
             Assert.Equal("CUST", f.getFID(null).TrimEnd('\0'));
             Assert.Equal("owner: sales", f.getUserInfo(null).TrimEnd('\0'));
+            // A non-null argument gets the same values.
+            Assert.Equal(new[] { f.getFID(null), f.getVersion(null), f.getUserInfo(null), f.getFilePath(null) }, new[] { f.getFID(""), f.getVersion("x"), f.getUserInfo(""), f.getFilePath("") });
             Assert.Equal(new uint[] { 2, 2, 2, 0 }, new[] { f.getRecCnt(), f.getAllRecCnt(), f.getKeyCnt(), f.getDelRecCnt() });
             Assert.Equal(new[] { 46, 36, 3 }, new[] { f.getRecMaxLen(), f.getRecMinLen(), f.getIdxCnt() });
             string[] names = { "CUSTOMERCODE", "NAME", "AGE" };
             for (int i = 1; i <= 3; i++)
             {
                 Assert.Equal(names[i - 1], f.getKeyName(i, null).TrimEnd('\0'));
+                Assert.Equal(names[i - 1], f.getKeyName(i, "").TrimEnd('\0'));
                 Assert.Equal(i, f.getIdxNum(names[i - 1]));
             }
             Assert.Equal(new[] { 0, 12, 12, 20, 32, 4 }, new[] { f.getKeyPos(1), f.getKeyLen(1), f.getKeyPos(2), f.getKeyLen(2), f.getKeyPos(3), f.getKeyLen(3) });
@@ -243,6 +253,26 @@ namespace Tests
             Assert.Equal(new[] { keyType_EN.ISKEY_SNUM, keyType_EN.ISKEY_BYTE }, new[] { f.getSrtKeyType(1), f.getSrtKeyType(3) });
             Assert.Equal(new byte[] { 0x41, 0xff, 0x41, 0x00, 0x41, 0x00, 0x41 }, new[] { f.getKeyOrder(1), f.getKeyUniqueFlg(1), f.getKeyOrder(2), f.getKeyUniqueFlg(2), f.getKeyOrder(3), f.getKeyUniqueFlg(3), f.getSrtKeyOrder(3) });
             f.Dispose();
+        }
+
+        [Fact]
+        public void KeyInfoBlockReadsBackWhatSetTookAndRefusesBadTypes()
+        {
+            // Layout: name 0-39, position 40, length 44, type 48, order 52, unique 53, sort key
+            // position 54, length 58, type 62, order 66.
+            byte[] block = new byte[KeyInfo.Length()];
+            new KeyInfo("NAME", 12, 20, keyType_EN.ISKEY_UNICODE, 0x41, 0x00, 0, 0, keyType_EN.ISKEY_UNICODE, 0x00).Write(block, 0);
+            KeyInfo k = new KeyInfo();
+            Assert.Equal(67, k.Read(block, 0));
+            Assert.Equal(new[] { 12, 20, 0, 0 }, new[] { k.getKeyPos(), k.getKeyLen(), k.getSrtKeyLen(), k.getSrtKeyOrder() });
+            foreach (int at in new[] { 48, 62 })
+                foreach (int type in new[] { -1, 5 })
+                {
+                    byte[] bad = (byte[])block.Clone();
+                    SyriVan.Int32ToArray(type, bad, at);
+                    PrivaDorException e = Assert.Throws<PrivaDorException>(() => new KeyInfo().Read(bad, 0));
+                    Assert.Equal(at == 48 ? 4 : 7, ((PrivaDorException)e.InnerException).ErrorCode2);
+                }
         }
 
         [Fact]
@@ -363,6 +393,16 @@ namespace Tests
             Check(f, t[1], t[2], t[3], t[4], t[5], rin, uno, ueda);
             Delete(f, 2, t[2]);
             Check(f, t[1], t[3], t[4], t[5], rin, uno, ueda);
+            // Two children, with the list neighbour deeper down: C50 lifts its left subtree, C70
+            // its right one. Equal names and ages keep the sub-indexes to one group.
+            Row[] m = new[] { "C10", "C50", "C30", "C70", "C60", "C20", "C40", "C55", "C65", "C75", "C72" }.Select(c => new Row(c, "Mori", 40)).ToArray();
+            Row[] kept = { t[1], t[3], t[4], t[5], rin, uno, ueda };
+            Add(f, m.Take(8).ToArray());
+            Delete(f, 1, m[1]);
+            Check(f, kept.Concat(m.Take(8).Where(e => e != m[1])).ToArray());
+            Add(f, m.Skip(8).ToArray());
+            Delete(f, 1, m[3]);
+            Check(f, kept.Concat(m.Where(e => e != m[1] && e != m[3])).ToArray());
             f.Dispose();
         }
     }

@@ -54,9 +54,9 @@ namespace PrivaDor
             RecStat = DataRecStat_EN.REC_NEW;
             //
             IsHeaderOnly = inRec.IsHeaderOnly;
-            // DataLen is left at its default of 0 here, so a copy of a header-only record reports
-            // no data.
-            if (IsHeaderOnly == true) Data = null;
+            // DataLen is left at its default of 0 here, so a copy of a header-only record, or of
+            // a new one without data, reports no data.
+            if ((IsHeaderOnly == true) || (inRec.Data == null)) Data = null;
             else
             {
                 int bufsize = inRec.DataLen;
@@ -573,7 +573,7 @@ namespace PrivaDor
             }
             try
             {
-                if (DataLen == 0)
+                if ((DataLen == 0) || (Data == null))
                 {
                     byte[] tmp = new byte[inLength];
                     Data = tmp;
@@ -859,7 +859,7 @@ namespace PrivaDor
             // a sub-index record, and other elements must come with one. Anything else throws code
             // 2008/4.
             if ((inIdxNum >= 1) && ((inIdxNum != 1) || (inIdxRec == null))
-                && ((inIdxNum >= IdxNum) || (inIdxRec != null)))
+                && ((inIdxNum == 1) || (inIdxRec != null)))
             {
                 // レコード位置の確認
                 if (inRecPos < FIsam.Length())

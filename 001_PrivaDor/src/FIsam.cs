@@ -494,6 +494,7 @@ namespace PrivaDor
 				wSubIdx.Close();
 				if (wSubIdx != null) ((IDisposable)wSubIdx).Dispose();
 				SubIdx.RemoveAt(IdxCnt-2);
+				IdxCnt = IdxCnt - 1;
 				wExc = new PrivaDorException("ISAMヘッダの更新に失敗しました。", e);
 				wExc.ErrorCode = 6;
 				throw wExc;
@@ -526,7 +527,7 @@ namespace PrivaDor
 
 			if (otPath == null) return String.Copy(FilePath);
 
-			otPath.CopyTo(0, FilePath.ToCharArray(), 0, FilePath.Length);
+			otPath = String.Copy(FilePath);
 
 			return otPath;
 		}
@@ -557,7 +558,7 @@ namespace PrivaDor
 				return String.Copy(FID);
 			}
 
-			otFID.CopyTo(0, FID.ToCharArray(), 0, fis_FID_LEN);
+			otFID = String.Copy(FID);
 
 			return otFID;
 		}
@@ -571,7 +572,7 @@ namespace PrivaDor
 				return String.Copy(ISAMVer);
 			}
 
-			otVer.CopyTo(0, ISAMVer.ToCharArray(), 0, fis_VER_LEN);
+			otVer = String.Copy(ISAMVer);
 
 			return otVer;
 		}
@@ -585,7 +586,7 @@ namespace PrivaDor
 				return String.Copy(UserInfo);
 			}
 
-			otUInfo.CopyTo(0, UserInfo.ToCharArray(), 0, UserInfo.Length);
+			otUInfo = String.Copy(UserInfo);
 
 			return otUInfo;
 		}
@@ -2358,6 +2359,7 @@ namespace PrivaDor
 				wExc = new PrivaDorException("リレーションレコードヘッダ書込時にエラーが発生しました。", eee);
 				wExc.ErrorCode = 1501;
 				wExc.ErrorCode2 = 7;
+				throw wExc;
 			}
 
 			//削除前のレコードを再利用レコードリストへ追加
@@ -3591,7 +3593,9 @@ namespace PrivaDor
 								throw wExc;
 							}
 						}
-						wRec2 = wRec;
+						// The list predecessor is already held in PrevPos: that object takes the
+						// new child too, so no stale copy of its header is written after it.
+						wRec2 = (wRec.getRecPos() == inRec.getPrevRecPos()) ? inDelPos.PrevPos : wRec;
 					}
 
 					if (inRec.getGtChildRecPos() == inRec.getNextRecPos()) {
@@ -3639,7 +3643,7 @@ namespace PrivaDor
 								throw wExc;
 							}
 						}
-						wRec3 = wRec;
+						wRec3 = (wRec.getRecPos() == inRec.getNextRecPos()) ? inDelPos.NextPos : wRec;
 					}
 					//深い方に子ノードを入替
 					if (wI < wJ) {
@@ -3802,6 +3806,7 @@ namespace PrivaDor
 				wExc = new PrivaDorException("リレーションレコードヘッダ書込時にエラーが発生しました。", e);
 				wExc.ErrorCode = 1402;
 				wExc.ErrorCode2 = 4;
+				throw wExc;
 			}
 		}
 

@@ -46,8 +46,7 @@ namespace PrivaDor
         }
 
         /// <summary>
-        /// With a null argument this returns a copy of the stored name. Otherwise it returns otStr
-        /// itself.
+        /// Returns a copy of the stored name, whether or not otStr is null.
         /// </summary>
         public string getKeyName(string otStr)
         {
@@ -57,7 +56,7 @@ namespace PrivaDor
             }
             else
             {
-                otStr.CopyTo(0, this.KeyName.ToCharArray(), 0, 20);
+                otStr = string.Copy(this.KeyName);
                 return otStr;
             }
         }
@@ -302,7 +301,7 @@ namespace PrivaDor
                 this.KeyLen = SyriVan.ArrayToInt32(inBuff, offset);
                 offset = (offset + 4);
                 int keyTypeValue = SyriVan.ArrayToInt32(inBuff, offset);
-                if ((keyTypeValue < 0) && (keyTypeValue > 4))
+                if ((keyTypeValue < 0) || (keyTypeValue > 4))
                 {
                     PrivaDorException engEx = new PrivaDorException("キータイプが不正です。");
                     engEx.ErrorCode = 0xbba;
@@ -335,7 +334,7 @@ namespace PrivaDor
                                 this.SrtKeyLen = SyriVan.ArrayToInt32(inBuff, offset);
                                 offset = (offset + 4);
                                 int srtKeyTypeValue = SyriVan.ArrayToInt32(inBuff, offset);
-                                if ((srtKeyTypeValue < 0) && (srtKeyTypeValue > 4))
+                                if ((srtKeyTypeValue < 0) || (srtKeyTypeValue > 4))
                                 {
                                     PrivaDorException engEx = new PrivaDorException("ソートキータイプが不正です。");
                                     engEx.ErrorCode = 0xbba;
@@ -345,8 +344,8 @@ namespace PrivaDor
 
                                 this.SrtKeyType = ((keyType_EN)(srtKeyTypeValue));
                                 offset = (offset + 4);
-                                // The sort order is checked here whatever SrtKeyLen is. Unlike
-                                // Set, this check does not skip when the sort key length is 0.
+                                // As in Set, the sort order is checked only when a sort key
+                                // length is given. With SrtKeyLen 0, any order byte is taken.
                                 byte srtKeyOrderValue = inBuff[offset];
                                 this.SrtKeyOrder = srtKeyOrderValue;
                                 switch (srtKeyOrderValue)
@@ -357,6 +356,11 @@ namespace PrivaDor
                                         offset = (offset + 1);
                                         break;
                                     default:
+                                        if (this.SrtKeyLen == 0)
+                                        {
+                                            offset = (offset + 1);
+                                            break;
+                                        }
                                         {
                                             PrivaDorException engEx = new PrivaDorException("ソートキー順序が不正です。");
                                             engEx.ErrorCode = 0xbba;
