@@ -77,10 +77,10 @@ namespace Tests
 
         private string Path1 { get { return Path.Combine(Dir, "cust.fis"); } }
 
-        private FIsam CreateCustomers()
+        private FIsam CreateCustomers(string path = null)
         {
             FIsam f = new FIsam();
-            f.Create(Path1, "CUST", new KeyInfo("CUSTOMERCODE", 0, 12, keyType_EN.ISKEY_UNICODE, 0x41, 0xff, 32, 4, keyType_EN.ISKEY_SNUM, 0x41), "users", 4096, null);
+            f.Create(path ?? Path1, "CUST", new KeyInfo("CUSTOMERCODE", 0, 12, keyType_EN.ISKEY_UNICODE, 0x41, 0xff, 32, 4, keyType_EN.ISKEY_SNUM, 0x41), "users", 4096, null);
             f.CreateSubIndex(new KeyInfo("NAME", 12, 20, keyType_EN.ISKEY_UNICODE, 0x41, 0x00, 0, 0, keyType_EN.ISKEY_UNICODE, 0x41));
             f.CreateSubIndex(new KeyInfo("AGE", 32, 4, keyType_EN.ISKEY_SNUM, 0x41, 0x00, 12, 20, keyType_EN.ISKEY_BYTE, 0x41));
             return f;
@@ -177,6 +177,17 @@ namespace Tests
             f = Reopen(f, Path1, IsamOpenMode.READ_ONLY);
             Check(f, a, b, c);
             f.Dispose();
+            // A bare file name keeps the sub-index files beside the data file.
+            string cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Dir);
+            try
+            {
+                f = Reopen(CreateCustomers("bare.fis"), "bare.fis", IsamOpenMode.READ_ONLY);
+                Assert.Equal(3, f.getIdxCnt());
+                f.Dispose();
+            }
+            finally { Directory.SetCurrentDirectory(cwd); }
+            Assert.True(File.Exists(Path.Combine(Dir, "bare.fs03")));
         }
 
         [Fact]

@@ -1555,9 +1555,9 @@ namespace PrivaDor
 			if (inFname == null)
 				throw new PrivaDorException("ISAMファイル名が未設定です。") { ErrorCode = 3603, ErrorCode2 = 1 };
 			// 拡張子を.fsxx
-			return System.IO.Path.GetDirectoryName(inFname) + "\\" +
+			return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(inFname),
 					System.IO.Path.GetFileNameWithoutExtension(inFname) +
-					String.Format(".fs{0:d2}", inIdxNum);
+					String.Format(".fs{0:d2}", inIdxNum));
 		}
 
 		/**
