@@ -225,16 +225,29 @@ namespace Tests
         [Fact]
         public void ReadRecordWordsSearchesPrefixFoldingCaseAndAccents()
         {
-            Row[] rows = { new Row("C01", "Bravo", 30), new Row("c02", "Álvarez", 40), new Row("C03", "alonso", 50), new Row("D01", "Ðora", 60), new Row("C04", "Dario", 70) };
+            Row[] rows = { new Row("C01", "Bravo", 30), new Row("c02", "Álvarez", 40), new Row("C03", "alonso", 50), new Row("D01", "Ðora", 60), new Row("C04", "Dario", 70), new Row("E01", "O Neil", 80) };
+            Func<List<DataRecord>, string> codes = l => l == null ? null : string.Join(",", l.Select(r => Str(r.getData(null), 0, 12)));
             using (FIsam f = CreateCustomers())
             {
                 Add(f, rows);
-                Func<List<DataRecord>, string> codes = l => l == null ? null : string.Join(",", l.Select(r => Str(r.getData(null), 0, 12)));
                 Assert.Equal("C03,c02", codes(f.ReadRecordWords("AL", 2)));
                 Assert.Equal("C04,D01", codes(f.ReadRecordWords("d", 2)));
                 Assert.Equal("C01,c02,C03,C04", codes(f.ReadRecordWords("c", 1)));
                 Assert.Equal("D01", codes(f.ReadRecordWords("d0", 1)));
                 Assert.Null(f.ReadRecordWords("Z", 2));
+                // Spaces and apostrophes are left out of the prefix.
+                Assert.Equal("E01", codes(f.ReadRecordWords("o'n", 2)));
+                Assert.Equal("D01", codes(f.ReadRecordWords("D 0", 1)));
+            }
+            // A descending index is searched in its own order.
+            using (FIsam f = new FIsam())
+            {
+                f.Create(Path.Combine(Dir, "desc.fis"), "DESC", new KeyInfo("CUSTOMERCODE", 0, 12, keyType_EN.ISKEY_UNICODE, 0x44, 0xff, 0, 0, keyType_EN.ISKEY_UNICODE, 0x41), "users", 4096, null);
+                f.CreateSubIndex(new KeyInfo("NAME", 12, 20, keyType_EN.ISKEY_UNICODE, 0x44, 0x00, 0, 0, keyType_EN.ISKEY_UNICODE, 0x41));
+                Add(f, rows);
+                Assert.Equal("c02,C03", codes(f.ReadRecordWords("AL", 2)));
+                Assert.Equal("C04,C03,c02,C01", codes(f.ReadRecordWords("c", 1)));
+                Assert.Equal("E01", codes(f.ReadRecordWords("E", 1)));
             }
         }
 

@@ -1602,6 +1602,7 @@ namespace PrivaDor
 
 				wPos = RecRootPos;
 				T = SyriVan.KeyStringConv(inKey);
+				if (T.TrimEnd('\0').Length > 0) T = T.TrimEnd('\0');
 				L = T.Length;
 				do {
 					try {
@@ -1702,6 +1703,7 @@ namespace PrivaDor
 					}
 
 					//当該レコードが見つからないでいる場合
+					if (getKeyOrder(1) != 'A') I = -I;
 					if (I < 0) wPos = wRec.getLtChildRecPos();
 					else wPos = wRec.getGtChildRecPos();
 					if (wRec != null) ((IDisposable)wRec).Dispose();

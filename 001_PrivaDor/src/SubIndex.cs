@@ -743,8 +743,11 @@ namespace PrivaDor
 
 			long mypos = RecRootPos;
 			// Prefix search: only the first inKeyString.Length characters of each stored key are
-			// compared. Example: "AB" matches "ABC" and "ABX".
+			// compared. Example: "AB" matches "ABC" and "ABX". The padding left by removed spaces
+			// and apostrophes is not part of the prefix, unless nothing else is left.
 			String inKeyString = SyriVan.KeyStringConv(inKey);
+			if (inKeyString.TrimEnd('\0').Length > 0)
+				inKeyString = inKeyString.TrimEnd('\0');
 			do
 			{
 				try
@@ -834,6 +837,9 @@ namespace PrivaDor
 					}
 					return recList;
 				}
+				// A descending index holds the greater keys on the left.
+				if (getKeyOrder() != 'A')
+					cmpResult = -cmpResult;
 				if (cmpResult < 0)
 					mypos = myRec.getLtChildRecPos();
 				else
