@@ -774,7 +774,7 @@ namespace WordDic
                       // ArrayList.Adapter sorts the ListBox item collection in place with the
                       // custom comparer. ListBox.Items has no Sort method that takes an IComparer.
                       System.Collections.ArrayList.Adapter(
-                          (IList)this.listBoxWordList.Items).Sort(
+                          this.listBoxWordList.Items).Sort(
                           WordSchListComparer);
                   }
                   else
@@ -785,7 +785,7 @@ namespace WordDic
                       chkPrm = WDConfigParm;
                       WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, chkPrm.WordListSortB1, chkPrm.WordListSortB2);
                       System.Collections.ArrayList.Adapter(
-                          (IList)this.listBoxWordList.Items).Sort(
+                          this.listBoxWordList.Items).Sort(
                           WordSchListComparer);
                   }
 
@@ -1109,7 +1109,7 @@ namespace WordDic
                   tmpRec = wkGroupFile.NextRecord(tmpRec);
                   if (tmpGroup != null)
                   {
-                      ((IDisposable)tmpGroup).Dispose();
+                      tmpGroup.Dispose();
                   }
                   // End of file ends the build. The root is expanded so the major categories show,
                   // and the file is closed here because it is not kept open.
@@ -1437,7 +1437,7 @@ namespace WordDic
                       // schGrp instead.
                       WordSchListComparer.setSortOrder(WDWordSchListComparer.schWord, chkPrm.WordListSortA1, chkPrm.WordListSortA2);
                       System.Collections.ArrayList.Adapter(
-                          (IList)this.listBoxWordList.Items).Sort(
+                          this.listBoxWordList.Items).Sort(
                           WordSchListComparer);
                   }
                   else
@@ -1448,7 +1448,7 @@ namespace WordDic
                       chkPrm = WDConfigParm;
                       WordSchListComparer.setSortOrder(WDWordSchListComparer.schWord, chkPrm.WordListSortB1, chkPrm.WordListSortB2);
                       System.Collections.ArrayList.Adapter(
-                          (IList)this.listBoxWordList.Items).Sort(
+                          this.listBoxWordList.Items).Sort(
                           WordSchListComparer);
                   }
 
@@ -1565,7 +1565,7 @@ namespace WordDic
                           // skipped.
                           if (dupRec != null)
                           {
-                              ((IDisposable)dupRec).Dispose();
+                              dupRec.Dispose();
                           }
                           recordList[iCnt] = null;
                           continue;
@@ -1623,7 +1623,7 @@ namespace WordDic
                           DataRecord dupRec = recordList[iCnt];
                           if (dupRec != null)
                           {
-                              ((IDisposable)dupRec).Dispose();
+                              dupRec.Dispose();
                           }
                           recordList[iCnt] = null;
                           continue;
@@ -4077,7 +4077,7 @@ namespace WordDic
                               // Sorted with the schGrp mode, the same as a tree double-click.
                               WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, chkPrm.WordListSortA1, chkPrm.WordListSortA2);
                               System.Collections.ArrayList.Adapter(
-                                  (IList)this.listBoxWordList.Items).Sort(
+                                  this.listBoxWordList.Items).Sort(
                                   WordSchListComparer);
                           }
                           else
@@ -4088,7 +4088,7 @@ namespace WordDic
                               chkPrm = WDConfigParm;
                               WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, chkPrm.WordListSortB1, chkPrm.WordListSortB2);
                               System.Collections.ArrayList.Adapter(
-                                  (IList)this.listBoxWordList.Items).Sort(
+                                  this.listBoxWordList.Items).Sort(
                                   WordSchListComparer);
                           }
                       }
