@@ -717,7 +717,6 @@ namespace WordDic
           if (this.treeViewGroupTree.SelectedNode != null)
           {
               WDGroupTreeNode TmpGrp = (WDGroupTreeNode)treeViewGroupTree.SelectedNode;
-              WordDicCfg chkPrm;
               if (this.SchGroup != null)
               {
                   this.SchGroup = null;
@@ -769,8 +768,7 @@ namespace WordDic
                       // ワ_和
                       GroupSchA();
                       // 単語リストのソート
-                      chkPrm = WDConfigParm;
-                      WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, chkPrm.WordListSortA1, chkPrm.WordListSortA2);
+                      WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, WDConfigParm.WordListSortA1, WDConfigParm.WordListSortA2);
                       // ArrayList.Adapter sorts the ListBox item collection in place with the
                       // custom comparer. ListBox.Items has no Sort method that takes an IComparer.
                       System.Collections.ArrayList.Adapter(
@@ -782,8 +780,7 @@ namespace WordDic
                       // ポ_和
                       GroupSchB();
                       // 単語リストのソート
-                      chkPrm = WDConfigParm;
-                      WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, chkPrm.WordListSortB1, chkPrm.WordListSortB2);
+                      WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, WDConfigParm.WordListSortB1, WDConfigParm.WordListSortB2);
                       System.Collections.ArrayList.Adapter(
                           this.listBoxWordList.Items).Sort(
                           WordSchListComparer);
@@ -831,10 +828,9 @@ namespace WordDic
           if (this.webBrowserBook.Document.Title != "")
           {
              // GetProcWord returns the selected text, or the page title when nothing is selected.
-             string tmpWord = GetProcWord();
              // The word is percent-encoded as UTF-8 bytes so it can be appended directly to a
              // query URL.
-             encodeWord = createSearchStrBytes(tmpWord);
+             encodeWord = createSearchStrBytes(GetProcWord());
              // The URL is opened in the default browser, not in the embedded one.
              System.Diagnostics.Process.Start(@"http://www.bing.com/search?q=" + encodeWord);
           }
@@ -846,8 +842,7 @@ namespace WordDic
 
           if (this.webBrowserBook.Document.Title != "")
           {
-              string tmpWord = GetProcWord();
-              encodeWord = createSearchStrBytes(tmpWord);
+              encodeWord = createSearchStrBytes(GetProcWord());
               System.Diagnostics.Process.Start(@"http://www.google.co.jp/search?hl=ja&q=" + encodeWord);
           }
       }
@@ -858,8 +853,7 @@ namespace WordDic
 
           if (this.webBrowserBook.Document.Title != "")
           {
-              string tmpWord = GetProcWord();
-              encodeWord = createSearchStrBytes(tmpWord);
+              encodeWord = createSearchStrBytes(GetProcWord());
               System.Diagnostics.Process.Start(@"http://jp.encarta.msn.com/encnet/refpages/search.aspx?q=" + encodeWord);
           }
      }
@@ -873,8 +867,7 @@ namespace WordDic
 
           if (this.webBrowserBook.Document.Title != "")
           {
-              string tmpWord = GetProcWord();
-              encodeWord = createSearchStrBytes(tmpWord);
+              encodeWord = createSearchStrBytes(GetProcWord());
               System.Diagnostics.Process.Start(@"http://ja.wikipedia.org/wiki/" + encodeWord);
           }
       }
@@ -980,14 +973,12 @@ namespace WordDic
           else
           {
               // Windows-7の場合はボタン追加
-              string tmpStrA = getFilePathName(@"img\ja_jp.ico");
               // Icons are loaded from the img folder beside the executable at 16×16. A missing
               // file throws, and the constructor's catch logs it.
-              Icon tmpIconA = new Icon(tmpStrA, new Size(16,16));
+              Icon tmpIconA = new Icon(getFilePathName(@"img\ja_jp.ico"), new Size(16,16));
               this.ThumbButtonSchLangA = new ThumbnailToolBarButton(tmpIconA, "クリップボードの単語で日本語検索"); // Japonese
               this.ThumbButtonSchLangA.Click += new EventHandler<ThumbnailButtonClickedEventArgs>(this.ThumbButtonSchLangA_Click);
-              string tmpStrB = getFilePathName(@"img\pt_br.ico");
-              Icon tmpIconB = new Icon(tmpStrB, new Size(16, 16));
+              Icon tmpIconB = new Icon(getFilePathName(@"img\pt_br.ico"), new Size(16, 16));
               this.ThumbButtonSchLangB = new ThumbnailToolBarButton(tmpIconB, "クリップボードの単語でポルトガル語検索"); // Português
               this.ThumbButtonSchLangB.Click += new EventHandler<ThumbnailButtonClickedEventArgs>(this.ThumbButtonSchLangB_Click);
               this.ThumbnailToolBarManagerWD = TaskbarManager.Instance.ThumbnailToolBars;
@@ -1004,8 +995,7 @@ namespace WordDic
 
             // Settings are fixed in code rather than read from a file. The config dialog is not
             // given this object.
-            WordDicCfg chkPrm = new WordDicCfg();
-            this.WDConfigParm = chkPrm;
+            this.WDConfigParm = new WordDicCfg();
             // The Read*Idx values are the index numbers passed to ReadRecordWords for the second
             // and third search passes. 0 skips that pass, as in Read1IdxB.
             WDConfigParm.Read1IdxA = 3;
@@ -1379,9 +1369,7 @@ namespace WordDic
       private void WordSearch()
       {
           bool BlnFlg = true;
-          WordDicCfg chkPrm;
           WordDicException ErrExp;
-          Exception RtnExp = null;
 
           // 単語検索ＢＯＸで単語検索したとき
           if (this.textBoxSchWord.Text.Length != 0)
@@ -1416,8 +1404,7 @@ namespace WordDic
                   catch (Exception exp)
                   {
                       // リストクリアでエラーが出った場合
-                      RtnExp = exp;
-                      ErrExp = new WordDicException("単語検索の前処理でエラーが発生しました。", RtnExp);
+                      ErrExp = new WordDicException("単語検索の前処理でエラーが発生しました。", exp);
                       ErrExp.ErrorCode = 31101;    // 呼出し元のエラーコードを設定
                       ErrExp.ErrorCode2 = 1;        // Catch部のエラーコードを設定
                       throw ErrExp;
@@ -1432,10 +1419,9 @@ namespace WordDic
                       // ワ_和
                       WordSchA();
                       // 単語リストのソート
-                      chkPrm = WDConfigParm;
                       // schWord selects the comparer's word-search mode. Category searches pass
                       // schGrp instead.
-                      WordSchListComparer.setSortOrder(WDWordSchListComparer.schWord, chkPrm.WordListSortA1, chkPrm.WordListSortA2);
+                      WordSchListComparer.setSortOrder(WDWordSchListComparer.schWord, WDConfigParm.WordListSortA1, WDConfigParm.WordListSortA2);
                       System.Collections.ArrayList.Adapter(
                           this.listBoxWordList.Items).Sort(
                           WordSchListComparer);
@@ -1445,8 +1431,7 @@ namespace WordDic
                       // ポ_和
                       WordSchB();
                       // 単語リストのソート
-                      chkPrm = WDConfigParm;
-                      WordSchListComparer.setSortOrder(WDWordSchListComparer.schWord, chkPrm.WordListSortB1, chkPrm.WordListSortB2);
+                      WordSchListComparer.setSortOrder(WDWordSchListComparer.schWord, WDConfigParm.WordListSortB1, WDConfigParm.WordListSortB2);
                       System.Collections.ArrayList.Adapter(
                           this.listBoxWordList.Items).Sort(
                           WordSchListComparer);
@@ -1482,7 +1467,6 @@ namespace WordDic
           WDWordGrp inGrp;
           WDDatas.WDWord tmpWord;
           WordDicException ErrExp;
-          WordDicCfg chkPrm;
           int iCnt;
           IDisposable HelpIDisp;
 
@@ -1506,10 +1490,9 @@ namespace WordDic
                           // 同じIDが存在する場合は表示しない
                           continue;
                       }
-                      chkPrm = WDConfigParm;
                       // Each hit gets its own WDWordGrp using the display settings for set A. The
                       // group is what the ListBox shows and what is later loaded and rendered.
-                      inGrp = new WDWordGrp(this.SchLanguage, chkPrm.WordListDispA, chkPrm.WordListSubDispA);
+                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
                       // 基本語であるかどうかはフラグで確認する
                       inGrp.addWord(tmpWord, true);
                       ReadBaseWordA(inGrp);
@@ -1570,8 +1553,7 @@ namespace WordDic
                           recordList[iCnt] = null;
                           continue;
                       }
-                      chkPrm = WDConfigParm;
-                      inGrp = new WDWordGrp(this.SchLanguage, chkPrm.WordListDispA, chkPrm.WordListSubDispA);
+                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
                       // 基本語であるかどうかはフラグで確認する
                       inGrp.addWord(tmpWord, true);
                       ReadBaseWordA(inGrp);
@@ -1628,8 +1610,7 @@ namespace WordDic
                           recordList[iCnt] = null;
                           continue;
                       }
-                      chkPrm = WDConfigParm;
-                      inGrp = new WDWordGrp(this.SchLanguage, chkPrm.WordListDispA, chkPrm.WordListSubDispA);
+                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
                       // 基本語であるかどうかはフラグで確認する
                       inGrp.addWord(tmpWord, true);
                       ReadBaseWordA(inGrp);
@@ -1686,8 +1667,7 @@ namespace WordDic
                           // 同じIDが存在する場合は表示しない
                           continue;
                       }
-                      WordDicCfg chkPrm = WDConfigParm;
-                      inGrp = new WDWordGrp(this.SchLanguage, chkPrm.WordListDispB, chkPrm.WordListSubDispB);
+                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
                       // 基本語であるかどうかはフラグで確認する
                       inGrp.addWord(tmpWord, true);
                       ReadBaseWordB(inGrp);
@@ -1738,8 +1718,7 @@ namespace WordDic
                           // 同じIDが存在する場合は表示しない
                           continue;
                       }
-                      WordDicCfg chkPrm = WDConfigParm;
-                      inGrp = new WDWordGrp(this.SchLanguage, chkPrm.WordListDispB, chkPrm.WordListSubDispB);
+                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
                       // 基本語であるかどうかはフラグで確認する
                       inGrp.addWord(tmpWord, true);
                       ReadBaseWordB(inGrp);
@@ -1789,8 +1768,7 @@ namespace WordDic
                           // 同じIDが存在する場合は表示しない
                           continue;
                       }
-                      WordDicCfg chkPrm = WDConfigParm;
-                      inGrp = new WDWordGrp(this.SchLanguage, chkPrm.WordListDispB, chkPrm.WordListSubDispB);
+                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
                       // 基本語であるかどうかはフラグで確認する
                       inGrp.addWord(tmpWord, true);
                       ReadBaseWordB(inGrp);
@@ -1995,7 +1973,6 @@ namespace WordDic
           WDDatas.WDMean tmpMean;
           WDWordGrp inGrp;
           DataRecord TmpRec;
-          WordDicCfg chkPrm;
           WordDicException ErrExp;
 
           try
@@ -2007,8 +1984,7 @@ namespace WordDic
               {
                   tmpMean = new WDDatas.WDMean(TmpRec);
                   //単語検索結果リストに登録
-                  chkPrm = WDConfigParm;
-                  inGrp = new WDWordGrp(this.SchLanguage, chkPrm.WordListDispA, chkPrm.WordListSubDispA);
+                  inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
                   // The meaning is added as the group's primary entry. getMeanFlg(0) is passed as
                   // the flag argument.
                   inGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
@@ -2031,8 +2007,7 @@ namespace WordDic
                       if (chkWordList(tmpMean.getWordID()) != 0)
                       {
                           //単語検索結果リストに登録
-                          chkPrm = WDConfigParm;
-                          inGrp = new WDWordGrp(this.SchLanguage, chkPrm.WordListDispA, chkPrm.WordListSubDispA);
+                          inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
                           inGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
                           // 単語基本形をロードする
                           ReadBaseWordA(inGrp);
@@ -2057,7 +2032,6 @@ namespace WordDic
           WDDatas.WDMean tmpMean;
           WDWordGrp inGrp;
           DataRecord TmpRec;
-          WordDicCfg chkPrm;
           WordDicException ErrExp;
 
           try
@@ -2067,8 +2041,7 @@ namespace WordDic
               {
                   tmpMean = new WDDatas.WDMean(TmpRec);
                   //単語検索結果リストに登録
-                  chkPrm = WDConfigParm;
-                  inGrp = new WDWordGrp(this.SchLanguage, chkPrm.WordListDispB, chkPrm.WordListSubDispB);
+                  inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
                   inGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
                   // 単語基本形をロードする
                   ReadBaseWordB(inGrp);
@@ -2085,8 +2058,7 @@ namespace WordDic
                       if (chkWordList(tmpMean.getWordID()) != 0)
                       {
                           //単語検索結果リストに登録
-                          chkPrm = WDConfigParm;
-                          inGrp = new WDWordGrp(this.SchLanguage, chkPrm.WordListDispB, chkPrm.WordListSubDispB);
+                          inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
                           inGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
                           // 単語基本形をロードする
                           ReadBaseWordB(inGrp);
@@ -2458,8 +2430,6 @@ namespace WordDic
           int tmpGra = -1;
           int tmpSex = -1;
 
-          int chkPractical;
-          int chkType;
           int chkPattern;
 
           int iCnt;
@@ -2747,10 +2717,8 @@ namespace WordDic
                   // 見出し部分を書込み
                   writeXml.WriteStartElement("PRTITLE");
                   // PRTYPEID and PRTICALID keep the raw numbers, for the stylesheet to use.
-                  chkType = wakeWordCls.getType();
-                  writeXml.WriteAttributeString("PRTYPEID", chkType.ToString());
-                  chkPractical = wakeWordCls.getPractical();
-                  writeXml.WriteAttributeString("PRTICALID", chkPractical.ToString());
+                  writeXml.WriteAttributeString("PRTYPEID", wakeWordCls.getType().ToString());
+                  writeXml.WriteAttributeString("PRTICALID", wakeWordCls.getPractical().ToString());
 
                   writeXml.WriteString(outStr);
 
@@ -2833,9 +2801,7 @@ namespace WordDic
           int tmpGra = -1;
           int tmpSex = -1;
 
-          int chkType;
           int chkPattern;
-          int chkPractical;
 
           int iCnt;
           int jCnt;
@@ -3117,10 +3083,8 @@ namespace WordDic
                   }
                   // 見出し部分を書込み
                   writeXml.WriteStartElement("PRTITLE");
-                  chkType = wakeWordCls.getType();
-                  writeXml.WriteAttributeString("PRTYPEID", chkType.ToString());
-                  chkPractical = wakeWordCls.getPractical();
-                  writeXml.WriteAttributeString("PRTICALID", chkPractical.ToString());
+                  writeXml.WriteAttributeString("PRTYPEID", wakeWordCls.getType().ToString());
+                  writeXml.WriteAttributeString("PRTICALID", wakeWordCls.getPractical().ToString());
                   
                 writeXml.WriteString(outStr);
 
@@ -3879,7 +3843,6 @@ namespace WordDic
       // *** 指定した言語にあるワードID番号から単語情報を生成し、辞書表示用データを作成 ***
       private void WordDispMove(int inLang, int inWordID)
       {
-          WordDicCfg chkPrm;
           WordDicException ErrExp;
           WordDicException TmpExp;
 
@@ -3944,10 +3907,9 @@ namespace WordDic
                               ErrExp.ErrorCode2 = 4;        // Catch部のエラーコードを設定
                               throw ErrExp;
                           }
-                          chkPrm = WDConfigParm;
                           // A new group is built here instead of reusing one from the result list,
                           // so the link works even when the word was never searched.
-                          wrdGrpLcl = new WDWordGrp(1, chkPrm.WordListDispA, chkPrm.WordListSubDispA);
+                          wrdGrpLcl = new WDWordGrp(1, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
                           wrdClsLcl = new WDDatas.WDWord(outRec);
                           wrdGrpLcl.addWord(wrdClsLcl, false);
                           // 関連する単語情報をリードし、表示する
@@ -3966,8 +3928,7 @@ namespace WordDic
                               throw ErrExp;
                           }
 
-                          chkPrm = WDConfigParm;
-                          wrdGrpLcl = new WDWordGrp(2, chkPrm.WordListDispB, chkPrm.WordListSubDispB);
+                          wrdGrpLcl = new WDWordGrp(2, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
                           wrdClsLcl = new WDDatas.WDWord(outRec);
                           wrdGrpLcl.addWord(wrdClsLcl, false);
                           // 関連する単語情報をリードし、表示する
@@ -3997,10 +3958,8 @@ namespace WordDic
       private void WordGroupSch(int inLang, String inGroupID)
       {
           byte[] work;
-          WordDicCfg chkPrm;
           WordDicException ErrExp;
           WordDicException TmpExp;
-          Exception RtnExp = null;
 
           switch (inLang)
           {
@@ -4061,8 +4020,7 @@ namespace WordDic
                           catch (Exception exp)
                           {
                               // リストクリアでエラーが出った場合
-                              RtnExp = exp;
-                              RtnExp1 = new WordDicException("分類検索の前処理でエラーが発生しました。", RtnExp);
+                              RtnExp1 = new WordDicException("分類検索の前処理でエラーが発生しました。", exp);
                               RtnExp1.ErrorCode = 31503;    // 呼出し元のエラーコードを設定
                               RtnExp1.ErrorCode2 = 3;        // Catch部のエラーコードを設定
                               throw RtnExp1;
@@ -4073,9 +4031,8 @@ namespace WordDic
                               // ワ・和
                               GroupSchA();
                               // 単語リストのソート
-                              chkPrm = WDConfigParm;
                               // Sorted with the schGrp mode, the same as a tree double-click.
-                              WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, chkPrm.WordListSortA1, chkPrm.WordListSortA2);
+                              WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, WDConfigParm.WordListSortA1, WDConfigParm.WordListSortA2);
                               System.Collections.ArrayList.Adapter(
                                   this.listBoxWordList.Items).Sort(
                                   WordSchListComparer);
@@ -4085,8 +4042,7 @@ namespace WordDic
                               // ポ・和
                               GroupSchB();
                               // 単語リストのソート
-                              chkPrm = WDConfigParm;
-                              WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, chkPrm.WordListSortB1, chkPrm.WordListSortB2);
+                              WordSchListComparer.setSortOrder(WDWordSchListComparer.schGrp, WDConfigParm.WordListSortB1, WDConfigParm.WordListSortB2);
                               System.Collections.ArrayList.Adapter(
                                   this.listBoxWordList.Items).Sort(
                                   WordSchListComparer);
