@@ -2420,12 +2420,12 @@ namespace WordDic
           string outStr = null;         // 受け皿 記述項目でGetします
           string outStr1 = null;        // 受け皿 記述項目でGetします
 
-          WDDatas.WDWord wakeWordCls = null;
-          WDDatas.WDMean wakeMeanCls = null;
+          WDDatas.WDWord wkWordCls = null;
+          WDDatas.WDMean wkMeanCls = null;
 
           WordDicException ErrExp;
 
-          int tmpIdx = -1;
+          int tmpPra = -1;
           int tmpPlu = -1;
           int tmpGra = -1;
           int tmpSex = -1;
@@ -2476,8 +2476,8 @@ namespace WordDic
               writeXml.WriteStartElement("WORDS");
 
               // 単語情報
-              wakeWordCls = inWordGrp.getBaseWord(0);
-              if(wakeWordCls == null)
+              wkWordCls = inWordGrp.getBaseWord(0);
+              if(wkWordCls == null)
               {
                     ErrExp = new WordDicException("単語データがありません。");
                     ErrExp.ErrorCode = 31305;    // 呼出し元のエラーコードを設定
@@ -2485,24 +2485,24 @@ namespace WordDic
                     throw ErrExp;
               }
               writeXml.WriteStartElement("BASE");
-              writeXml.WriteElementString("WORD", wakeWordCls.getWord(null));
-              writeXml.WriteElementString("READ1", wakeWordCls.getRead1(null));
-              writeXml.WriteElementString("READ2", wakeWordCls.getRead2(null));
+              writeXml.WriteElementString("WORD", wkWordCls.getWord(null));
+              writeXml.WriteElementString("READ1", wkWordCls.getRead1(null));
+              writeXml.WriteElementString("READ2", wkWordCls.getRead2(null));
               writeXml.WriteEndElement();
 
               writeXml.WriteStartElement("SUBBASEGRP");
               // Base words for other reading patterns start at index 1. Empty slots are skipped.
               for(iCnt=1;iCnt<inWordGrp.getReadPatternCnt();iCnt++)
               {
-                    wakeWordCls = inWordGrp.getBaseWord(iCnt);
-                    if(wakeWordCls == null)
+                    wkWordCls = inWordGrp.getBaseWord(iCnt);
+                    if(wkWordCls == null)
                     {
                         continue;
                     }
                     writeXml.WriteStartElement("SUBBASE");
-                    writeXml.WriteElementString("SUBWORD", wakeWordCls.getWord(null));
-                    writeXml.WriteElementString("SUBREAD1", wakeWordCls.getRead1(null));
-                    writeXml.WriteElementString("SUBREAD2", wakeWordCls.getRead2(null));
+                    writeXml.WriteElementString("SUBWORD", wkWordCls.getWord(null));
+                    writeXml.WriteElementString("SUBREAD1", wkWordCls.getRead1(null));
+                    writeXml.WriteElementString("SUBREAD2", wkWordCls.getRead2(null));
                     writeXml.WriteEndElement();
               }
               writeXml.WriteEndElement();
@@ -2515,18 +2515,18 @@ namespace WordDic
               {
                   writeXml.WriteStartElement("MEAN");
                   // 意味
-                  wakeMeanCls = inWordGrp.getMean(iCnt);
-                  if (wakeMeanCls == null)
+                  wkMeanCls = inWordGrp.getMean(iCnt);
+                  if (wkMeanCls == null)
                   {
                       continue;
                   }
 
-                  writeXml.WriteAttributeString("MEANNO", wakeMeanCls.getMeanNo().ToString());
+                  writeXml.WriteAttributeString("MEANNO", wkMeanCls.getMeanNo().ToString());
                   // 翻訳
                   WDDatas.WDTrans TransPriCls = null;
                   // The translation and relation records are matched to this meaning by meaning
                   // number.
-                  TransPriCls = inWordGrp.getTransNo(wakeMeanCls.getMeanNo());
+                  TransPriCls = inWordGrp.getTransNo(wkMeanCls.getMeanNo());
                   if (TransPriCls != null)
                   {
                       writeXml.WriteStartElement("TRANSES");
@@ -2551,10 +2551,10 @@ namespace WordDic
                   encodeProc = Encoding.ASCII;
                   encodedStr = new char[4];
                   writeXml.WriteStartElement("GITEM");
-                  for (jCnt = 0; jCnt < wakeMeanCls.MeanGroupCount(); jCnt++)
+                  for (jCnt = 0; jCnt < wkMeanCls.MeanGroupCount(); jCnt++)
                   {
-                      grpGt = wakeMeanCls.getGroupGt(jCnt, grpGt);
-                      grpLt = wakeMeanCls.getGroupLt(jCnt, grpLt);
+                      grpGt = wkMeanCls.getGroupGt(jCnt, grpGt);
+                      grpLt = wkMeanCls.getGroupLt(jCnt, grpLt);
                       Array.Copy(grpGt, grpWork, 2);
                       Array.Copy(grpLt, 0, grpWork, 2, 2);
                       // Encoding.ASCIIで文字に変換
@@ -2585,14 +2585,14 @@ namespace WordDic
 
                   // Segment ID 1 holds part-of-speech names and ID 8 holds rank names. getSegment
                   // returns null for an unknown number.
-                  writeXml.WriteElementString("MSPEECH", getSegment(this.SegmentListA, 1, wakeMeanCls.getSpeech()).getName(null));
-                  writeXml.WriteElementString("MRANK", getSegment(this.SegmentListA, 8, wakeMeanCls.getRank()).getName(null));
+                  writeXml.WriteElementString("MSPEECH", getSegment(this.SegmentListA, 1, wkMeanCls.getSpeech()).getName(null));
+                  writeXml.WriteElementString("MRANK", getSegment(this.SegmentListA, 8, wkMeanCls.getRank()).getName(null));
                   
-                  writeXml.WriteElementString("MITEM", wakeMeanCls.getMean(null));
-                  writeXml.WriteElementString("EXAMPLE", wakeMeanCls.getExample(null));
+                  writeXml.WriteElementString("MITEM", wkMeanCls.getMean(null));
+                  writeXml.WriteElementString("EXAMPLE", wkMeanCls.getExample(null));
 
                   WDDatas.WDRelation RelCls = null;
-                  RelCls = inWordGrp.getRelationNo(wakeMeanCls.getMeanNo());
+                  RelCls = inWordGrp.getRelationNo(wkMeanCls.getMeanNo());
                   if (RelCls != null)
                   {
                       writeXml.WriteStartElement("RELS");
@@ -2615,50 +2615,50 @@ namespace WordDic
               writeXml.WriteStartElement("PRGROUPSEC");
               writeXml.WriteStartElement("PRGROUP");
               // 簡易見出しの先頭の品詞を取得
-              wakeWordCls = inWordGrp.getWord(0);
+              wkWordCls = inWordGrp.getWord(0);
 
-              chkPattern = wakeWordCls.getReadPattern();
-              writeXml.WriteElementString("PRTYPE", getSegment(this.SegmentListA, 6, wakeWordCls.getType()).getName(null));
+              chkPattern = wkWordCls.getReadPattern();
+              writeXml.WriteElementString("PRTYPE", getSegment(this.SegmentListA, 6, wkWordCls.getType()).getName(null));
               writeXml.WriteStartElement("PRATICALS");
 
               for (iCnt = 0; iCnt < inWordGrp.getWordCnt(); iCnt++)
               {
-                  wakeWordCls = inWordGrp.getWord(iCnt);
-                  if (wakeWordCls == null)
+                  wkWordCls = inWordGrp.getWord(iCnt);
+                  if (wkWordCls == null)
                   {
                       continue;
                   }
 
                   // 読み方パターンに差異があった場合は、グループを切り替え
-                  if (chkPattern != wakeWordCls.getReadPattern())
+                  if (chkPattern != wkWordCls.getReadPattern())
                   {
-                      chkPattern = wakeWordCls.getReadPattern();
+                      chkPattern = wkWordCls.getReadPattern();
                       // 新しいグループの見出しは全項目から作り直す
-                      tmpIdx = -1;
+                      tmpPra = -1;
                       writeXml.WriteEndElement();     // WriteStartElement("PRATICALS");
                       writeXml.WriteEndElement();     // WriteStartElement("PRGROUP");
                       writeXml.WriteStartElement("PRGROUP");
-                      writeXml.WriteElementString("PRTYPE", getSegment(this.SegmentListA, 6, wakeWordCls.getType()).getName(null));
+                      writeXml.WriteElementString("PRTYPE", getSegment(this.SegmentListA, 6, wkWordCls.getType()).getName(null));
                       writeXml.WriteStartElement("PRATICALS");
                   }
 
                   writeXml.WriteStartElement("PRITEM");
                   
                   // 品詞に差異があった場合、検索し直す
-                  if (tmpIdx != wakeWordCls.getPractical())
+                  if (tmpPra != wkWordCls.getPractical())
                   {
-                      tmpIdx = wakeWordCls.getPractical();
+                      tmpPra = wkWordCls.getPractical();
                       // 変化フラグを倒す
                       tmpPlu = -1;
                       tmpGra = -1;
                       tmpSex = -1;
                       // 見出しグループの初期化
-                      outStr = getSegment(this.SegmentListA, 2, tmpIdx).getName(null);
+                      outStr = getSegment(this.SegmentListA, 2, tmpPra).getName(null);
                   }
                   // 数に差異があった場合、検索し直す
-                  if (tmpPlu != wakeWordCls.getPlurality())
+                  if (tmpPlu != wkWordCls.getPlurality())
                   {
-                      tmpPlu = wakeWordCls.getPlurality();
+                      tmpPlu = wkWordCls.getPlurality();
                       // 変化フラグを倒す
                       tmpGra = -1;
                       tmpSex = -1;
@@ -2678,9 +2678,9 @@ namespace WordDic
                       }
                   }
                   // 文法に差異があった場合、検索し直す
-                  if (tmpGra != wakeWordCls.getGramatical())
+                  if (tmpGra != wkWordCls.getGramatical())
                   {
-                      tmpGra = wakeWordCls.getGramatical();
+                      tmpGra = wkWordCls.getGramatical();
                       tmpSex = -1;
                       if (outStr != null && outStr.Length != 0)
                       {
@@ -2696,10 +2696,10 @@ namespace WordDic
                       }
                   }
                   // 性別に差異があった場合、検索し直す
-                  if (tmpSex != wakeWordCls.getSex())
+                  if (tmpSex != wkWordCls.getSex())
                   {
                       // Sex names come from segment ID 5.
-                      tmpSex = wakeWordCls.getSex();
+                      tmpSex = wkWordCls.getSex();
                       if (outStr != null && outStr.Length != 0)
                       {
                           outStr1 = getSegment(this.SegmentListA, 5, tmpSex).getName(null);
@@ -2717,8 +2717,8 @@ namespace WordDic
                   // 見出し部分を書込み
                   writeXml.WriteStartElement("PRTITLE");
                   // PRTYPEID and PRTICALID keep the raw numbers, for the stylesheet to use.
-                  writeXml.WriteAttributeString("PRTYPEID", wakeWordCls.getType().ToString());
-                  writeXml.WriteAttributeString("PRTICALID", wakeWordCls.getPractical().ToString());
+                  writeXml.WriteAttributeString("PRTYPEID", wkWordCls.getType().ToString());
+                  writeXml.WriteAttributeString("PRTICALID", wkWordCls.getPractical().ToString());
 
                   writeXml.WriteString(outStr);
 
@@ -2728,9 +2728,9 @@ namespace WordDic
                   // changed, not the full chain.
                   outStr = null;
                   // 単語を吐き出し
-                  writeXml.WriteElementString("PRWORD", wakeWordCls.getWord(null));
-                  writeXml.WriteElementString("PRREAD1", wakeWordCls.getRead1(null));
-                  writeXml.WriteElementString("PRREAD2", wakeWordCls.getRead2(null));
+                  writeXml.WriteElementString("PRWORD", wkWordCls.getWord(null));
+                  writeXml.WriteElementString("PRREAD1", wkWordCls.getRead1(null));
+                  writeXml.WriteElementString("PRREAD2", wkWordCls.getRead2(null));
                   writeXml.WriteEndElement();
 
               }
@@ -2781,8 +2781,8 @@ namespace WordDic
       private void WordGrpDispB(WDWordGrp inWordGrp)
       {
           System.Xml.XmlTextWriter writeXml = null;
-          WDDatas.WDWord wakeWordCls = null;
-          WDDatas.WDMean wakeMeanCls;
+          WDDatas.WDWord wkWordCls = null;
+          WDDatas.WDMean wkMeanCls;
           WDDatas.WDRelation RelCls;
 
           string wkStr = null;          // ファイル名を作成する時の中間処理用文字列
@@ -2796,7 +2796,7 @@ namespace WordDic
           char[] encodedStr;
           IDisposable HelpIDis;
 
-          int tmpIdx = -1;
+          int tmpPra = -1;
           int tmpPlu = -1;
           int tmpGra = -1;
           int tmpSex = -1;
@@ -2839,8 +2839,8 @@ namespace WordDic
               // 基底項目
               writeXml.WriteStartElement("WORDS");
               // 単語情報
-              wakeWordCls = inWordGrp.getBaseWord(0);
-              if(wakeWordCls == null)
+              wkWordCls = inWordGrp.getBaseWord(0);
+              if(wkWordCls == null)
               {
                     ErrExp = new WordDicException("単語データがありません。");
                     ErrExp.ErrorCode = 31306;    // 呼出し元のエラーコードを設定
@@ -2849,27 +2849,27 @@ namespace WordDic
               }
 
               writeXml.WriteStartElement("BASE");
-              outStr = wakeWordCls.getWord(null);
+              outStr = wkWordCls.getWord(null);
               writeXml.WriteElementString("WORD", outStr);
-              outStr = wakeWordCls.getRead1(null);
+              outStr = wkWordCls.getRead1(null);
               writeXml.WriteElementString("READ1", outStr);
-              outStr = wakeWordCls.getRead2(null);
+              outStr = wkWordCls.getRead2(null);
               writeXml.WriteElementString("READ2", outStr);
               writeXml.WriteEndElement();
               writeXml.WriteStartElement("SUBBASEGRP");
               for(iCnt = 1;iCnt<inWordGrp.getReadPatternCnt();iCnt++)
               {
-                  wakeWordCls = inWordGrp.getBaseWord(iCnt);
-                  if(wakeWordCls == null)
+                  wkWordCls = inWordGrp.getBaseWord(iCnt);
+                  if(wkWordCls == null)
                   {
                         continue;
                   }
                   writeXml.WriteStartElement("SUBBASE");
-                  outStr = wakeWordCls.getWord(null);
+                  outStr = wkWordCls.getWord(null);
                   writeXml.WriteElementString("SUBWORD", outStr);
-                  outStr = wakeWordCls.getRead1(null);
+                  outStr = wkWordCls.getRead1(null);
                   writeXml.WriteElementString("SUBREAD1", outStr);
-                  outStr = wakeWordCls.getRead2(null);
+                  outStr = wkWordCls.getRead2(null);
                   writeXml.WriteElementString("SUBREAD2", outStr);
                   writeXml.WriteEndElement();
               }
@@ -2881,17 +2881,17 @@ namespace WordDic
               {
                   writeXml.WriteStartElement("MEAN");
                   // 意味
-                  wakeMeanCls = inWordGrp.getMean(iCnt);
-                  if (wakeMeanCls == null)
+                  wkMeanCls = inWordGrp.getMean(iCnt);
+                  if (wkMeanCls == null)
                   {
                       continue;
                   }
 
-                  outStr = wakeMeanCls.getMeanNo().ToString();
+                  outStr = wkMeanCls.getMeanNo().ToString();
                   writeXml.WriteAttributeString("MEANNO", outStr);
                   // 翻訳
                   WDDatas.WDTrans TransPriCls = null;
-                  TransPriCls = inWordGrp.getTransNo(wakeMeanCls.getMeanNo());
+                  TransPriCls = inWordGrp.getTransNo(wkMeanCls.getMeanNo());
                   if (TransPriCls != null)
                   {
                       writeXml.WriteStartElement("TRANSES");
@@ -2915,10 +2915,10 @@ namespace WordDic
                   encodeProc = Encoding.ASCII;
                   encodedStr = new char[4];
                   writeXml.WriteStartElement("GITEM");
-                  for (jCnt = 0; jCnt < wakeMeanCls.MeanGroupCount(); jCnt++)
+                  for (jCnt = 0; jCnt < wkMeanCls.MeanGroupCount(); jCnt++)
                   {
-                      grpGt = wakeMeanCls.getGroupGt(jCnt, grpGt);
-                      grpLt = wakeMeanCls.getGroupLt(jCnt, grpLt);
+                      grpGt = wkMeanCls.getGroupGt(jCnt, grpGt);
+                      grpLt = wkMeanCls.getGroupLt(jCnt, grpLt);
                       Array.Copy(grpGt, grpWork, 2);
                       Array.Copy(grpLt, 0, grpWork, 2, 2);
                       encodedStr = encodeProc.GetChars(grpWork);
@@ -2944,15 +2944,15 @@ namespace WordDic
                   }
                   writeXml.WriteEndElement();
 
-                  outStr = getSegment(this.SegmentListB, 1, wakeMeanCls.getSpeech()).getName(null);
+                  outStr = getSegment(this.SegmentListB, 1, wkMeanCls.getSpeech()).getName(null);
                   writeXml.WriteElementString("MSPEECH", outStr);
-                  outStr = getSegment(this.SegmentListB, 8, wakeMeanCls.getRank()).getName(null);
+                  outStr = getSegment(this.SegmentListB, 8, wkMeanCls.getRank()).getName(null);
                   writeXml.WriteElementString("MRANK", outStr);
                   
-                  writeXml.WriteElementString("MITEM", wakeMeanCls.getMean(null));
-                  writeXml.WriteElementString("EXAMPLE", wakeMeanCls.getExample(null));
+                  writeXml.WriteElementString("MITEM", wkMeanCls.getMean(null));
+                  writeXml.WriteElementString("EXAMPLE", wkMeanCls.getExample(null));
 
-                  RelCls = inWordGrp.getRelationNo(wakeMeanCls.getMeanNo());
+                  RelCls = inWordGrp.getRelationNo(wkMeanCls.getMeanNo());
                   if (RelCls != null)
                   {
                       writeXml.WriteStartElement("RELS");
@@ -2980,34 +2980,34 @@ namespace WordDic
               writeXml.WriteStartElement("PRGROUP");
 
               // 簡易見出しの先頭の品詞を取得
-              wakeWordCls = inWordGrp.getWord(0);
+              wkWordCls = inWordGrp.getWord(0);
 
               // The first word's reading pattern and type name open the first PRGROUP.
-              chkPattern = wakeWordCls.getReadPattern();
-              outStr = getSegment(this.SegmentListB, 6, wakeWordCls.getType()).getName(null);
+              chkPattern = wkWordCls.getReadPattern();
+              outStr = getSegment(this.SegmentListB, 6, wkWordCls.getType()).getName(null);
               writeXml.WriteElementString("PRTYPE", outStr);
               writeXml.WriteStartElement("PRATICALS");
 
               for (iCnt = 0; iCnt < inWordGrp.getWordCnt(); iCnt++)
               {
-                  wakeWordCls = inWordGrp.getWord(iCnt);
-                  if (wakeWordCls == null)
+                  wkWordCls = inWordGrp.getWord(iCnt);
+                  if (wkWordCls == null)
                   {
                       continue;
                   }
 
                   // 読み方パターンに差異があった場合は、グループを切り替え
-                  if (chkPattern != wakeWordCls.getReadPattern())
+                  if (chkPattern != wkWordCls.getReadPattern())
                   {
-                      chkPattern = wakeWordCls.getReadPattern();
+                      chkPattern = wkWordCls.getReadPattern();
                       // 新しいグループの見出しは全項目から作り直す
-                      tmpIdx = -1;
+                      tmpPra = -1;
                       writeXml.WriteEndElement();     // WriteStartElement("PRATICALS");
                       writeXml.WriteEndElement();     // WriteStartElement("PRGROUP");
 
                       writeXml.WriteStartElement("PRGROUP");
 
-                      outStr = getSegment(this.SegmentListB, 6, wakeWordCls.getType()).getName(null);
+                      outStr = getSegment(this.SegmentListB, 6, wkWordCls.getType()).getName(null);
                       writeXml.WriteElementString("PRTYPE", outStr);
                       writeXml.WriteStartElement("PRATICALS");
 
@@ -3016,20 +3016,20 @@ namespace WordDic
                   writeXml.WriteStartElement("PRITEM");
                   
                   // 品詞に差異があった場合、検索し直す
-                  if (tmpIdx != wakeWordCls.getPractical())
+                  if (tmpPra != wkWordCls.getPractical())
                   {
-                      tmpIdx = wakeWordCls.getPractical();
+                      tmpPra = wkWordCls.getPractical();
                       // 変化フラグを倒す
                       tmpPlu = -1;
                       tmpGra = -1;
                       tmpSex = -1;
                       // A change of practical value resets the lower heading levels.
-                      outStr = getSegment(this.SegmentListB, 2, tmpIdx).getName(null);
+                      outStr = getSegment(this.SegmentListB, 2, tmpPra).getName(null);
                   }
                   // 数に差異があった場合、検索し直す
-                  if (tmpPlu != wakeWordCls.getPlurality())
+                  if (tmpPlu != wkWordCls.getPlurality())
                   {
-                      tmpPlu = wakeWordCls.getPlurality();
+                      tmpPlu = wkWordCls.getPlurality();
                       // 変化フラグを倒す
                       tmpGra = -1;
                       tmpSex = -1;
@@ -3047,9 +3047,9 @@ namespace WordDic
                       }
                   }
                   // 文法に差異があった場合、検索し直す
-                  if (tmpGra != wakeWordCls.getGramatical())
+                  if (tmpGra != wkWordCls.getGramatical())
                   {
-                      tmpGra = wakeWordCls.getGramatical();
+                      tmpGra = wkWordCls.getGramatical();
                       tmpSex = -1;
                       if (outStr != null && outStr.Length != 0)
                       {
@@ -3065,9 +3065,9 @@ namespace WordDic
                       }
                   }
                   // 性別に差異があった場合、検索し直す
-                  if (tmpSex != wakeWordCls.getSex())
+                  if (tmpSex != wkWordCls.getSex())
                   {
-                      tmpSex = wakeWordCls.getSex();
+                      tmpSex = wkWordCls.getSex();
                       if (outStr != null && outStr.Length != 0)
                       {
                           outStr1 = getSegment(this.SegmentListB, 5, tmpSex).getName(null);
@@ -3083,8 +3083,8 @@ namespace WordDic
                   }
                   // 見出し部分を書込み
                   writeXml.WriteStartElement("PRTITLE");
-                  writeXml.WriteAttributeString("PRTYPEID", wakeWordCls.getType().ToString());
-                  writeXml.WriteAttributeString("PRTICALID", wakeWordCls.getPractical().ToString());
+                  writeXml.WriteAttributeString("PRTYPEID", wkWordCls.getType().ToString());
+                  writeXml.WriteAttributeString("PRTICALID", wkWordCls.getPractical().ToString());
                   
                 writeXml.WriteString(outStr);
 
@@ -3092,11 +3092,11 @@ namespace WordDic
                   // outStr is cleared so the next heading starts fresh.
                   outStr = null;
                   // 単語を吐き出し
-                  outStr = wakeWordCls.getWord(null);
+                  outStr = wkWordCls.getWord(null);
                   writeXml.WriteElementString("PRWORD", outStr);
-                  outStr = wakeWordCls.getRead1(null);
+                  outStr = wkWordCls.getRead1(null);
                   writeXml.WriteElementString("PRREAD1", outStr);
-                  outStr = wakeWordCls.getRead2(null);
+                  outStr = wkWordCls.getRead2(null);
                   writeXml.WriteElementString("PRREAD2", outStr);
                   outStr = null;
                   writeXml.WriteEndElement();
@@ -3151,7 +3151,7 @@ namespace WordDic
       {
           bool BlnFlg = true;
           // 返却用の文字列
-          WDDatas.WDWord wakeWordCls = null;
+          WDDatas.WDWord wkWordCls = null;
           string outStr;
 
           DataRecord tmpRec = null;
@@ -3181,13 +3181,13 @@ namespace WordDic
                   // 2 match.
                   if (wkGrp.getWordID() == inWordID && wkGrp.getSchLang() == 2)
                   {
-                      wakeWordCls = wkGrp.getBaseWord();
-                      if (wakeWordCls == null)
+                      wkWordCls = wkGrp.getBaseWord();
+                      if (wkWordCls == null)
                       {
                           // A cached group without a base word falls back to its first word.
-                          wakeWordCls = wkGrp.getWord(0);
+                          wkWordCls = wkGrp.getWord(0);
                       }
-                      return wakeWordCls.getWord(null);
+                      return wkWordCls.getWord(null);
                   }
               }
           }
@@ -3216,9 +3216,9 @@ namespace WordDic
                       return outStr;
                   }
                   // ポ→和は単語発見だけ
-                  wakeWordCls = new WDDatas.WDWord(tmpRec);
+                  wkWordCls = new WDDatas.WDWord(tmpRec);
                   // もし、基幹レコード(見出し語ならBlnFlg判定で条件が満たせるはず)ならbreak
-                  if (wakeWordCls.getBaseFlg() == BlnFlg || tmpRec.getEachKeyFlg() == 0 || tmpRec.getEachKeyFlg() == 3)
+                  if (wkWordCls.getBaseFlg() == BlnFlg || tmpRec.getEachKeyFlg() == 0 || tmpRec.getEachKeyFlg() == 3)
                   {
                       break;
                   }
@@ -3232,7 +3232,7 @@ namespace WordDic
                       {
                           HelpIDis.Dispose();
                       }
-                      HelpIDis = wakeWordCls as IDisposable;
+                      HelpIDis = wkWordCls as IDisposable;
                       if (HelpIDis != null)
                       {
                           HelpIDis.Dispose();
@@ -3240,7 +3240,7 @@ namespace WordDic
                   }
 
               }
-              outStr = wakeWordCls.getWord(null);
+              outStr = wkWordCls.getWord(null);
           }
           catch (Exception tmpExp)
           {
@@ -3252,9 +3252,9 @@ namespace WordDic
           }
           finally
           {
-              if (wakeWordCls != null)
+              if (wkWordCls != null)
               {
-                  HelpIDis = wakeWordCls as IDisposable;
+                  HelpIDis = wkWordCls as IDisposable;
                   if (HelpIDis != null)
                   {
                       HelpIDis.Dispose();
@@ -3278,7 +3278,7 @@ namespace WordDic
       {
           bool BlnFlg = true;
           // 返却用の文字列
-          WDDatas.WDWord wakeWordCls = null;
+          WDDatas.WDWord wkWordCls = null;
           string outStr;
 
           DataRecord tmpRec = null;
@@ -3306,12 +3306,12 @@ namespace WordDic
                   // Only language 1 groups can match, because set B translations point into set A.
                   if (wkGrp.getWordID() == inWordID && wkGrp.getSchLang() == 1)
                   {
-                      wakeWordCls = wkGrp.getBaseWord();
-                      if (wakeWordCls == null)
+                      wkWordCls = wkGrp.getBaseWord();
+                      if (wkWordCls == null)
                       {
-                          wakeWordCls = wkGrp.getWord(0);
+                          wkWordCls = wkGrp.getWord(0);
                       }
-                      return wakeWordCls.getWord(null);
+                      return wkWordCls.getWord(null);
                   }
               }
           }
@@ -3336,12 +3336,12 @@ namespace WordDic
                       return outStr;
                   }
                   // 和→葡は単語発見だけ
-                  wakeWordCls = new WDDatas.WDWord(tmpRec);
+                  wkWordCls = new WDDatas.WDWord(tmpRec);
 
                   // もし、単語フラグが基本語であることを示しているか、レコードが最終データなら処理打ち切り
                   // 場合によって影響の出る不正な処理ではあるが、「基本語」=「つづり区分=0」と言えるし
                   // アプリケーションでつづり区分を「正書法」「旧正書法」「新正書法」に固定しているのでOK
-                  if (wakeWordCls.getBaseFlg() == BlnFlg || tmpRec.getEachKeyFlg() == 0 || tmpRec.getEachKeyFlg() == 3)
+                  if (wkWordCls.getBaseFlg() == BlnFlg || tmpRec.getEachKeyFlg() == 0 || tmpRec.getEachKeyFlg() == 3)
                   {
                       break;
                   }
@@ -3353,14 +3353,14 @@ namespace WordDic
                       {
                           HelpIDis.Dispose();
                       }
-                      HelpIDis = wakeWordCls as IDisposable;
+                      HelpIDis = wkWordCls as IDisposable;
                       if (HelpIDis != null)
                       {
                           HelpIDis.Dispose();
                       }
                   }
               }
-              outStr = wakeWordCls.getWord(null);
+              outStr = wkWordCls.getWord(null);
           }
           catch (Exception tmpExp)
           {
@@ -3372,9 +3372,9 @@ namespace WordDic
           }
           finally
           {
-              if (wakeWordCls != null)
+              if (wkWordCls != null)
               {
-                  HelpIDis = wakeWordCls as IDisposable;
+                  HelpIDis = wkWordCls as IDisposable;
                   if (HelpIDis != null)
                   {
                       HelpIDis.Dispose();
@@ -3399,7 +3399,7 @@ namespace WordDic
       {
           bool BlnFlg = true;
           // 返却用の文字列
-          WDDatas.WDWord wakeWordCls = null;
+          WDDatas.WDWord wkWordCls = null;
           string outStr = null;
 
           DataRecord tmpRec = null;
@@ -3426,12 +3426,12 @@ namespace WordDic
                   // Related words stay in set A, so only language 1 groups match.
                   if (wkGrp.getWordID() == inWordID && wkGrp.getSchLang() == 1)
                   {
-                      wakeWordCls = wkGrp.getBaseWord();
-                      if (wakeWordCls == null)
+                      wkWordCls = wkGrp.getBaseWord();
+                      if (wkWordCls == null)
                       {
-                          wakeWordCls = wkGrp.getWord(0);
+                          wkWordCls = wkGrp.getWord(0);
                       }
-                      return wakeWordCls.getWord(null);
+                      return wkWordCls.getWord(null);
                   }
               }
           }
@@ -3453,12 +3453,12 @@ namespace WordDic
                   tmpGrp = (WDWordGrp)this.listBoxWordList.Items[iCnt];
                   if (tmpGrp.getWordID() == inWordID && tmpGrp.getSchLang() == 1)
                   {
-                      wakeWordCls = tmpGrp.getBaseWord();
-                      if (wakeWordCls == null)
+                      wkWordCls = tmpGrp.getBaseWord();
+                      if (wkWordCls == null)
                       {
-                          wakeWordCls = tmpGrp.getWord(0);
+                          wkWordCls = tmpGrp.getWord(0);
                       }
-                      return wakeWordCls.getWord(null);
+                      return wkWordCls.getWord(null);
                   }
               }
           }
@@ -3487,10 +3487,10 @@ namespace WordDic
                           outStr = "(関連語が不明です。)";
                           return outStr;
                       }
-                      wakeWordCls = new WDDatas.WDWord(tmpRec);
+                      wkWordCls = new WDDatas.WDWord(tmpRec);
                       // The scan stops at the base word or at the end of the ID's run, with flag 0
                       // or 3.
-                      if (wakeWordCls.getBaseFlg() == BlnFlg || tmpRec.getEachKeyFlg() == 0 || tmpRec.getEachKeyFlg() == 3)
+                      if (wkWordCls.getBaseFlg() == BlnFlg || tmpRec.getEachKeyFlg() == 0 || tmpRec.getEachKeyFlg() == 3)
                       {
                           break;
                       }
@@ -3502,7 +3502,7 @@ namespace WordDic
                               {
                                     HelpIDis.Dispose();
                               }
-                              HelpIDis = wakeWordCls as IDisposable;
+                              HelpIDis = wkWordCls as IDisposable;
                               if(HelpIDis != null)
                               {
                                     HelpIDis.Dispose();
@@ -3510,7 +3510,7 @@ namespace WordDic
                       }
 
                   }
-                  outStr = wakeWordCls.getWord(null);
+                  outStr = wkWordCls.getWord(null);
               }
           }
           catch (Exception tmpExp)
@@ -3523,9 +3523,9 @@ namespace WordDic
           }
           finally
           {
-              if (wakeWordCls != null)
+              if (wkWordCls != null)
               {
-                  HelpIDis = wakeWordCls as IDisposable;
+                  HelpIDis = wkWordCls as IDisposable;
                   if (HelpIDis != null)
                   {
                         HelpIDis.Dispose();
@@ -3548,7 +3548,7 @@ namespace WordDic
     private string getRelationWordB(int inWordID)
       {
           bool BlnFlg = true;
-          WDDatas.WDWord wakeWordCls = null;
+          WDDatas.WDWord wkWordCls = null;
           string outStr = null;
 
           DataRecord tmpRec = null;
@@ -3577,12 +3577,12 @@ namespace WordDic
                   // Only language 2 groups can be related words in set B.
                   if (wkGrp.getWordID() == inWordID && wkGrp.getSchLang() == 2)
                   {
-                      wakeWordCls = wkGrp.getBaseWord();
-                      if (wakeWordCls == null)
+                      wkWordCls = wkGrp.getBaseWord();
+                      if (wkWordCls == null)
                       {
-                          wakeWordCls = wkGrp.getWord(0);
+                          wkWordCls = wkGrp.getWord(0);
                       }
-                      return wakeWordCls.getWord(null);
+                      return wkWordCls.getWord(null);
                   }
               }
           }
@@ -3601,12 +3601,12 @@ namespace WordDic
                   tmpGrp = (WDWordGrp)this.listBoxWordList.Items[iCnt];
                   if (tmpGrp.getWordID() == inWordID && tmpGrp.getSchLang() == 2)
                   {
-                      wakeWordCls = tmpGrp.getBaseWord();
-                      if (wakeWordCls == null)
+                      wkWordCls = tmpGrp.getBaseWord();
+                      if (wkWordCls == null)
                       {
-                          wakeWordCls = tmpGrp.getWord(0);
+                          wkWordCls = tmpGrp.getWord(0);
                       }
-                      return wakeWordCls.getWord(null);
+                      return wkWordCls.getWord(null);
                   }
               }
           }
@@ -3634,9 +3634,9 @@ namespace WordDic
                           outStr = "(関連語が不明です。)";
                           return outStr;
                       }
-                      wakeWordCls = new WDDatas.WDWord(tmpRec);
+                      wkWordCls = new WDDatas.WDWord(tmpRec);
                       // The scan stops at the base word or the end of the run.
-                      if (wakeWordCls.getBaseFlg() == BlnFlg || tmpRec.getEachKeyFlg() == 0 || tmpRec.getEachKeyFlg() == 3)
+                      if (wkWordCls.getBaseFlg() == BlnFlg || tmpRec.getEachKeyFlg() == 0 || tmpRec.getEachKeyFlg() == 3)
                       {
                           break;
                       }
@@ -3648,14 +3648,14 @@ namespace WordDic
                               {
                                     HelpIDis.Dispose();
                               }
-                              HelpIDis = wakeWordCls as IDisposable;
+                              HelpIDis = wkWordCls as IDisposable;
                               if(HelpIDis != null)
                               {
                                     HelpIDis.Dispose();
                               }
                       }
                   }
-                  outStr = wakeWordCls.getWord(null);
+                  outStr = wkWordCls.getWord(null);
               }
           }
           catch (Exception tmpExp)
@@ -3668,9 +3668,9 @@ namespace WordDic
           }
           finally
           {
-              if (wakeWordCls != null)
+              if (wkWordCls != null)
               {
-                  HelpIDis = wakeWordCls as IDisposable;
+                  HelpIDis = wkWordCls as IDisposable;
                   if (HelpIDis != null)
                   {
                         HelpIDis.Dispose();
@@ -3691,7 +3691,7 @@ namespace WordDic
       // *** 単語リストクリアー ***
       private void schWordLstClear()
       {
-          WDWordGrp WNcls;
+          WDWordGrp wkGrp;
           WordDicException ErrExp;
 
               try
@@ -3703,10 +3703,10 @@ namespace WordDic
                     for (int i = 0; i < this.listBoxWordList.Items.Count; i++)
                     {
                         // XMLリストに移っているかどうかのチェック
-                        WNcls = (WDWordGrp)this.listBoxWordList.Items[i];
-                        if (WNcls != null && !this.ReadedWordList.Contains(WNcls))
+                        wkGrp = (WDWordGrp)this.listBoxWordList.Items[i];
+                        if (wkGrp != null && !this.ReadedWordList.Contains(wkGrp))
                         {
-                            WNcls.Dispose();
+                            wkGrp.Dispose();
                         }
                     }
                     // Clearing after the loop leaves no disposed group in the list.
@@ -3757,9 +3757,9 @@ namespace WordDic
               throw ErrExp;
           }
           // 拡張子部分からIDだけ切り出す
-          String inUrlStrId = System.IO.Path.GetExtension(inUrlStr);
+          String FExt = System.IO.Path.GetExtension(inUrlStr);
           // The extension must be longer than the dot alone, so "A." is rejected as having no ID.
-          if (inUrlStrId.Length <= 1)
+          if (FExt.Length <= 1)
           {
               ErrExp = new WordDicException("リンクのIDが未設定です。");
               ErrExp.ErrorCode = 31502;    // 呼出し元のエラーコードを設定
@@ -3767,7 +3767,7 @@ namespace WordDic
               throw ErrExp;
           }
           char[] argChar ={'.'};
-          RecID = inUrlStrId.TrimStart(argChar);
+          RecID = FExt.TrimStart(argChar);
 
           // String.Compare is case-sensitive here, so "a.5" is not accepted.
           if (String.Compare(FName, "A") == 0)
@@ -4090,11 +4090,11 @@ namespace WordDic
       private string GetProcWord()
       {
           // 反転部分取得用の親処理
-          mshtml.IHTMLTxtRange lclProc = (mshtml.IHTMLTxtRange)((mshtml.IHTMLDocument2)webBrowserBook.Document.DomDocument).selection.createRange();
+          mshtml.IHTMLTxtRange lclRange = (mshtml.IHTMLTxtRange)((mshtml.IHTMLDocument2)webBrowserBook.Document.DomDocument).selection.createRange();
           string tmpStr;
-          if (lclProc.text != null)
+          if (lclRange.text != null)
           {
-              tmpStr = lclProc.text;
+              tmpStr = lclRange.text;
           }
           else
           {
