@@ -60,8 +60,8 @@ namespace WordDic
 
 
             /* データ参照取得 */
-            WDWord RtStr = null;
-            WDWord Word = null;
+            WDWord BaseWordX = null;
+            WDWord BaseWordY = null;
             try
             {
                 /* ソート種類：分類での検索の場合 */
@@ -92,8 +92,8 @@ namespace WordDic
                 {
                     // getBaseWord() may return null when no base word matches the search read
                     // pattern; the resulting exception is wrapped in the catch below.
-                    RtStr = WordGrpX.getBaseWord();
-                    Word = WordGrpY.getBaseWord();
+                    BaseWordX = WordGrpX.getBaseWord();
+                    BaseWordY = WordGrpY.getBaseWord();
 
                     /* 1.1,1.2 */
                     int srt;        //比較対象
@@ -120,7 +120,7 @@ namespace WordDic
                     {
                         // string.Compare with no culture argument uses the current culture's
                         // rules.
-                        Ret = string.Compare(RtStr.getWord(null), Word.getWord(null));
+                        Ret = string.Compare(BaseWordX.getWord(null), BaseWordY.getWord(null));
 
                         if (Ret < 0)
                         {
@@ -134,7 +134,7 @@ namespace WordDic
                     /* ソート単語が読み方１の場合 */
                     else if (srt == 2)
                     {
-                        Ret = string.Compare(RtStr.getRead1(null), Word.getRead1(null));
+                        Ret = string.Compare(BaseWordX.getRead1(null), BaseWordY.getRead1(null));
 
                         if (Ret < 0)
                         {
@@ -148,7 +148,7 @@ namespace WordDic
                     /* ソート単語が読み方２の場合 */
                     else if (srt == 3)
                     {
-                        Ret = string.Compare(RtStr.getRead2(null), Word.getRead2(null));
+                        Ret = string.Compare(BaseWordX.getRead2(null), BaseWordY.getRead2(null));
 
                         if (Ret < 0)
                         {
