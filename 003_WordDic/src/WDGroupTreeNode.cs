@@ -64,14 +64,14 @@ namespace WordDic
         /// The text goes to the base TreeNode as its display text and is also kept as the category
         /// name.
         /// </summary>
-        public WDGroupTreeNode(string Text)
-            : base(Text)
+        public WDGroupTreeNode(string inText)
+            : base(inText)
         {
             this.GroupGt = new byte[2];           //分類大
             this.GroupLt = new byte[2];           //分類小
-            if (Text != null)
+            if (inText != null)
             {
-                this.Name = string.Copy(Text);
+                this.Name = string.Copy(inText);
             }
         }
 
