@@ -947,8 +947,6 @@ namespace WordDic
           // フォルダが存在する場合は、ファイルを削除
           if (!System.IO.Directory.Exists(strTemp))
           {
-              // Files left from an earlier run are cleared at startup. DeleteXmlFiles also deletes
-              // the folder itself.
               System.IO.Directory.CreateDirectory(DispXMLForder);
           }
           else
@@ -2572,13 +2570,12 @@ namespace WordDic
                           outStr1 = "(分類名が不明です)";
                       }
                       writeXml.WriteStartElement("GROUP");
-                      // The format adds a space after the code. It is trimmed off when the link is
-                      // parsed, because Path.GetExtension drops trailing spaces.
+                      // The format adds a space after the code. The stylesheet trims it off the
+                      // link (normalize-space).
                       writeXml.WriteAttributeString("GROUPID", String.Format("AG.{0} ", new string(encodedStr)));
                       writeXml.WriteString(outStr1);
                       writeXml.WriteEndElement();
 
-                      encodedStr = null;
                       encodedStr = null;
                   }
                   writeXml.WriteEndElement();
@@ -2937,8 +2934,6 @@ namespace WordDic
                       writeXml.WriteAttributeString("GROUPID", String.Format("BG.{0} ", new string(encodedStr)));
                       writeXml.WriteString(outStr1);
                       writeXml.WriteEndElement();
-
-                      encodedStr = null;
 
                       encodedStr = null;
                   }

@@ -41,8 +41,8 @@ namespace WordDic
             // names throw on such a node.
             if (inGroup != null)
             {
-                // The arrays come from the WDGroup getter called with null; per its own convention
-                // that returns the group's own storage, so the node may share it.
+                // The WDGroup getters called with null return new two-byte copies, so the node
+                // does not share the group's storage.
                 this.GroupGt = inGroup.getGroupGt(null);           //分類大
                 this.GroupLt = inGroup.getGroupLt(null);           //分類小
                 string ChName = inGroup.getName(null);
