@@ -1462,7 +1462,7 @@ namespace WordDic
       private void WordSchA()
       {
           List<DataRecord> recordList = null;
-          WDWordGrp inGrp;
+          WDWordGrp tmpGrp;
           WDDatas.WDWord tmpWord;
           WordDicException ErrExp;
           int iCnt;
@@ -1490,11 +1490,11 @@ namespace WordDic
                       }
                       // Each hit gets its own WDWordGrp using the display settings for set A. The
                       // group is what the ListBox shows and what is later loaded and rendered.
-                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
+                      tmpGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
                       // 基本語であるかどうかはフラグで確認する
-                      inGrp.addWord(tmpWord, true);
-                      ReadBaseWordA(inGrp);
-                      this.listBoxWordList.Items.Add(inGrp);
+                      tmpGrp.addWord(tmpWord, true);
+                      ReadBaseWordA(tmpGrp);
+                      this.listBoxWordList.Items.Add(tmpGrp);
                   }
               }
           }
@@ -1551,11 +1551,11 @@ namespace WordDic
                           recordList[iCnt] = null;
                           continue;
                       }
-                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
+                      tmpGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
                       // 基本語であるかどうかはフラグで確認する
-                      inGrp.addWord(tmpWord, true);
-                      ReadBaseWordA(inGrp);
-                      this.listBoxWordList.Items.Add(inGrp);
+                      tmpGrp.addWord(tmpWord, true);
+                      ReadBaseWordA(tmpGrp);
+                      this.listBoxWordList.Items.Add(tmpGrp);
                   }
               }
           }
@@ -1608,11 +1608,11 @@ namespace WordDic
                           recordList[iCnt] = null;
                           continue;
                       }
-                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
+                      tmpGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
                       // 基本語であるかどうかはフラグで確認する
-                      inGrp.addWord(tmpWord, true);
-                      ReadBaseWordA(inGrp);
-                      this.listBoxWordList.Items.Add(inGrp);
+                      tmpGrp.addWord(tmpWord, true);
+                      ReadBaseWordA(tmpGrp);
+                      this.listBoxWordList.Items.Add(tmpGrp);
                   }
               }
           }
@@ -1642,7 +1642,7 @@ namespace WordDic
       /// </summary>
       private void WordSchB()
       {
-          List<DataRecord> recordList = null; WDWordGrp inGrp;
+          List<DataRecord> recordList = null; WDWordGrp tmpGrp;
           WDDatas.WDWord tmpWord;
           WordDicException ErrExp;
           int iCnt;
@@ -1665,11 +1665,11 @@ namespace WordDic
                           // 同じIDが存在する場合は表示しない
                           continue;
                       }
-                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
+                      tmpGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
                       // 基本語であるかどうかはフラグで確認する
-                      inGrp.addWord(tmpWord, true);
-                      ReadBaseWordB(inGrp);
-                      this.listBoxWordList.Items.Add(inGrp);
+                      tmpGrp.addWord(tmpWord, true);
+                      ReadBaseWordB(tmpGrp);
+                      this.listBoxWordList.Items.Add(tmpGrp);
                   }
               }
           }
@@ -1716,11 +1716,11 @@ namespace WordDic
                           // 同じIDが存在する場合は表示しない
                           continue;
                       }
-                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
+                      tmpGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
                       // 基本語であるかどうかはフラグで確認する
-                      inGrp.addWord(tmpWord, true);
-                      ReadBaseWordB(inGrp);
-                      this.listBoxWordList.Items.Add(inGrp);
+                      tmpGrp.addWord(tmpWord, true);
+                      ReadBaseWordB(tmpGrp);
+                      this.listBoxWordList.Items.Add(tmpGrp);
                   }
               }
           }
@@ -1766,11 +1766,11 @@ namespace WordDic
                           // 同じIDが存在する場合は表示しない
                           continue;
                       }
-                      inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
+                      tmpGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
                       // 基本語であるかどうかはフラグで確認する
-                      inGrp.addWord(tmpWord, true);
-                      ReadBaseWordB(inGrp);
-                      this.listBoxWordList.Items.Add(inGrp);
+                      tmpGrp.addWord(tmpWord, true);
+                      ReadBaseWordB(tmpGrp);
+                      this.listBoxWordList.Items.Add(tmpGrp);
                   }
               }
           }
@@ -1969,7 +1969,7 @@ namespace WordDic
       private void GroupSchA()
       {
           WDDatas.WDMean tmpMean;
-          WDWordGrp inGrp;
+          WDWordGrp tmpGrp;
           DataRecord TmpRec;
           WordDicException ErrExp;
 
@@ -1982,14 +1982,14 @@ namespace WordDic
               {
                   tmpMean = new WDDatas.WDMean(TmpRec);
                   //単語検索結果リストに登録
-                  inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
+                  tmpGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
                   // The meaning is added as the group's primary entry. getMeanFlg(0) is passed as
                   // the flag argument.
-                  inGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
+                  tmpGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
                   // 単語基本形をロードする
-                  ReadBaseWordA(inGrp);
+                  ReadBaseWordA(tmpGrp);
                   // 単語検索結果リストのクラスメンバ
-                  this.listBoxWordList.Items.Add(inGrp);
+                  this.listBoxWordList.Items.Add(tmpGrp);
                   // Records continue while the current one is not the last of the category's run
                   // (flags 0 or 3 end it).
                   while (tmpMean.getRecord().getEachKeyFlg() != 0 && tmpMean.getRecord().getEachKeyFlg() != 3)
@@ -2005,12 +2005,12 @@ namespace WordDic
                       if (chkWordList(tmpMean.getWordID()) != 0)
                       {
                           //単語検索結果リストに登録
-                          inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
-                          inGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
+                          tmpGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
+                          tmpGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
                           // 単語基本形をロードする
-                          ReadBaseWordA(inGrp);
+                          ReadBaseWordA(tmpGrp);
                           // 単語検索結果リストのクラスメンバ
-                          this.listBoxWordList.Items.Add(inGrp);
+                          this.listBoxWordList.Items.Add(tmpGrp);
                       }
                   }
               }
@@ -2028,7 +2028,7 @@ namespace WordDic
       private void GroupSchB()
       {
           WDDatas.WDMean tmpMean;
-          WDWordGrp inGrp;
+          WDWordGrp tmpGrp;
           DataRecord TmpRec;
           WordDicException ErrExp;
 
@@ -2039,12 +2039,12 @@ namespace WordDic
               {
                   tmpMean = new WDDatas.WDMean(TmpRec);
                   //単語検索結果リストに登録
-                  inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
-                  inGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
+                  tmpGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
+                  tmpGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
                   // 単語基本形をロードする
-                  ReadBaseWordB(inGrp);
+                  ReadBaseWordB(tmpGrp);
                   // 単語検索結果リストのクラスメンバ
-                  this.listBoxWordList.Items.Add(inGrp);
+                  this.listBoxWordList.Items.Add(tmpGrp);
                   while (tmpMean.getRecord().getEachKeyFlg() != 0 && tmpMean.getRecord().getEachKeyFlg() != 3)
                   {
                       TmpRec = MeanFileB.NextRecord(TmpRec);
@@ -2056,12 +2056,12 @@ namespace WordDic
                       if (chkWordList(tmpMean.getWordID()) != 0)
                       {
                           //単語検索結果リストに登録
-                          inGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
-                          inGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
+                          tmpGrp = new WDWordGrp(this.SchLanguage, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
+                          tmpGrp.addMean(tmpMean, true, tmpMean.getMeanFlg(0));
                           // 単語基本形をロードする
-                          ReadBaseWordB(inGrp);
+                          ReadBaseWordB(tmpGrp);
                           // 単語検索結果リストのクラスメンバ
-                          this.listBoxWordList.Items.Add(inGrp);
+                          this.listBoxWordList.Items.Add(tmpGrp);
                       }
                   }
               }
