@@ -136,9 +136,9 @@ namespace WDDatas
             }
         }
         // フィールドを初期化する（デストラクタから呼ばれる）
-        private void hd()
+        private void ReleaseData()
         {
-            /* void hd()
+            /* void ReleaseData()
 			 *   単語データのフィールドを初期化する。
 			 *   デストラクタから自動で呼ばれる。
 			 */
@@ -1147,13 +1147,13 @@ namespace WDDatas
         // ボイラープレート追加（デストラクタ用デフォルトコード、マネージ部とアンマネージ部に分けるため）
         protected override void Dispose(bool disposing)
         {
-            // The managed path clears the strings in hd, and the finally block makes sure the base
-            // is still disposed if hd throws.
+            // The managed path clears the strings in ReleaseData, and the finally block makes sure
+            // the base is still disposed if ReleaseData throws.
             if (disposing)
             {						// マネージ部
                 try
                 {
-                    hd();
+                    ReleaseData();
                 }
                 finally
                 {
