@@ -84,7 +84,7 @@ namespace WDDatas
             }
         }
 
-        private void wdreldispose()
+        private void ReleaseLists()
         {
             if (RelationType != null)
             {
@@ -814,7 +814,7 @@ namespace WDDatas
             {
                 try
                 {
-                   wdreldispose();
+                   ReleaseLists();
                 }
                 finally
                 {
