@@ -555,11 +555,11 @@ namespace WDDatas
         }
 
         // Disposeメソッド
-        protected override void Dispose(bool isManuallyCall)
+        protected override void Dispose(bool disposing)
         {
             // On explicit disposal the lists are released first. The finally block ensures the
             // base is disposed even if that step throws.
-            if (isManuallyCall)
+            if (disposing)
             {
                 try
                 {
