@@ -82,7 +82,7 @@ namespace WDDatas
                 {                                // 物理データがある
                     // A record of any length other than 400 bytes is rejected before any field is
                     // read, so a record of some other kind is never parsed as a word.
-                    if (inRec.getDataLength() != 400)
+                    if (inRec.getDataLength() != Length())
                     {         // レコード長のチェック
                         lenErr = new WDDatasException("データレコードが単語データではありません。");
                         lenErr.ErrorCode = 10101;
@@ -180,7 +180,7 @@ namespace WDDatas
                     b = getData(null);
                     rec = new DataRecord();
                     // The length passed here must equal the record size returned by Length().
-                    rec.setData(b, 400);
+                    rec.setData(b, Length());
                     base.setRecord(rec);
                 }
                 catch (Exception ex)
@@ -199,7 +199,7 @@ namespace WDDatas
                     b = getData(null);
                     rec = base.getRecord();
                     // Refilling in place keeps the record's parent file and status.
-                    rec.setData(b, 400);
+                    rec.setData(b, Length());
                 }
                 catch (Exception ex)
                 {
@@ -986,7 +986,7 @@ namespace WDDatas
                 {
                     // With no buffer supplied, a new 400-byte array is allocated. The caller then
                     // owns the result and no shared buffer is changed.
-                    b = new byte[400];
+                    b = new byte[Length()];
                 }
                 else
                 {
@@ -1074,7 +1074,7 @@ namespace WDDatas
             // Only an exact 400-byte array is accepted, because the offsets below assume the full
             // record. A shorter array would fail partway through, after some fields had already
             // been overwritten.
-            if (inRec.Length != 400)
+            if (inRec.Length != Length())
             {				// 引数の配列長の妥当性をチェックする
                 lenErr = new WDDatasException("コピー元データ長が正しくありません。");
                 lenErr.ErrorCode = 10118;
