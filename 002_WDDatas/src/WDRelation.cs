@@ -358,29 +358,17 @@ namespace WDDatas
         /// </summary>
         public override int RecLength()
         {
-            int retValue;
-
-            retValue = DataRecord.getHeaderLength() + DataLength();
-
-            return retValue;
+            return DataRecord.getHeaderLength() + DataLength();
         }
 
         public int getWordID()
         {
-            int retValue;
-
-            retValue = WordID;
-
-            return retValue;
+            return WordID;
         }
 
         public int getMeanNo()
         {
-            int retValue;
-
-            retValue = MeanNo;
-
-            return retValue;
+            return MeanNo;
         }
 
         /// <summary>

@@ -489,8 +489,7 @@ namespace WDDatas
 			 *
 			 * 返値    int    単語データの物理データ長
 			 */
-            int ret = 400;
-            return ret;
+            return 400;
         }
 
         // 物理データの長さを返す
@@ -501,8 +500,7 @@ namespace WDDatas
 			 *   
 			 * 返値    int    単語データのレコード長
 			 */
-            int ret = DataRecord.getHeaderLength() + Length();
-            return ret;
+            return DataRecord.getHeaderLength() + Length();
         }
 
         // 単語を呼び出す
@@ -596,8 +594,7 @@ namespace WDDatas
 			 *   
 			 * 返値    int    単語ID
 			 */
-            int ret = WordID;
-            return ret;
+            return WordID;
         }
 
         // 読み方パターンを返す
@@ -608,8 +605,7 @@ namespace WDDatas
 			 *   
 			 * 返値    byte    読み方パターン
 			 */
-            byte ret = ReadPattern;
-            return ret;
+            return ReadPattern;
         }
 
         // 基本データフラグを呼び出す
@@ -620,8 +616,7 @@ namespace WDDatas
 			 *   
 			 * 返値    Boolean    基本データフラグ(0:False,1:True)
 			 */
-            bool ret = BaseFlg;
-            return ret;
+            return BaseFlg;
         }
 
         // 実用フラグを呼び出す
@@ -633,8 +628,7 @@ namespace WDDatas
 			 * 返値    byte    実用フラグ(0:実用、2:古語、4:実在しない、8:混同)、Read1に対して下記の特殊読み方を設定する
     		 *                 9:否定、10:三複以上複数形、11:モア、12:モット(副詞、形容詞)、13:モット(動詞)、14:モット(不規則)、15:モソット(不規則)
 			 */
-            byte ret = Practical;
-            return ret;
+            return Practical;
         }
 
         // 単複フラグを呼び出す
@@ -645,8 +639,7 @@ namespace WDDatas
 			 *   
 			 * 返値    byte    単複フラグ(0:単複未定義、1:単数、2:複数)
 			 */
-            byte ret = Plurality;
-            return ret;
+            return Plurality;
         }
 
         // 文法的分類を呼び出す
@@ -657,8 +650,7 @@ namespace WDDatas
 			 *   
 			 * 返値    byte    文法的分類
 			 */
-            byte ret = Gramatical;
-            return ret;
+            return Gramatical;
         }
 
         // 性別を呼び出す
@@ -669,8 +661,7 @@ namespace WDDatas
 			 *   
 			 * 返値    byte    性別
 			 */
-            byte ret = Sex;
-            return ret;
+            return Sex;
         }
 
         // 活用タイプを呼び出す
@@ -681,8 +672,7 @@ namespace WDDatas
 			 *   
 			 * 返値    int    活用タイプ
 			 */
-            int ret = Type;
-            return ret;
+            return Type;
         }
 
         // 単語を設定する
