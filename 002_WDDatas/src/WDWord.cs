@@ -62,7 +62,6 @@ namespace WDDatas
 			 */
             WDDatasException setErr;
             WDDatasException lenErr = null;
-            Exception inner = null;
 
             try
             {
@@ -98,8 +97,7 @@ namespace WDDatas
                     }
                     catch (Exception ex)
                     {
-                        inner = ex;
-                        setErr = new WDDatasException("データ設定でエラーが発生しました。", inner);
+                        setErr = new WDDatasException("データ設定でエラーが発生しました。", ex);
                         setErr.ErrorCode = 10101;
                         setErr.ErrorCode2 = 2;
                         throw setErr;
@@ -169,8 +167,6 @@ namespace WDDatas
             byte[] b = null;
             WDDatasException updateErr;
             WDDatasException newErr = null;
-            Exception newInner = null;
-            Exception updateInner;
 
             // 返値を得る
             if (base.getRecord() == null)
@@ -185,8 +181,7 @@ namespace WDDatas
                 }
                 catch (Exception ex)
                 {
-                    newInner = ex;
-                    newErr = new WDDatasException("データレコード取得でエラーが発生しました。", newInner);
+                    newErr = new WDDatasException("データレコード取得でエラーが発生しました。", ex);
                     newErr.ErrorCode = 10102;
                     newErr.ErrorCode2 = 1;
                     throw newErr;
@@ -203,8 +198,7 @@ namespace WDDatas
                 }
                 catch (Exception ex)
                 {
-                    updateInner = ex;
-                    updateErr = new WDDatasException("データレコード取得でエラーが発生しました。", updateInner);
+                    updateErr = new WDDatasException("データレコード取得でエラーが発生しました。", ex);
                     updateErr.ErrorCode = 10102;
                     updateErr.ErrorCode2 = 2;
                     throw updateErr;
@@ -225,9 +219,7 @@ namespace WDDatas
 			 */
             WDDatasException nullErr, setErr;
             byte[] b = null;
-            Exception nullInner;
             setErr = null;
-            Exception setInner = null;
 
             if (inRec != null)
             {					// Inparamが指定されている
@@ -242,8 +234,7 @@ namespace WDDatas
                 }
                 catch (Exception ex)
                 {
-                    setInner = ex;
-                    setErr = new WDDatasException("データレコード設定でエラーが発生しました。", setInner);
+                    setErr = new WDDatasException("データレコード設定でエラーが発生しました。", ex);
                     setErr.ErrorCode = 10103;
                     setErr.ErrorCode2 = 1;
                     throw setErr;
@@ -259,8 +250,7 @@ namespace WDDatas
                 }
                 catch (Exception ex)
                 {
-                    nullInner = ex;
-                    nullErr = new WDDatasException("データレコード設定でエラーが発生しました。", nullInner);
+                    nullErr = new WDDatasException("データレコード設定でエラーが発生しました。", ex);
                     nullErr.ErrorCode = 10103;
                     nullErr.ErrorCode2 = 2;
                     throw nullErr;
@@ -279,9 +269,7 @@ namespace WDDatas
 			 */
             WDDatasException err, statErr;
             FIsam isam = null;
-            Exception writeInner;
             statErr = null;
-            Exception fileInner = null;
 
             // Without an attached record there is nothing to write, so the method returns without
             // an error.
@@ -303,8 +291,7 @@ namespace WDDatas
             }
             catch (Exception ex)
             {
-                fileInner = ex;
-                err = new WDDatasException("ISAMファイルが不正です。", fileInner);
+                err = new WDDatasException("ISAMファイルが不正です。", ex);
                 err.ErrorCode = 10104;
                 err.ErrorCode2 = 1;
                 throw err;
@@ -337,8 +324,7 @@ namespace WDDatas
             {
                 // Every failure inside this block is rewrapped with code 10104/3, including the
                 // status error thrown just above, which then appears as the inner exception.
-                writeInner = ex;
-                err = new WDDatasException("データレコードの書込に失敗しました。", writeInner);
+                err = new WDDatasException("データレコードの書込に失敗しました。", ex);
                 err.ErrorCode = 10104;
                 err.ErrorCode2 = 3;
                 throw err;
@@ -356,9 +342,7 @@ namespace WDDatas
 			 */
             WDDatasException statErr, err;
             FIsam isam = null;
-            Exception deleteInner;
             err = null;
-            Exception fileInner = null;
 
             // With no attached record, only the in-memory fields are cleared and no file is
             // touched.
@@ -418,8 +402,7 @@ namespace WDDatas
             }
             catch (Exception ex)
             {
-                fileInner = ex;
-                err = new WDDatasException("ISAMファイルが不正です。", fileInner);
+                err = new WDDatasException("ISAMファイルが不正です。", ex);
                 err.ErrorCode = 10105;
                 err.ErrorCode2 = 1;
                 throw err;
@@ -450,8 +433,7 @@ namespace WDDatas
             }
             catch (Exception ex)
             {
-                deleteInner = ex;
-                err = new WDDatasException("データレコードの書込に失敗しました。", deleteInner);
+                err = new WDDatasException("データレコードの書込に失敗しました。", ex);
                 err.ErrorCode = 10105;
                 err.ErrorCode2 = 3;
                 throw err;
@@ -685,7 +667,6 @@ namespace WDDatas
 			 */
             WDDatasException setErr, lenErr;
             WDDatasException nullErr = null;
-            Exception inner;
             lenErr = null;
 
             if (inData == null)
@@ -719,8 +700,7 @@ namespace WDDatas
             }
             catch (Exception ex)
             {
-                inner = ex;
-                setErr = new WDDatasException("単語の設定に失敗しました。", inner);
+                setErr = new WDDatasException("単語の設定に失敗しました。", ex);
                 setErr.ErrorCode = 10106;
                 setErr.ErrorCode2 = 3;
                 throw setErr;
@@ -738,7 +718,6 @@ namespace WDDatas
 			 */
             WDDatasException setErr, lenErr;
             WDDatasException nullErr = null;
-            Exception inner;
             lenErr = null;
 
             if (inData == null)
@@ -770,8 +749,7 @@ namespace WDDatas
             }
             catch (Exception ex)
             {
-                inner = ex;
-                setErr = new WDDatasException("読み1の設定に失敗しました。", inner);
+                setErr = new WDDatasException("読み1の設定に失敗しました。", ex);
                 setErr.ErrorCode = 10107;
                 setErr.ErrorCode2 = 3;
                 throw setErr;
@@ -789,7 +767,6 @@ namespace WDDatas
 			 */
             WDDatasException setErr, lenErr;
             WDDatasException nullErr = null;
-            Exception inner;
             lenErr = null;
 
             if (inData == null)
@@ -821,8 +798,7 @@ namespace WDDatas
             }
             catch (Exception ex)
             {
-                inner = ex;
-                setErr = new WDDatasException("読み2の設定に失敗しました。", inner);
+                setErr = new WDDatasException("読み2の設定に失敗しました。", ex);
                 setErr.ErrorCode = 10108;
                 setErr.ErrorCode2 = 3;
                 throw setErr;
@@ -958,7 +934,6 @@ namespace WDDatas
             WDDatasException lenErr = null;
             byte[] b = null;
             int i;
-            Exception inner;
             copyErr = null;
 
             // 値を設定する前に妥当性を確認する
@@ -1029,8 +1004,7 @@ namespace WDDatas
             }
             catch (Exception ex)
             {
-                inner = ex;
-                copyErr = new WDDatasException("データのコピーに失敗しました。", inner);
+                copyErr = new WDDatasException("データのコピーに失敗しました。", ex);
                 copyErr.ErrorCode = 10117;
                 copyErr.ErrorCode2 = 2;
                 throw copyErr;
@@ -1051,7 +1025,6 @@ namespace WDDatas
             WDDatasException lenErr, setErr;
             WDDatasException nullErr = null;
             setErr = null;
-            Exception inner = null;
 
             // 値を設定する前に妥当性を確認する
             if (inRec == null)
@@ -1125,8 +1098,7 @@ namespace WDDatas
             }
             catch (Exception ex)
             {
-                inner = ex;
-                setErr = new WDDatasException("データの設定に失敗しました。", inner);
+                setErr = new WDDatasException("データの設定に失敗しました。", ex);
                 setErr.ErrorCode = 10118;
                 setErr.ErrorCode2 = 3;
                 throw setErr;
