@@ -44,7 +44,6 @@ public class WDMean : WDRec {
 		// ErrorCode names the method and ErrorCode2 the failing step, so each pair points to
 		// exactly one throw site.
 		WDDatasException	v_Ex = null;
-		Exception			v_Ex2 = null;
 
 		// Any failure here, including the length check, disposes the base before rethrowing, so
 		// the caller never gets a half-built object.
@@ -94,10 +93,9 @@ public class WDMean : WDRec {
 					this.setRecord(inRec);
 				}
 				catch ( Exception v_Ex3 ) {
-					v_Ex2 = v_Ex3;
 					v_Ex = new WDDatasException(
 						"データ設定でエラーが発生しました。",
-						v_Ex2);
+						v_Ex3);
 					v_Ex.ErrorCode = 10201;
 					v_Ex.ErrorCode2 = 2;
 					throw v_Ex;
@@ -407,7 +405,6 @@ public class WDMean : WDRec {
 		WDDatasException			v_Ex4 = null;
 		WDDatasException			v_Ex5 = null;
 		WDDatasException			v_Ex6 = null;
-		Exception					v_Ex7 = null;
 
 		// ---------------------------------------------------------- //
 		// 入力データチェック
@@ -578,11 +575,10 @@ public class WDMean : WDRec {
 			}
 		}
 		catch ( Exception v_Ex8 ) {
-			v_Ex7 = v_Ex8;
 			// All failures here, including the checks above, reach the caller with ErrorCode2 6
 			// and the original exception inside.
 			v_Ex6 = new WDDatasException(
-				"データレコード設定時にエラーが発生しました。", v_Ex7);
+				"データレコード設定時にエラーが発生しました。", v_Ex8);
 			v_Ex6.ErrorCode = 10203;
 			v_Ex6.ErrorCode2 = 6;
 			throw v_Ex6;
@@ -610,7 +606,6 @@ public class WDMean : WDRec {
 		WDDatasException			v_Ex3 = null;
 		FIsam						v_File = null;
 		WDDatasException			v_Ex4 = null;
-		Exception					v_Ex5 = null;
 
 		// ---------------------------------------------------------- //
 		// 念のため各種データチェック
@@ -649,9 +644,8 @@ public class WDMean : WDRec {
 			}
 		}
 		catch ( Exception v_Ex6 ) {
-			v_Ex5 = v_Ex6;
 			v_Ex4 = new WDDatasException(
-				"ISAMファイルが不正です。", v_Ex5);
+				"ISAMファイルが不正です。", v_Ex6);
 			v_Ex4.ErrorCode = 10204;
 			v_Ex4.ErrorCode2 = 3;
 			throw v_Ex4;
@@ -687,9 +681,8 @@ public class WDMean : WDRec {
 			}
 		}
 		catch ( Exception v_Ex7 ) {
-			v_Ex5 = v_Ex7;
 			v_Ex4 = new WDDatasException(
-				"データレコードの書込に失敗しました。", v_Ex5);
+				"データレコードの書込に失敗しました。", v_Ex7);
 			v_Ex4.ErrorCode = 10204;
 			v_Ex4.ErrorCode2 = 5;
 			throw v_Ex4;
@@ -718,7 +711,6 @@ public class WDMean : WDRec {
 		DataRecord					v_Rec = null;
 		FIsam						v_File = null;
 		WDDatasException			v_Ex3 = null;
-		Exception					v_Ex4 = null;
 
 		// ---------------------------------------------------------- //
 		// 念のため各種データチェック
@@ -756,9 +748,8 @@ public class WDMean : WDRec {
 			}
 		}
 		catch( Exception v_Ex5 ) {
-			v_Ex4 = v_Ex5;
 			v_Ex3 = new WDDatasException(
-				"ISAMデータ削除に失敗しました。", v_Ex4);
+				"ISAMデータ削除に失敗しました。", v_Ex5);
 			v_Ex3.ErrorCode = 10205;
 			v_Ex3.ErrorCode2 = 3;
 			throw v_Ex3;
@@ -805,9 +796,8 @@ public class WDMean : WDRec {
 			}
 		}
 		catch ( Exception v_Ex5 ) {
-			v_Ex4 = v_Ex5;
 			v_Ex2 = new WDDatasException(
-				"データ削除に失敗しました。", v_Ex4);
+				"データ削除に失敗しました。", v_Ex5);
 			v_Ex2.ErrorCode = 10205;
 			v_Ex2.ErrorCode2 = 4;
 			throw v_Ex2;
@@ -914,7 +904,6 @@ public class WDMean : WDRec {
 		WDMeanGroup		v_MeanGroup = null;
 		WDDatasException		v_Ex;
 		WDDatasException		v_Ex2 = null;
-		Exception				v_Ex3 = null;
 		
 		//--------------------------
 		// 情報数チェック
@@ -950,9 +939,8 @@ public class WDMean : WDRec {
 				v_MeanGroup.DataRec = null;
 			}
 			catch ( Exception v_Ex4 ) {
-				v_Ex3 = v_Ex4;
 				v_Ex = new WDDatasException(
-					"分類取得時にエラーが発生しました。", v_Ex3);
+					"分類取得時にエラーが発生しました。", v_Ex4);
 				v_Ex.ErrorCode = 10211;
 				v_Ex.ErrorCode2 = 2;
 				throw v_Ex;
@@ -971,7 +959,6 @@ public class WDMean : WDRec {
 		WDDatasException		v_Ex;
 		WDDatasException		v_Ex2 = null;
 		WDDatasException		v_Ex3 = null;
-		Exception				v_Ex4 = null;
 		int						v_Rc;
 		
 		//--------------------------
@@ -1003,9 +990,8 @@ public class WDMean : WDRec {
 			v_Rc = MeanGroup[inIdx].MeanFlg;
 		}
 		catch ( Exception v_Ex5 ) {
-			v_Ex4 = v_Ex5;
 			v_Ex = new WDDatasException(
-				"意味フラグ取得時にエラーが発生しました。", v_Ex4);
+				"意味フラグ取得時にエラーが発生しました。", v_Ex5);
 			v_Ex.ErrorCode = 10212;
 			v_Ex.ErrorCode2 = 3;
 			throw v_Ex;
@@ -1026,7 +1012,6 @@ public class WDMean : WDRec {
 		WDDatasException		v_Ex3 = null;
 		WDDatasException		v_Ex4 = null;
 		WDDatasException		v_Ex5 = null;
-		Exception				v_Ex6 = null;
 		byte[]					v_Rc = null;
 
 		//--------------------------
@@ -1075,9 +1060,8 @@ public class WDMean : WDRec {
 				v_Rc, 0, 2);
 		}
 		catch ( Exception v_Ex7 ) {
-			v_Ex6 = v_Ex7;
 			v_Ex5 = new WDDatasException(
-				"データのコピーに失敗しました。", v_Ex6);
+				"データのコピーに失敗しました。", v_Ex7);
 			v_Ex5.ErrorCode = 10206;
 			v_Ex5.ErrorCode2 = 4;
 			throw v_Ex5;
@@ -1096,7 +1080,6 @@ public class WDMean : WDRec {
 		WDDatasException		v_Ex3 = null;
 		WDDatasException		v_Ex4 = null;
 		WDDatasException		v_Ex5 = null;
-		Exception				v_Ex6 = null;
 		byte[]					v_Rc = null;
 
 		//--------------------------
@@ -1145,9 +1128,8 @@ public class WDMean : WDRec {
 				v_Rc, 0, 2);
 		}
 		catch ( Exception v_Ex7 ) {
-			v_Ex6 = v_Ex7;
 			v_Ex5 = new WDDatasException(
-				"データのコピーに失敗しました。", v_Ex6);
+				"データのコピーに失敗しました。", v_Ex7);
 			v_Ex5.ErrorCode = 10207;
 			v_Ex5.ErrorCode2 = 3;
 			// This copy failure reports ErrorCode2 3, the same value as the short-buffer check
@@ -1167,7 +1149,6 @@ public class WDMean : WDRec {
 		WDDatasException		v_Ex;
 		WDDatasException		v_Ex2 = null;
 		WDDatasException		v_Ex3 = null;
-		Exception				v_Ex4 = null;
 		int						v_Rc;
 		
 		//--------------------------
@@ -1199,9 +1180,8 @@ public class WDMean : WDRec {
 			v_Rc = MeanGroup[inIdx].GroupRank;
 		}
 		catch ( Exception v_Ex5 ) {
-			v_Ex4 = v_Ex5;
 			v_Ex = new WDDatasException(
-				"分類ランクの取得時にエラーが発生しました。", v_Ex4);
+				"分類ランクの取得時にエラーが発生しました。", v_Ex5);
 			v_Ex.ErrorCode = 10214;
 			v_Ex.ErrorCode2 = 3;
 			throw v_Ex;
@@ -1345,7 +1325,6 @@ public class WDMean : WDRec {
 		WDDatasException		v_Ex4 = null;
 		WDDatasException		v_Ex5 = null;
 		WDDatasException		v_Ex6 = null;
-		Exception				v_Ex7 = null;
 		
 		//--------------------------
 		// 意味フラグチェック
@@ -1431,9 +1410,8 @@ public class WDMean : WDRec {
 			addMeanGrp(v_MeanGrp);
 		}
 		catch ( Exception v_Ex8 ) {
-			v_Ex7 = v_Ex8;
 			v_Ex = new WDDatasException(
-				"分類設定中にエラーが発生しました。", v_Ex7);
+				"分類設定中にエラーが発生しました。", v_Ex8);
 			v_Ex.ErrorCode = 10215;
 			v_Ex.ErrorCode2 = 6;
 			throw v_Ex;
@@ -1477,7 +1455,6 @@ public class WDMean : WDRec {
 		WDDatasException		v_Ex;
 		WDDatasException		v_Ex2 = null;
 		WDDatasException		v_Ex3 = null;
-		Exception				v_Ex4 = null;
 
 		if ( inData == null ) {
 			v_Ex2 = new WDDatasException(
@@ -1504,9 +1481,8 @@ public class WDMean : WDRec {
 			Mean = string.Copy(inData);
 		}
 		catch ( Exception v_Ex5 ) {
-			v_Ex4 = v_Ex5;
 			v_Ex = new WDDatasException(
-				"意味の設定に失敗しました。", v_Ex4);
+				"意味の設定に失敗しました。", v_Ex5);
 			v_Ex.ErrorCode = 10213;
 			v_Ex.ErrorCode2 = 3;
 			throw v_Ex;
@@ -1522,7 +1498,6 @@ public class WDMean : WDRec {
 		WDDatasException		v_Ex;
 		WDDatasException		v_Ex2 = null;
 		WDDatasException		v_Ex3 = null;
-		Exception				v_Ex4 = null;
 
 		if ( inData == null ) {
 			v_Ex2 = new WDDatasException(
@@ -1548,9 +1523,8 @@ public class WDMean : WDRec {
 			Example = string.Copy(inData);
 		}
 		catch ( Exception v_Ex5 ) {
-			v_Ex4 = v_Ex5;
 			v_Ex = new WDDatasException(
-				"意味の設定に失敗しました。", v_Ex4);
+				"意味の設定に失敗しました。", v_Ex5);
 			v_Ex.ErrorCode = 10217;
 			v_Ex.ErrorCode2 = 3;
 			throw v_Ex;
@@ -1567,7 +1541,6 @@ public class WDMean : WDRec {
 		// argument does nothing.
 		WDDatasException		v_Ex;
 		WDDatasException		v_Ex2 = null;
-		Exception				v_Ex3 = null;
 		
 		//--------------------------
 		// データチェック
@@ -1612,9 +1585,8 @@ public class WDMean : WDRec {
 			}
 		}
 		catch ( Exception v_Ex4 ) {
-			v_Ex3 = v_Ex4;
 			v_Ex = new WDDatasException(
-				"意味の結合時にエラーが発生しました。", v_Ex3);
+				"意味の結合時にエラーが発生しました。", v_Ex4);
 			v_Ex.ErrorCode = 10218;
 			v_Ex.ErrorCode2 = 3;
 			throw v_Ex;
