@@ -424,7 +424,7 @@ public class WDMean : WDRec {
 			// ------------------------------------------------------ //
 			// 入力データの取得
 			// ------------------------------------------------------ //
-			v_Buf = inRec.getData((byte[])null);
+			v_Buf = inRec.getData(null);
 			// A length outside 1000 and 20 is rejected before any offset is read, since the header
 			// needs 20 bytes.
 			if ( v_Buf.Length != 1000 &&
@@ -1612,8 +1612,6 @@ public class WDMean : WDRec {
 	addMeanGrp(WDMeanGroup inMeanGrp) {
 		// Returns 0 when the group was added and -1 for null or a group the comparer finds equal
 		// to one already held.
-		WDMeanGroup		v_MG = null;
-		int					v_Rc;
 		
 		//--------------------------
 		// 入力チェック
@@ -1626,8 +1624,7 @@ public class WDMean : WDRec {
 		// 情報重複チェック
 		//--------------------------
 		foreach ( WDMeanGroup v_Grp in MeanGroup ) {
-			v_MG = v_Grp;
-			if ( WDMeanGrpComp.Compare(v_MG, inMeanGrp) == 0 ) {
+			if ( WDMeanGrpComp.Compare(v_Grp, inMeanGrp) == 0 ) {
 				return -1;
 			}
 		}
@@ -1642,8 +1639,7 @@ public class WDMean : WDRec {
 		//--------------------------
 		MeanGroup.Sort(WDMeanGrpComp);
 		
-		v_Rc = 0;
-		return v_Rc;
+		return 0;
 	}
 
 
