@@ -43,9 +43,6 @@ namespace WDDatas
 			 *				これはGroupGtの場合と同じこと。
 			 */
             int ret = 0;
-            Byte valueA;
-            Byte valueC;
-            Byte valueB;
 
             // Null entries sort after all non-null ones, and two nulls compare as equal.
             if (x == null)
@@ -82,20 +79,16 @@ namespace WDDatas
                         // The bytes are compared one at a time in the order Gt[0], Gt[1], Lt[0],
                         // Lt[1], and the first difference decides the result. For example, Gt
                         // {1,5} sorts before Gt {2,0}.
-                        valueA = x.GroupGt[0];
-                        ret = valueA.CompareTo(y.GroupGt[0]);
+                        ret = x.GroupGt[0].CompareTo(y.GroupGt[0]);
                         if (ret == 0)
                         {
-                            valueB = x.GroupGt[1];
-                            ret = valueB.CompareTo(y.GroupGt[1]);
+                            ret = x.GroupGt[1].CompareTo(y.GroupGt[1]);
                             if (ret == 0)
                             {
-                                valueC = x.GroupLt[0];
-                                ret = valueC.CompareTo(y.GroupLt[0]);
+                                ret = x.GroupLt[0].CompareTo(y.GroupLt[0]);
                                 if (ret == 0)
                                 {
-                                    valueA = x.GroupLt[1];
-                                    ret = valueA.CompareTo(y.GroupLt[1]);
+                                    ret = x.GroupLt[1].CompareTo(y.GroupLt[1]);
                                     return ret;
                                 }
                             }

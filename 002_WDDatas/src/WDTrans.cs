@@ -537,13 +537,10 @@ namespace WDDatas
                 // in, so the two lists stay index-aligned.
                 for (int i = 0; i < cnt; ++i)
                 {
-                    int wk;
-                    wk = SyriVan.ArrayToInt32(inRec, offs);
-                    TransID.Add(wk);
+                    TransID.Add(SyriVan.ArrayToInt32(inRec, offs));
                     offs += 4;
 
-                    wk = SyriVan.ArrayToInt32(inRec, offs);
-                    TransNo.Add(wk);
+                    TransNo.Add(SyriVan.ArrayToInt32(inRec, offs));
                     offs += 4;
                 }
             }
