@@ -172,7 +172,7 @@ namespace WDDatas
                 throw new WDDatasException("ISAMファイルが不正です。",ex){ErrorCode=10304,ErrorCode2=1};
             }
             try{
-                // The record status picks the file operation: a New record is added and an Edit
+                // The record status picks the file operation: a New record is added and an Old
                 // record is updated. Any other status is refused.
                 if(base.getRecord().getRecStat()==DataRecStat_EN.REC_NEW){
                     x_IFile.AddRecord(getRecord());

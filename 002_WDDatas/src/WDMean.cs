@@ -88,8 +88,6 @@ public class WDMean : WDRec {
 				// データ設定
 				// ---------------------------------------------- //
 				try {
-					// A duplicate group makes setRecord add nothing without failing, so a record
-					// can be read and still leave the list empty.
 					this.setRecord(inRec);
 				}
 				catch ( Exception v_Ex3 ) {
@@ -656,7 +654,7 @@ public class WDMean : WDRec {
 		// ---------------------------------------------------------- //
 		try {
 			v_Rec = getRecord(inIdx);
-			// SET means a new record and is added; UPDATE means an existing one and is rewritten.
+			// NEW means a new record and is added; OLD means an existing one and is rewritten.
 			// Any other status throws.
 			if ( v_Rec.getRecStat() == DataRecStat_EN.REC_NEW ) {
 				// -------------------------------------- //

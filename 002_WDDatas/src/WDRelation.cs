@@ -207,7 +207,7 @@ namespace WDDatas
 
         /// <summary>
         /// Nothing is written unless a record is attached and it has a parent file. New records are
-        /// added and Modified records are updated; any other state throws. Every failure in the
+        /// added and Old records are updated; any other state throws. Every failure in the
         /// write step, including that state error, reaches the caller wrapped as 10604/3.
         /// </summary>
         public override void Write()
@@ -264,9 +264,9 @@ namespace WDDatas
         }
 
         /// <summary>
-        /// The fields are always reset to zero and the link lists cleared. The record is removed
-        /// from the file only when it is in the Modified state; a New record has never been stored,
-        /// so only the fields are reset.
+        /// The fields are reset to zero and the link lists cleared unless the file step throws. The
+        /// record is removed from the file only when it is in the Old state; a New record has never
+        /// been stored, so only the fields are reset.
         /// </summary>
         public override void Delete()
         {

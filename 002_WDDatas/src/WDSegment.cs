@@ -157,7 +157,7 @@ namespace WDDatas
                 throw new WDDatasException("ISAMファイルが不正です。",ex){ErrorCode=10404,ErrorCode2=1};
             }
             try{
-                // A New record is added and an Edit record is updated. Any other status is refused
+                // A New record is added and an Old record is updated. Any other status is refused
                 // and wrapped under 10404/3.
                 if(base.getRecord().getRecStat()==DataRecStat_EN.REC_NEW){
                     x_IFile.AddRecord(getRecord());

@@ -190,7 +190,7 @@ namespace WDDatas
             // ISAMファイルの状態で書き込み内容を変更する
             try
             {
-                // An unused slot is inserted and a used one is updated in place. Any other state
+                // A new record is added and a stored one is updated in place. Any other state
                 // is refused. That refusal is caught below and rethrown with ErrorCode2 = 3, with
                 // the code 2 exception kept as its inner exception.
                 if (base.getRecord().getRecStat() == DataRecStat_EN.REC_NEW)

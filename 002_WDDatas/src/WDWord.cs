@@ -300,7 +300,7 @@ namespace WDDatas
             // Isamファイルに書き込む
             try
             {
-                // The record status picks the operation: NEW adds a record, UPDATE rewrites one,
+                // The record status picks the operation: NEW adds a record, OLD rewrites one,
                 // and any other status is refused.
                 if (base.getRecord().getRecStat() == DataRecStat_EN.REC_NEW)
                 {
@@ -419,7 +419,7 @@ namespace WDDatas
                 }
                 else if (base.getRecord().getRecStat() == DataRecStat_EN.REC_OLD)
                 {
-                    // Only UPDATE records are removed from the file. Any other status throws, and
+                    // Only OLD records are removed from the file. Any other status throws, and
                     // the fields are then left as they were.
                     isam.DeleteRecord(getRecord());
                 }
