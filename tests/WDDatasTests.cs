@@ -24,7 +24,7 @@ namespace Tests
             return new KeyInfo(name, pos, len, type, 0x41, 0x00, srtPos, srtLen, type, 0x41);
         }
 
-        // A file open read-write: index 1 is main, 2.. are subs (the layout of ../shared/NOTES.md).
+        // A file open read-write: index 1 is main, 2.. are subs.
         private FIsam Create(string fid, KeyInfo main, params KeyInfo[] subs)
         {
             FIsam file = new FIsam();
