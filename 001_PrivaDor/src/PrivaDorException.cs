@@ -8,8 +8,7 @@ namespace PrivaDor
     public class PrivaDorException : Exception 
     {
         /// <summary>
-        /// Both codes start at zero in every constructor, so zero here means no engine result was
-        /// recorded; callers fill them in after construction.
+        /// Both codes start at zero in every constructor; callers fill them in after construction.
         /// </summary>
         public int ErrorCode; // Isam‚©‚ç‚Ì–ß‚è’l				
         public int ErrorCode2; // Isam‚©‚ç‚Ì–ß‚è’l(‚Q) BOSˆÈŠO—p
