@@ -655,7 +655,7 @@ namespace PrivaDor
                 {
                     // Key offsets are relative to the start of the data part, not the record. An
                     // offset past DataLen surfaces as error 2005/3.
-                    Buffer.BlockCopy(Data, (int)inKeyInfo.getKeyPos(), otBuff, 0, (int)inKeyInfo.getKeyLen());
+                    Buffer.BlockCopy(Data, inKeyInfo.getKeyPos(), otBuff, 0, inKeyInfo.getKeyLen());
                 }
                 catch (Exception e)
                 {
@@ -672,7 +672,7 @@ namespace PrivaDor
                 {
                     try
                     {
-                        Buffer.BlockCopy(Data, (int)inKeyInfo.getSrtKeyPos(), otBuff, (int)inKeyInfo.getKeyLen(), (int)inKeyInfo.getSrtKeyLen());
+                        Buffer.BlockCopy(Data, inKeyInfo.getSrtKeyPos(), otBuff, inKeyInfo.getKeyLen(), inKeyInfo.getSrtKeyLen());
                     }
                     catch (Exception e)
                     {
@@ -729,7 +729,7 @@ namespace PrivaDor
                 }
                 try
                 {
-                    Buffer.BlockCopy(Data, (int)inKeyInfo.getSrtKeyPos(), otBuff, 0, (int)inKeyInfo.getSrtKeyLen());
+                    Buffer.BlockCopy(Data, inKeyInfo.getSrtKeyPos(), otBuff, 0, inKeyInfo.getSrtKeyLen());
                 }
                 catch (Exception e)
                 {

@@ -59,8 +59,6 @@ namespace PrivaDor
 		/// </summary>
 		public SubIndexRecord(SubIndexRecord inRec)
 		{
-			const bool TRUE = true;
-
 			this.ParentFile = inRec.ParentFile;
 			this.BuildID = inRec.BuildID;
 			this.RecStat = DataRecStat_EN.REC_NEW;
@@ -75,7 +73,7 @@ namespace PrivaDor
 			this.DataRecPos = 0;
 			this.IsHeaderOnly = inRec.IsHeaderOnly;
 
-			if ( inRec.IsHeaderOnly == TRUE )
+			if ( inRec.IsHeaderOnly == true )
 			{
 				this.KeyData = null;
 				this.SrtKeyData = null;
@@ -1013,12 +1011,10 @@ namespace PrivaDor
 		//======================================================================
 		public byte[] WriteRecData(byte[] otBuff, [In, MarshalAs(UnmanagedType.U1)] bool inHeaderOnly)
 		{
-			const bool TRUE = true;
-
 			// 出力バッファが未指定なら確保する
 			if (otBuff == null)
 			{
-				if (inHeaderOnly == TRUE)
+				if (inHeaderOnly == true)
 				{
 					// ヘッダー部のみ
 					otBuff = new byte [ 50 ];
@@ -1031,7 +1027,7 @@ namespace PrivaDor
 			}
 
 			// 出力バッファサイズのチェック
-			if (inHeaderOnly == TRUE)
+			if (inHeaderOnly == true)
 			{
 				// 出力バッファサイズのチェック
 
@@ -1104,7 +1100,7 @@ namespace PrivaDor
 			}
 			// The key part is skipped when either the object holds no key data or the caller asked
 			// for the header only, so a header-only record always writes exactly 50 bytes.
-			if (this.IsHeaderOnly == TRUE || inHeaderOnly == TRUE)
+			if (this.IsHeaderOnly == true || inHeaderOnly == true)
 			{
 				// ヘッダー部だけですか
 
