@@ -164,11 +164,11 @@ namespace PrivaDor
 						SubIdx.Add(wSubIdx);
 					}
 					catch (PrivaDorException ee) {
-						if (wSubIdx != null) ((IDisposable)wSubIdx).Dispose();
+						if (wSubIdx != null) wSubIdx.Dispose();
 						for (int II=0; II<(I-2); II++) {
 							wSubIdx = SubIdx[II];
 							wSubIdx.Close();
-							((IDisposable)wSubIdx).Dispose();
+							wSubIdx.Dispose();
 							SubIdx[II] = null;
 						}
 						FStream.Close(); FStream.Dispose();
@@ -225,7 +225,7 @@ namespace PrivaDor
 			FID = null;
 			if (ISAMVer != null) ISAMVer = null;
 			ISAMVer = null;
-			if (ISKeyInfo != null) ((IDisposable)ISKeyInfo).Dispose();
+			if (ISKeyInfo != null) ISKeyInfo.Dispose();
 			ISKeyInfo = null;
 			if (UserInfo != null) UserInfo = null;
 			UserInfo = null;
@@ -242,7 +242,7 @@ namespace PrivaDor
 					wSubIdx = SubIdx[I-2];
 					if (wSubIdx != null) {
 						wSubIdx.Close();
-						((IDisposable)wSubIdx).Dispose();
+						wSubIdx.Dispose();
 					}
 				}
 			}
@@ -475,7 +475,7 @@ namespace PrivaDor
 				wSubIdx = new SubIndex(this, IdxCnt+1, inKeyInfo);
 			}
 			catch (Exception ee) {
-				if (wSubIdx != null) ((IDisposable)wSubIdx).Dispose();
+				if (wSubIdx != null) wSubIdx.Dispose();
 				wExc = new PrivaDorException("サブインデックスの作成に失敗しました。", ee);
 				wExc.ErrorCode = 1003;
 				wExc.ErrorCode2 = 5;
@@ -492,7 +492,7 @@ namespace PrivaDor
 			catch (Exception e) {
 				wSubIdx = SubIdx[IdxCnt-2];
 				wSubIdx.Close();
-				if (wSubIdx != null) ((IDisposable)wSubIdx).Dispose();
+				if (wSubIdx != null) wSubIdx.Dispose();
 				SubIdx.RemoveAt(IdxCnt-2);
 				IdxCnt = IdxCnt - 1;
 				wExc = new PrivaDorException("ISAMヘッダの更新に失敗しました。", e);
@@ -1124,7 +1124,7 @@ namespace PrivaDor
 					if (R == 0) return wRec;
 					else if (R < 0) wPos = wRec.getLtChildRecPos();
 					else wPos = wRec.getGtChildRecPos();
-					if (wRec != null) ((IDisposable)wRec).Dispose();
+					if (wRec != null) wRec.Dispose();
 				} while (wPos != 0);
 				return null;
 			}
@@ -1159,7 +1159,7 @@ namespace PrivaDor
 				wRec = getRecord(inIdxNum, wIdxRec);
 			}
 			catch (Exception eee) {
-				if (wIdxRec != null) ((IDisposable)wIdxRec).Dispose();
+				if (wIdxRec != null) wIdxRec.Dispose();
 				wExc = new PrivaDorException(String.Format("サブインデックスキーに対するレコード読込に失敗しました。インデックス({0:d2})",inIdxNum), eee);
 				wExc.ErrorCode = 1101;
 				wExc.ErrorCode2 = 8;
@@ -1237,7 +1237,7 @@ namespace PrivaDor
 				wRec = getRecord(inIdxNum, wIdxRec);
 			}
 			catch (Exception e) {
-				((IDisposable)wIdxRec).Dispose();
+				wIdxRec.Dispose();
 				wExc = new PrivaDorException(String.Format("サブインデックスキーに対するレコード読込に失敗しました。インデックス({0:d2})",inIdxNum), e);
 				wExc.ErrorCode = 1102;
 				wExc.ErrorCode2 = 4;
@@ -1315,7 +1315,7 @@ namespace PrivaDor
 				wRec = getRecord(inIdxNum, wIdxRec);
 			}
 			catch (Exception e) {
-				((IDisposable)wIdxRec).Dispose();
+				wIdxRec.Dispose();
 				wExc = new PrivaDorException(String.Format("サブインデックスキーに対するレコード読込に失敗しました。インデックス({0:d2})",inIdxNum), e);
 				wExc.ErrorCode = 1103;
 				wExc.ErrorCode2 = 4;
@@ -1376,7 +1376,7 @@ namespace PrivaDor
 					throw wExc;
 				}
 				wPos = wRec2.getNextRecPos();
-				if (wRec2 != null) ((IDisposable)wRec2).Dispose();
+				if (wRec2 != null) wRec2.Dispose();
 				if (wPos == 0) return null;
 				try {
 					wRec = getRecord(wPos);
@@ -1430,7 +1430,7 @@ namespace PrivaDor
 				wRec = getRecord(wIdx, wSubIdxRec);
 			}
 			catch (Exception e) {
-				((IDisposable)wSubIdxRec).Dispose();
+				wSubIdxRec.Dispose();
 				wExc = new PrivaDorException(String.Format("サブインデックスキーに対するレコード読込に失敗しました。インデックス({0:d2})",wIdx), e);
 				wExc.ErrorCode = 1104;
 				wExc.ErrorCode2 = 9;
@@ -1490,7 +1490,7 @@ namespace PrivaDor
 					throw wExc;
 				}
 				wPos = wRec2.getPrevRecPos();
-				if (wRec2 != null) ((IDisposable)wRec2).Dispose();
+				if (wRec2 != null) wRec2.Dispose();
 				if (wPos == 0) return null;
 				try {
 					wRec = getRecord(wPos);
@@ -1544,7 +1544,7 @@ namespace PrivaDor
 				wRec = getRecord(wIdx, wSubIdxRec);
 			}
 			catch (Exception e) {
-				((IDisposable)wSubIdxRec).Dispose();
+				wSubIdxRec.Dispose();
 				wExc = new PrivaDorException(String.Format("サブインデックスキーに対するレコード読込に失敗しました。インデックス({0:d2})",wIdx), e);
 				wExc.ErrorCode = 1105;
 				wExc.ErrorCode2 = 9;
@@ -1706,7 +1706,7 @@ namespace PrivaDor
 					if (getKeyOrder(1) != 'A') I = -I;
 					if (I < 0) wPos = wRec.getLtChildRecPos();
 					else wPos = wRec.getGtChildRecPos();
-					if (wRec != null) ((IDisposable)wRec).Dispose();
+					if (wRec != null) wRec.Dispose();
 				} while (wPos != 0);
 				return null;
 			}
@@ -1750,11 +1750,11 @@ namespace PrivaDor
 					for (int II=0; II<wIRList.Count; II++) {
 						if (I > II) {
 							wRec = wRList[II];
-							if (wRec != null) ((IDisposable)wRec).Dispose();
+							if (wRec != null) wRec.Dispose();
 						}
 						else {
 							wIRec = wIRList[II];
-							if (wIRec != null) ((IDisposable)wIRec).Dispose();
+							if (wIRec != null) wIRec.Dispose();
 						}
 					}
 					wExc = new PrivaDorException(String.Format("サブインデックスキーに対するレコード読込に失敗しました。インデックス({0:d2}) リスト番号{1:d2}",inIdxNum,I), eee);
@@ -1918,7 +1918,7 @@ namespace PrivaDor
 						wSubIdxRec.setKeyData(wKeyData);
 						wSubIdxRec.setSrtKeyData(wSrtKeyData);
 						wSubIdx.AddRecord(wSubIdxRec);
-						if (wSubIdxRec != null) ((IDisposable)wSubIdxRec).Dispose();
+						if (wSubIdxRec != null) wSubIdxRec.Dispose();
 					}
 					catch (Exception ee) {
 						wExc = new PrivaDorException(String.Format("サブインデックスレコード追加時にエラーが発生しました(インデックス({0:d2})。", wIdxNum), ee);
@@ -1929,11 +1929,11 @@ namespace PrivaDor
 				}
 			}
 
-			if (wAddPos.PrevPos != null) ((IDisposable)wAddPos.PrevPos).Dispose();
-			if (wAddPos.NextPos != null) ((IDisposable)wAddPos.NextPos).Dispose();
-			if (wAddPos.ParentPos != null) ((IDisposable)wAddPos.ParentPos).Dispose();
-			if (wAddPos.LtChildPos != null) ((IDisposable)wAddPos.LtChildPos).Dispose();
-			if (wAddPos.GtChildPos != null) ((IDisposable)wAddPos.GtChildPos).Dispose();
+			if (wAddPos.PrevPos != null) wAddPos.PrevPos.Dispose();
+			if (wAddPos.NextPos != null) wAddPos.NextPos.Dispose();
+			if (wAddPos.ParentPos != null) wAddPos.ParentPos.Dispose();
+			if (wAddPos.LtChildPos != null) wAddPos.LtChildPos.Dispose();
+			if (wAddPos.GtChildPos != null) wAddPos.GtChildPos.Dispose();
 		}
 
 		/********************************************************************************
@@ -2163,7 +2163,7 @@ namespace PrivaDor
 						throw wExc;
 					}
 					wRec.setPrevRecPos(DelRecLastPos);
-					if (wRec3 != null) ((IDisposable)wRec3).Dispose();
+					if (wRec3 != null) wRec3.Dispose();
 				}
 				try {
 					wRec.DeleteRec();
@@ -2245,25 +2245,25 @@ namespace PrivaDor
 				}
 			}
 
-			if (wRec != null) ((IDisposable)wRec).Dispose();
-			if (wRec2 != null) ((IDisposable)wRec2).Dispose();
+			if (wRec != null) wRec.Dispose();
+			if (wRec2 != null) wRec2.Dispose();
 
 			if (wDelPos != null) {
-				if (wDelPos.PrevPos != null) ((IDisposable)wDelPos.PrevPos).Dispose();
-				if (wDelPos.NextPos != null) ((IDisposable)wDelPos.NextPos).Dispose();
-				if (wDelPos.ParentPos != null) ((IDisposable)wDelPos.ParentPos).Dispose();
-				if (wDelPos.LtChildPos != null) ((IDisposable)wDelPos.LtChildPos).Dispose();
-				if (wDelPos.GtChildPos != null) ((IDisposable)wDelPos.GtChildPos).Dispose();
-				if (wDelPos.ExtRecPos != null) ((IDisposable)wDelPos.ExtRecPos).Dispose();
+				if (wDelPos.PrevPos != null) wDelPos.PrevPos.Dispose();
+				if (wDelPos.NextPos != null) wDelPos.NextPos.Dispose();
+				if (wDelPos.ParentPos != null) wDelPos.ParentPos.Dispose();
+				if (wDelPos.LtChildPos != null) wDelPos.LtChildPos.Dispose();
+				if (wDelPos.GtChildPos != null) wDelPos.GtChildPos.Dispose();
+				if (wDelPos.ExtRecPos != null) wDelPos.ExtRecPos.Dispose();
 			}
 
 			if (wAddPos != null) {
-				if (wAddPos.PrevPos != null) ((IDisposable)wAddPos.PrevPos).Dispose();
-				if (wAddPos.NextPos != null) ((IDisposable)wAddPos.NextPos).Dispose();
-				if (wAddPos.ParentPos != null) ((IDisposable)wAddPos.ParentPos).Dispose();
-				if (wAddPos.LtChildPos != null) ((IDisposable)wAddPos.LtChildPos).Dispose();
-				if (wAddPos.GtChildPos != null) ((IDisposable)wAddPos.GtChildPos).Dispose();
-				if (wAddPos.ExtRecPos != null) ((IDisposable)wAddPos.ExtRecPos).Dispose();
+				if (wAddPos.PrevPos != null) wAddPos.PrevPos.Dispose();
+				if (wAddPos.NextPos != null) wAddPos.NextPos.Dispose();
+				if (wAddPos.ParentPos != null) wAddPos.ParentPos.Dispose();
+				if (wAddPos.LtChildPos != null) wAddPos.LtChildPos.Dispose();
+				if (wAddPos.GtChildPos != null) wAddPos.GtChildPos.Dispose();
+				if (wAddPos.ExtRecPos != null) wAddPos.ExtRecPos.Dispose();
 			}
 		}
 
@@ -2317,7 +2317,7 @@ namespace PrivaDor
 				wRec = getRecord(inRec.getRecPos());
 
 				if (wRec.getDelFlg() == 255) {
-					if (wRec != null) ((IDisposable)wRec).Dispose();
+					if (wRec != null) wRec.Dispose();
 					wExc = new PrivaDorException("このレコードは別の処理によって削除済みです。");
 					wExc.ErrorCode = 1501;
 					wExc.ErrorCode2 = 4;
@@ -2386,7 +2386,7 @@ namespace PrivaDor
 					throw wExc;
 				}
 				wRec.setPrevRecPos(DelRecLastPos);
-				if (wRec3 != null) ((IDisposable)wRec3).Dispose();
+				if (wRec3 != null) wRec3.Dispose();
 			}
 			try {
 				wRec.DeleteRec();
@@ -2453,15 +2453,15 @@ namespace PrivaDor
 				}
 			}
 
-			if (wRec != null) ((IDisposable)wRec).Dispose();
-			if (wRec2 != null) ((IDisposable)wRec2).Dispose();
+			if (wRec != null) wRec.Dispose();
+			if (wRec2 != null) wRec2.Dispose();
 
-			if (wDelPos.PrevPos != null) ((IDisposable)wDelPos.PrevPos).Dispose();
-			if (wDelPos.NextPos != null) ((IDisposable)wDelPos.NextPos).Dispose();
-			if (wDelPos.ParentPos != null) ((IDisposable)wDelPos.ParentPos).Dispose();
-			if (wDelPos.LtChildPos != null) ((IDisposable)wDelPos.LtChildPos).Dispose();
-			if (wDelPos.GtChildPos != null) ((IDisposable)wDelPos.GtChildPos).Dispose();
-			if (wDelPos.ExtRecPos != null) ((IDisposable)wDelPos.ExtRecPos).Dispose();
+			if (wDelPos.PrevPos != null) wDelPos.PrevPos.Dispose();
+			if (wDelPos.NextPos != null) wDelPos.NextPos.Dispose();
+			if (wDelPos.ParentPos != null) wDelPos.ParentPos.Dispose();
+			if (wDelPos.LtChildPos != null) wDelPos.LtChildPos.Dispose();
+			if (wDelPos.GtChildPos != null) wDelPos.GtChildPos.Dispose();
+			if (wDelPos.ExtRecPos != null) wDelPos.ExtRecPos.Dispose();
 		}
 
 		/********************************************************************************
@@ -3099,7 +3099,7 @@ namespace PrivaDor
 							if (wCmp < 0) wPos = wRec.getLtChildRecPos();
 							else wPos = wRec.getGtChildRecPos();
 							if (wPos != 0) {
-								if (wRec2 != null) ((IDisposable)wRec2).Dispose();
+								if (wRec2 != null) wRec2.Dispose();
 								wRec2 = wRec;
 								wRec = getRecord(wPos);
 								continue;
@@ -3193,7 +3193,7 @@ namespace PrivaDor
 							// single record (flag 0). The new record is inserted before the first
 							// member whose sort key is greater.
 							while ((wRec.getEachKeyFlg() != 3)&&(wRec.getEachKeyFlg() != 0)) {
-								if (wRec2 != null) ((IDisposable)wRec2).Dispose();
+								if (wRec2 != null) wRec2.Dispose();
 								wRec2 = wRec;
 								wRec = getRecord(wRec.getNextRecPos());
 								wRData = wRec.getData(null);
@@ -3260,7 +3260,7 @@ namespace PrivaDor
 							// for example after a head, a middle and a tail it is linked after the
 							// tail.
 							while ((wRec.getEachKeyFlg() != 0)&&(wRec.getEachKeyFlg() != 3)) {
-								if (wRec2 != null) ((IDisposable)wRec2).Dispose();
+								if (wRec2 != null) wRec2.Dispose();
 								wRec2 = wRec;
 								wRec = getRecord(wRec.getNextRecPos());
 							}
@@ -3586,7 +3586,7 @@ namespace PrivaDor
 								wRec4 = wRec;
 								wRec = getRecHeader(wRec.getGtChildRecPos());
 								wI++;
-								if (wRec4 != null) ((IDisposable)wRec4).Dispose();
+								if (wRec4 != null) wRec4.Dispose();
 							}
 							catch (Exception e) {
 								wExc = new PrivaDorException("削除二分木キー小レコード深度検索時にエラーが発生しました。", e);
@@ -3636,7 +3636,7 @@ namespace PrivaDor
 								wRec4 = wRec;
 								wRec = getRecHeader(wRec.getLtChildRecPos());
 								wJ++;
-								if (wRec4 != null) ((IDisposable)wRec4).Dispose();
+								if (wRec4 != null) wRec4.Dispose();
 							}
 							catch (Exception e) {
 								wExc = new PrivaDorException("削除二分木キー大レコード深度検索時にエラーが発生しました。", e);

@@ -232,7 +232,7 @@ namespace PrivaDor
 			}
 			if (SubKeyInfo != null)
 			{
-				((IDisposable)SubKeyInfo).Dispose();
+				SubKeyInfo.Dispose();
 			}
 		}
 		#endregion
@@ -253,8 +253,7 @@ namespace PrivaDor
 			FStream.Close();
 			if (FStream != null)
 			{
-				IDisposable disp = FStream;
-				disp.Dispose();
+				FStream.Dispose();
 			}
 			FStream = null;
 			BuildID = 0;
@@ -269,7 +268,7 @@ namespace PrivaDor
 			DelRecLastPos = 0;
 			if (SubKeyInfo != null)
 			{
-				((IDisposable)SubKeyInfo).Dispose();
+				SubKeyInfo.Dispose();
 			}
 			SubKeyInfo = null;
 			return 0;
@@ -569,7 +568,7 @@ namespace PrivaDor
 				// match is returned, and the caller owns it.
 				if (myRec != null)
 				{
-					((IDisposable)myRec).Dispose();
+					myRec.Dispose();
 				}
 			} while (mypos != 0);
 			
@@ -652,7 +651,7 @@ namespace PrivaDor
 				long mypos = myHdrRec.getNextRecPos();
 				if (myHdrRec != null)
 				{
-					((IDisposable)myHdrRec).Dispose();
+					myHdrRec.Dispose();
 				}
 				if (mypos == 0)
 					return null;
@@ -700,7 +699,7 @@ namespace PrivaDor
 				long mypos = myHdrRec.getPrevRecPos();
 				if (myHdrRec != null)
 				{
-					((IDisposable)myHdrRec).Dispose();
+					myHdrRec.Dispose();
 				}
 				if (mypos == 0)
 					return null;
@@ -846,7 +845,7 @@ namespace PrivaDor
 					mypos = myRec.getGtChildRecPos();
 				if (myRec != null)
 				{
-					((IDisposable)myRec).Dispose();
+					myRec.Dispose();
 				}
 			} while (mypos != 0);
 
@@ -970,23 +969,23 @@ namespace PrivaDor
 			}
 			if (myPos.PrevPos != null)
 			{
-				((IDisposable)myPos.PrevPos).Dispose();
+				myPos.PrevPos.Dispose();
 			}
 			if (myPos.NextPos != null)
 			{
-				((IDisposable)myPos.NextPos).Dispose();
+				myPos.NextPos.Dispose();
 			}
 			if (myPos.ParentPos != null)
 			{
-				((IDisposable)myPos.ParentPos).Dispose();
+				myPos.ParentPos.Dispose();
 			}
 			if (myPos.LtChildPos != null)
 			{
-				((IDisposable)myPos.LtChildPos).Dispose();
+				myPos.LtChildPos.Dispose();
 			}
 			if (myPos.GtChildPos != null)
 			{
-				((IDisposable)myPos.GtChildPos).Dispose();
+				myPos.GtChildPos.Dispose();
 			}
 			IDisposable posDisp = myPos as IDisposable;
 			if (posDisp != null)
@@ -1044,7 +1043,7 @@ namespace PrivaDor
 							Rec = outRec;
 							if (outRecParent != null)
 							{
-								((IDisposable)outRecParent).Dispose();
+								outRecParent.Dispose();
 							}
 							break;
 						}
@@ -1054,10 +1053,10 @@ namespace PrivaDor
 							(outRec.getEachKeyFlg() == 3) ||
 						    (outRec.getNextRecPos() == 0))
 						{
-							((IDisposable)outRec).Dispose();
+							outRec.Dispose();
 							if (outRecParent != null)
 							{
-								((IDisposable)outRecParent).Dispose();
+								outRecParent.Dispose();
 							}
 							throw new PrivaDorException("削除対象のレコードがありません。") { ErrorCode = 3401, ErrorCode2 = 6 };
 						}
@@ -1069,7 +1068,7 @@ namespace PrivaDor
 				// キーが変更されるため、他から使われているか調べる
 				if (Rec.getDelFlg() == 255)
 				{
-					((IDisposable)Rec).Dispose();
+					Rec.Dispose();
 					throw new PrivaDorException("このレコードは別の処理によって削除済みです。") { ErrorCode = 3401, ErrorCode2 = 7 };
 				}
 				if (Rec.getDataRecPos() != inRecPos)
@@ -1100,11 +1099,11 @@ namespace PrivaDor
 				WriteRecHeader(Rec);
 				if (Rec != null)
 				{
-					((IDisposable)Rec).Dispose();
+					Rec.Dispose();
 				}
 				if (outOldRec != null)
 				{
-					((IDisposable)outOldRec).Dispose();
+					outOldRec.Dispose();
 				}
 				return;
 			}
@@ -1242,35 +1241,35 @@ namespace PrivaDor
 			}
 			if (Rec != null)
 			{
-				((IDisposable)Rec).Dispose();
+				Rec.Dispose();
 			}
 			if (outOldRec != null)
 			{
-				((IDisposable)outOldRec).Dispose();
+				outOldRec.Dispose();
 			}
 			if (ChkdelPos.PrevPos != null)
 			{
-				((IDisposable)ChkdelPos.PrevPos).Dispose();
+				ChkdelPos.PrevPos.Dispose();
 			}
 			if (ChkdelPos.NextPos != null)
 			{
-				((IDisposable)ChkdelPos.NextPos).Dispose();
+				ChkdelPos.NextPos.Dispose();
 			}
 			if (ChkdelPos.ParentPos != null)
 			{
-				((IDisposable)ChkdelPos.ParentPos).Dispose();
+				ChkdelPos.ParentPos.Dispose();
 			}
 			if (ChkdelPos.LtChildPos != null)
 			{
-				((IDisposable)ChkdelPos.LtChildPos).Dispose();
+				ChkdelPos.LtChildPos.Dispose();
 			}
 			if (ChkdelPos.GtChildPos != null)
 			{
-				((IDisposable)ChkdelPos.GtChildPos).Dispose();
+				ChkdelPos.GtChildPos.Dispose();
 			}
 			if (ChkdelPos.ExtRecPos != null)
 			{
-				((IDisposable)ChkdelPos.ExtRecPos).Dispose();
+				ChkdelPos.ExtRecPos.Dispose();
 			}
 			IDisposable chkdelDisp = ChkdelPos as IDisposable;
 			if (chkdelDisp != null)
@@ -1279,27 +1278,27 @@ namespace PrivaDor
 			}
 			if (findinsPos.PrevPos != null)
 			{
-				((IDisposable)findinsPos.PrevPos).Dispose();
+				findinsPos.PrevPos.Dispose();
 			}
 			if (findinsPos.NextPos != null)
 			{
-				((IDisposable)findinsPos.NextPos).Dispose();
+				findinsPos.NextPos.Dispose();
 			}
 			if (findinsPos.ParentPos != null)
 			{
-				((IDisposable)findinsPos.ParentPos).Dispose();
+				findinsPos.ParentPos.Dispose();
 			}
 			if (findinsPos.LtChildPos != null)
 			{
-				((IDisposable)findinsPos.LtChildPos).Dispose();
+				findinsPos.LtChildPos.Dispose();
 			}
 			if (findinsPos.GtChildPos != null)
 			{
-				((IDisposable)findinsPos.GtChildPos).Dispose();
+				findinsPos.GtChildPos.Dispose();
 			}
 			if (findinsPos.ExtRecPos != null)
 			{
-				((IDisposable)findinsPos.ExtRecPos).Dispose();
+				findinsPos.ExtRecPos.Dispose();
 			}
 			IDisposable findinsDisp = findinsPos as IDisposable;
 			if (findinsDisp != null)
@@ -1349,7 +1348,7 @@ namespace PrivaDor
 							DelRec = outRec;
 							if (outOldRec != null)
 							{
-								((IDisposable)outOldRec).Dispose();
+								outOldRec.Dispose();
 							}
 							break;
 						}
@@ -1357,10 +1356,10 @@ namespace PrivaDor
 							(outRec.getEachKeyFlg() == 3) ||
 						    (outRec.getNextRecPos() == 0))
 						{
-							((IDisposable)outRec).Dispose();
+							outRec.Dispose();
 							if (outOldRec != null)
 							{
-								((IDisposable)outOldRec).Dispose();
+								outOldRec.Dispose();
 							}
 							throw new PrivaDorException("削除対象のレコードがありません。") { ErrorCode = 3501, ErrorCode2 = 4 };
 						}
@@ -1371,7 +1370,7 @@ namespace PrivaDor
 
 				if (DelRec.getDelFlg() == 255)
 				{
-					((IDisposable)DelRec).Dispose();
+					DelRec.Dispose();
 					throw new PrivaDorException("このレコードは別の処理によって削除済みです。") { ErrorCode = 3501, ErrorCode2 = 5 };
 				}
 				if (DelRec.getDataRecPos() != inRecPos)
@@ -1444,7 +1443,7 @@ namespace PrivaDor
 				DelRec.setPrevRecPos(DelRecLastPos);
 				if (outUpRec != null)
 				{
-					((IDisposable)outUpRec).Dispose();
+					outUpRec.Dispose();
 				}
 			}
 			try
@@ -1505,35 +1504,35 @@ namespace PrivaDor
 			}
 			if (DelRec != null)
 			{
-				((IDisposable)DelRec).Dispose();
+				DelRec.Dispose();
 			}
 			if (outOldRec != null)
 			{
-				((IDisposable)outOldRec).Dispose();
+				outOldRec.Dispose();
 			}
 			if (myPos.PrevPos != null)
 			{
-				((IDisposable)myPos.PrevPos).Dispose();
+				myPos.PrevPos.Dispose();
 			}
 			if (myPos.NextPos != null)
 			{
-				((IDisposable)myPos.NextPos).Dispose();
+				myPos.NextPos.Dispose();
 			}
 			if (myPos.ParentPos != null)
 			{
-				((IDisposable)myPos.ParentPos).Dispose();
+				myPos.ParentPos.Dispose();
 			}
 			if (myPos.LtChildPos != null)
 			{
-				((IDisposable)myPos.LtChildPos).Dispose();
+				myPos.LtChildPos.Dispose();
 			}
 			if (myPos.GtChildPos != null)
 			{
-				((IDisposable)myPos.GtChildPos).Dispose();
+				myPos.GtChildPos.Dispose();
 			}
 			if (myPos.ExtRecPos != null)
 			{
-				((IDisposable)myPos.ExtRecPos).Dispose();
+				myPos.ExtRecPos.Dispose();
 			}
 			IDisposable posDisp = myPos as IDisposable;
 			if (posDisp != null)
@@ -1938,7 +1937,7 @@ namespace PrivaDor
 							{
 								if (parentRec != null)
 								{
-									((IDisposable)parentRec).Dispose();
+									parentRec.Dispose();
 								}
 								parentRec = currentRec;
 								currentRec = getRecord(parentRecPos);
@@ -1973,7 +1972,7 @@ namespace PrivaDor
 								{
 									if (parentRec != null)
 									{
-										((IDisposable)parentRec).Dispose();
+										parentRec.Dispose();
 									}
 									parentRec = currentRec;
 									currentRec = getRecord(currentRec.getNextRecPos());
@@ -2114,7 +2113,7 @@ namespace PrivaDor
 								//現在位置から探し始めるので現在位置を先に親に
 								if (parentRec != null)
 								{
-									((IDisposable)parentRec).Dispose();
+									parentRec.Dispose();
 								}
 								parentRec = currentRec;
 
@@ -2522,7 +2521,7 @@ namespace PrivaDor
 								++lt_level_cnt;
 								if (workRec != null)
 								{
-									((IDisposable)workRec).Dispose();
+									workRec.Dispose();
 								}
 							}
 							catch (Exception e)
@@ -2583,7 +2582,7 @@ namespace PrivaDor
 								++gt_level_cnt;
 								if (workRec != null)
 								{
-									((IDisposable)workRec).Dispose();
+									workRec.Dispose();
 								}
 							}
 							catch (Exception e)
