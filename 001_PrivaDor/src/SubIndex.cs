@@ -2219,8 +2219,8 @@ namespace PrivaDor
 			inDelPos.GtChildPos = null;
 			inDelPos.ExtRecPos = null;
 
-			SubIndexRecord myLtChildPos = null;
-			SubIndexRecord myGtChildPos = null;
+			SubIndexRecord myGtChildRec = null;
+			SubIndexRecord myLtChildRec = null;
 			// 自分のレコード前のポインタが参照するレコードの情報を変更する
 			if (inRec.getPrevRecPos() != 0)
 			{
@@ -2381,14 +2381,14 @@ namespace PrivaDor
 				{
 					// 大＿のみ値がある場合は代わりの大子供を読んで、親情報を設定
 					if (inRec.getGtChildRecPos() == inRec.getNextRecPos())
-						myLtChildPos = inDelPos.NextPos;
+						myGtChildRec = inDelPos.NextPos;
 					else
 					{
 						try
 						{
 							myRec = getRecHeader(inRec.getGtChildRecPos());
 							inDelPos.GtChildPos = myRec;
-							myLtChildPos = myRec;
+							myGtChildRec = myRec;
 						}
 						catch (Exception e)
 						{
@@ -2402,9 +2402,9 @@ namespace PrivaDor
 					if (parentRec == null)
 					{
 						//構造上の親が無いので代わりの大子供は先頭
-						myLtChildPos.setParentRecPos(0);
-						RecRootPos = myLtChildPos.getRecPos();
-						if (myLtChildPos.Equals(inDelPos.NextPos))
+						myGtChildRec.setParentRecPos(0);
+						RecRootPos = myGtChildRec.getRecPos();
+						if (myGtChildRec.Equals(inDelPos.NextPos))
 						{
 							//DelPos.ParentPosに設定しなおして
 							//DelPos.NextPosを使わないようにする
@@ -2421,26 +2421,26 @@ namespace PrivaDor
 					else
 					{
 						//代わりの大子供の親を、親に設定する。
-						myLtChildPos.setParentRecPos(parentRec.getRecPos());
+						myGtChildRec.setParentRecPos(parentRec.getRecPos());
 						if (parentRec.getLtChildRecPos() == inRec.getRecPos())
 							//レコード代わりの大子供に参照を差し替え。
-							parentRec.setLtChildRecPos(myLtChildPos.getRecPos());
+							parentRec.setLtChildRecPos(myGtChildRec.getRecPos());
 						else
-							parentRec.setGtChildRecPos(myLtChildPos.getRecPos());
+							parentRec.setGtChildRecPos(myGtChildRec.getRecPos());
 					}
 				}
 				else if ((inRec.getLtChildRecPos() > 0) && (inRec.getGtChildRecPos() == 0))
 				{
 					//小＿のみ値がある場合は代わりの小子供を読んで、親情報を設定
 					if (inRec.getLtChildRecPos() == inRec.getPrevRecPos())
-						myGtChildPos = inDelPos.PrevPos;
+						myLtChildRec = inDelPos.PrevPos;
 					else
 					{
 						try
 						{
 							myRec = getRecHeader(inRec.getLtChildRecPos());
 							inDelPos.LtChildPos = myRec;
-							myGtChildPos = myRec;
+							myLtChildRec = myRec;
 						}
 						catch (Exception e)
 						{
@@ -2450,9 +2450,9 @@ namespace PrivaDor
 					}
 					if (parentRec == null)
 					{
-						myGtChildPos.setParentRecPos(0);
-						RecRootPos = myGtChildPos.getRecPos();
-						if (myGtChildPos.Equals(inDelPos.PrevPos))
+						myLtChildRec.setParentRecPos(0);
+						RecRootPos = myLtChildRec.getRecPos();
+						if (myLtChildRec.Equals(inDelPos.PrevPos))
 						{
 							inDelPos.ParentPos = inDelPos.PrevPos;
 							inDelPos.PrevPos = null;
@@ -2465,11 +2465,11 @@ namespace PrivaDor
 					}
 					else
 					{
-						myGtChildPos.setParentRecPos(parentRec.getRecPos());
+						myLtChildRec.setParentRecPos(parentRec.getRecPos());
 						if (parentRec.getLtChildRecPos() == inRec.getRecPos())
-							parentRec.setLtChildRecPos(myGtChildPos.getRecPos());
+							parentRec.setLtChildRecPos(myLtChildRec.getRecPos());
 						else
-							parentRec.setGtChildRecPos(myGtChildPos.getRecPos());
+							parentRec.setGtChildRecPos(myLtChildRec.getRecPos());
 					}
 				}
 				else
@@ -2477,16 +2477,16 @@ namespace PrivaDor
 					//大小両子がある場合
 
 					//小側の子を読む
-					SubIndexRecord preMyGtChildPos;			//小側の木の最も大きいレコード
+					SubIndexRecord myLtMaxRec;			//小側の木の最も大きいレコード
 					if (inRec.getLtChildRecPos() == inRec.getPrevRecPos())
-						myGtChildPos = inDelPos.PrevPos;
+						myLtChildRec = inDelPos.PrevPos;
 					else
 					{
 						try
 						{
 							myRec = getRecHeader(inRec.getLtChildRecPos());
 							inDelPos.LtChildPos = myRec;
-							myGtChildPos = myRec;
+							myLtChildRec = myRec;
 						}
 						catch (Exception e)
 						{
@@ -2497,13 +2497,13 @@ namespace PrivaDor
 
 					// 小側の木の大きい方の末端を探す
 					int lt_level_cnt = 0;	//小側の木の深さ
-					if (myGtChildPos.getGtChildRecPos() == 0)
-						preMyGtChildPos = myGtChildPos;	//次がないからそのまま代入
+					if (myLtChildRec.getGtChildRecPos() == 0)
+						myLtMaxRec = myLtChildRec;	//次がないからそのまま代入
 					else
 					{
 						try
 						{
-							myRec = getRecHeader(myGtChildPos.getGtChildRecPos());
+							myRec = getRecHeader(myLtChildRec.getGtChildRecPos());
 							lt_level_cnt = 1;
 						}
 						catch (Exception e)
@@ -2532,21 +2532,21 @@ namespace PrivaDor
 						}
 						// The record just before is already loaded, and its copy is edited instead.
 						if (myRec.getRecPos() == inRec.getPrevRecPos())
-							preMyGtChildPos = inDelPos.PrevPos;
+							myLtMaxRec = inDelPos.PrevPos;
 						else
-							preMyGtChildPos = myRec;
+							myLtMaxRec = myRec;
 					}
 
 					//大側の子を読む
 					if (inRec.getGtChildRecPos() == inRec.getNextRecPos())
-						myLtChildPos = inDelPos.NextPos;
+						myGtChildRec = inDelPos.NextPos;
 					else
 					{
 						try
 						{
 							myRec = getRecHeader(inRec.getGtChildRecPos());
 							inDelPos.GtChildPos = myRec;
-							myLtChildPos = myRec;
+							myGtChildRec = myRec;
 						}
 						catch (Exception e)
 						{
@@ -2556,15 +2556,15 @@ namespace PrivaDor
 					}
 
 					// 大側の木の小さい方の末端を探す
-					SubIndexRecord nextMyLtChildPos;	//大側の木の最も小さいレコード
+					SubIndexRecord myGtMinRec;	//大側の木の最も小さいレコード
 					int gt_level_cnt = 0;	//大側の木の深さ
-					if (myLtChildPos.getLtChildRecPos() == 0)
-						nextMyLtChildPos = myLtChildPos;	//次がないからそのまま代入
+					if (myGtChildRec.getLtChildRecPos() == 0)
+						myGtMinRec = myGtChildRec;	//次がないからそのまま代入
 					else
 					{
 						try
 						{
-							myRec = getRecHeader(myLtChildPos.getLtChildRecPos());
+							myRec = getRecHeader(myGtChildRec.getLtChildRecPos());
 							gt_level_cnt = 1;
 						}
 						catch (Exception e)
@@ -2593,9 +2593,9 @@ namespace PrivaDor
 						}
 						// The record just after is already loaded, and its copy is edited instead.
 						if (myRec.getRecPos() == inRec.getNextRecPos())
-							nextMyLtChildPos = inDelPos.NextPos;
+							myGtMinRec = inDelPos.NextPos;
 						else
-							nextMyLtChildPos = myRec;
+							myGtMinRec = myRec;
 					}
 
 					// The child whose extreme node lies fewer steps down is lifted. On a tie the
@@ -2606,9 +2606,9 @@ namespace PrivaDor
 						// 小側の子を削除レコードの位置に上げる
 						if (parentRec == null)
 						{
-							myGtChildPos.setParentRecPos(0);
-							RecRootPos = myGtChildPos.getRecPos();
-							if (myGtChildPos.Equals(inDelPos.PrevPos))
+							myLtChildRec.setParentRecPos(0);
+							RecRootPos = myLtChildRec.getRecPos();
+							if (myLtChildRec.Equals(inDelPos.PrevPos))
 							{
 								inDelPos.ParentPos = inDelPos.PrevPos;
 								inDelPos.PrevPos = null;
@@ -2621,27 +2621,27 @@ namespace PrivaDor
 						}
 						else
 						{
-							myGtChildPos.setParentRecPos(parentRec.getRecPos());
+							myLtChildRec.setParentRecPos(parentRec.getRecPos());
 							if (parentRec.getLtChildRecPos() == inRec.getRecPos())
-								parentRec.setLtChildRecPos(myGtChildPos.getRecPos());
+								parentRec.setLtChildRecPos(myLtChildRec.getRecPos());
 							else
-								parentRec.setGtChildRecPos(myGtChildPos.getRecPos());
+								parentRec.setGtChildRecPos(myLtChildRec.getRecPos());
 						}
 
 						//大側の木を小側の木の最も大きいレコードの下に繋ぐ
-						preMyGtChildPos.setGtChildRecPos(myLtChildPos.getRecPos());
-						myLtChildPos.setParentRecPos(preMyGtChildPos.getRecPos());
-						if ((preMyGtChildPos.Equals(myGtChildPos) == false) && (preMyGtChildPos.Equals(inDelPos.PrevPos) == false))
-							inDelPos.ExtRecPos = preMyGtChildPos;	//最終確認位置
+						myLtMaxRec.setGtChildRecPos(myGtChildRec.getRecPos());
+						myGtChildRec.setParentRecPos(myLtMaxRec.getRecPos());
+						if ((myLtMaxRec.Equals(myLtChildRec) == false) && (myLtMaxRec.Equals(inDelPos.PrevPos) == false))
+							inDelPos.ExtRecPos = myLtMaxRec;	//最終確認位置
 					}
 					else
 					{
 						// 大側の子を削除レコードの位置に上げる
 						if (parentRec == null)
 						{
-							myLtChildPos.setParentRecPos(0);
-							RecRootPos = myLtChildPos.getRecPos();
-							if (myLtChildPos.Equals(inDelPos.NextPos))
+							myGtChildRec.setParentRecPos(0);
+							RecRootPos = myGtChildRec.getRecPos();
+							if (myGtChildRec.Equals(inDelPos.NextPos))
 							{
 								inDelPos.ParentPos = inDelPos.NextPos;
 								inDelPos.NextPos = null;
@@ -2654,18 +2654,18 @@ namespace PrivaDor
 						}
 						else
 						{
-							myLtChildPos.setParentRecPos(parentRec.getRecPos());
+							myGtChildRec.setParentRecPos(parentRec.getRecPos());
 							if (parentRec.getLtChildRecPos() == inRec.getRecPos())
-								parentRec.setLtChildRecPos(myLtChildPos.getRecPos());
+								parentRec.setLtChildRecPos(myGtChildRec.getRecPos());
 							else
-								parentRec.setGtChildRecPos(myLtChildPos.getRecPos());
+								parentRec.setGtChildRecPos(myGtChildRec.getRecPos());
 						}
 
 						//小側の木を大側の木の最も小さいレコードの下に繋ぐ
-						nextMyLtChildPos.setLtChildRecPos(myGtChildPos.getRecPos());
-						myGtChildPos.setParentRecPos(nextMyLtChildPos.getRecPos());
-						if ((nextMyLtChildPos.Equals(myLtChildPos) == false) && (nextMyLtChildPos.Equals(inDelPos.NextPos) == false))
-							inDelPos.ExtRecPos = nextMyLtChildPos;	//最終確認位置
+						myGtMinRec.setLtChildRecPos(myLtChildRec.getRecPos());
+						myLtChildRec.setParentRecPos(myGtMinRec.getRecPos());
+						if ((myGtMinRec.Equals(myGtChildRec) == false) && (myGtMinRec.Equals(inDelPos.NextPos) == false))
+							inDelPos.ExtRecPos = myGtMinRec;	//最終確認位置
 					}
 				}
 			}
