@@ -1594,16 +1594,16 @@ namespace PrivaDor
 			if (RecCnt == 0) return null;
 
 			// This is a prefix search on the main key. It finds any match in the tree and then
-			// spreads backwards and forwards through the ordered list while the first L characters
-			// still match.
+			// spreads backwards and forwards through the ordered list while the first wKeyStrLen
+			// characters still match.
 			if (inIdxNum == 1) {
-				string						T;
-				int							L, I;
+				string						wKeyStr;
+				int							wKeyStrLen, wCmp;
 
 				wPos = RecRootPos;
-				T = SyriVan.KeyStringConv(inKey);
-				if (T.TrimEnd('\0').Length > 0) T = T.TrimEnd('\0');
-				L = T.Length;
+				wKeyStr = SyriVan.KeyStringConv(inKey);
+				if (wKeyStr.TrimEnd('\0').Length > 0) wKeyStr = wKeyStr.TrimEnd('\0');
+				wKeyStrLen = wKeyStr.Length;
 				do {
 					try {
 						wRec = getRecord(wPos);
@@ -1623,7 +1623,7 @@ namespace PrivaDor
 					try {
 						// Only the length of the prefix is compared, so "AB" matches the keys
 						// "ABC" and "ABD".
-						I = String.Compare(T, 0, SyriVan.KeyStringConv(SyriVan.ArrayToString(wRec.getData(null), getKeyPos(1), getKeyLen(1))), 0, L, StringComparison.Ordinal);
+						wCmp = String.Compare(wKeyStr, 0, SyriVan.KeyStringConv(SyriVan.ArrayToString(wRec.getData(null), getKeyPos(1), getKeyLen(1))), 0, wKeyStrLen, StringComparison.Ordinal);
 					}
 					catch (Exception e) {
 						wExc = new PrivaDorException("レコードの内容が不正です。", e);
@@ -1633,7 +1633,7 @@ namespace PrivaDor
 					}
 
 					//当該レコードが見つかった場合
-					if (I == 0) {
+					if (wCmp == 0) {
 
 						wRList = new List<DataRecord>();
 						wRList.Add(wRec);
@@ -1657,7 +1657,7 @@ namespace PrivaDor
 								throw wExc;
 							}
 							try {
-								I = String.Compare(T, 0, SyriVan.KeyStringConv(SyriVan.ArrayToString(wRec2.getData(null), getKeyPos(1), getKeyLen(1))), 0, L, StringComparison.Ordinal);
+								wCmp = String.Compare(wKeyStr, 0, SyriVan.KeyStringConv(SyriVan.ArrayToString(wRec2.getData(null), getKeyPos(1), getKeyLen(1))), 0, wKeyStrLen, StringComparison.Ordinal);
 							}
 							catch (Exception e) {
 								wExc = new PrivaDorException("レコードの内容が不正です。", e);
@@ -1665,7 +1665,7 @@ namespace PrivaDor
 								wExc.ErrorCode2 = 10;
 								throw wExc;
 							}
-							if (I != 0) break;
+							if (wCmp != 0) break;
 							wRList.Insert(0, wRec2);
 						}
 
@@ -1688,7 +1688,7 @@ namespace PrivaDor
 								throw wExc;
 							}
 							try {
-								I = String.Compare(T, 0, SyriVan.KeyStringConv(SyriVan.ArrayToString(wRec2.getData(null), getKeyPos(1), getKeyLen(1))), 0, L, StringComparison.Ordinal);
+								wCmp = String.Compare(wKeyStr, 0, SyriVan.KeyStringConv(SyriVan.ArrayToString(wRec2.getData(null), getKeyPos(1), getKeyLen(1))), 0, wKeyStrLen, StringComparison.Ordinal);
 							}
 							catch (Exception e) {
 								wExc = new PrivaDorException("レコードの内容が不正です。", e);
@@ -1696,15 +1696,15 @@ namespace PrivaDor
 								wExc.ErrorCode2 = 13;
 								throw wExc;
 							}
-							if (I != 0) break;
+							if (wCmp != 0) break;
 							wRList.Add(wRec2);
 						}
 						return wRList;
 					}
 
 					//当該レコードが見つからないでいる場合
-					if (getKeyOrder(1) != 'A') I = -I;
-					if (I < 0) wPos = wRec.getLtChildRecPos();
+					if (getKeyOrder(1) != 'A') wCmp = -wCmp;
+					if (wCmp < 0) wPos = wRec.getLtChildRecPos();
 					else wPos = wRec.getGtChildRecPos();
 					if (wRec != null) wRec.Dispose();
 				} while (wPos != 0);
@@ -2693,7 +2693,7 @@ namespace PrivaDor
 
 			DataRecord							wRec;
 			long								wPos;
-			int									L, W;
+			int									wReadLen, wDataLen;
 			PrivaDorException						wExc;
 
 			wRec = null;
@@ -2731,8 +2731,8 @@ namespace PrivaDor
 				FStream.Seek(wPos, SeekOrigin.Begin);
 				// Every record starts with a 46 byte header. Its first four bytes give the length
 				// of the data that follows.
-				L = FStream.Read(FileBuff, 0, 46);
-				if (L != 46) {
+				wReadLen = FStream.Read(FileBuff, 0, 46);
+				if (wReadLen != 46) {
 					wExc = new PrivaDorException("レコードヘッダ情報がありません。");
 					wExc.ErrorCode = 1107;
 					wExc.ErrorCode2 = 5;
@@ -2746,8 +2746,8 @@ namespace PrivaDor
 				throw wExc;
 			}
 
-			W = SyriVan.ArrayToInt32(FileBuff, 0);
-			if (W < 0) {
+			wDataLen = SyriVan.ArrayToInt32(FileBuff, 0);
+			if (wDataLen < 0) {
 				wExc = new PrivaDorException("レコードデータが空です。");
 				wExc.ErrorCode = 1107;
 				wExc.ErrorCode2 = 7;
@@ -2757,8 +2757,8 @@ namespace PrivaDor
 			try {
 				// The data is read into the buffer right after the header, so records longer than
 				// FileBuff minus 46 bytes cannot be read.
-				L = FStream.Read(FileBuff, 46, W);
-				if (L != W) {
+				wReadLen = FStream.Read(FileBuff, 46, wDataLen);
+				if (wReadLen != wDataLen) {
 					wExc = new PrivaDorException("レコードデータ情報がありません。");
 					wExc.ErrorCode = 1107;
 					wExc.ErrorCode2 = 8;
@@ -2791,7 +2791,7 @@ namespace PrivaDor
 		private unsafe DataRecord getRecord(long inRecPos) {
 
 			DataRecord							wRec;
-			int									L, W;
+			int									wReadLen, wDataLen;
 
 			PrivaDorException						wExc;
 
@@ -2815,8 +2815,8 @@ namespace PrivaDor
 
 			try {
 				FStream.Seek(inRecPos, SeekOrigin.Begin);
-				L = FStream.Read(FileBuff, 0, 46);
-				if (L != 46) {
+				wReadLen = FStream.Read(FileBuff, 0, 46);
+				if (wReadLen != 46) {
 					wExc = new PrivaDorException("レコードヘッダ情報がありません。");
 					wExc.ErrorCode = 1106;
 					wExc.ErrorCode2 = 3;
@@ -2830,8 +2830,8 @@ namespace PrivaDor
 				throw wExc;
 			}
 
-			W = SyriVan.ArrayToInt32(FileBuff, 0);
-			if (W <= 0) {
+			wDataLen = SyriVan.ArrayToInt32(FileBuff, 0);
+			if (wDataLen <= 0) {
 				wExc = new PrivaDorException("レコードデータが空です。");
 				wExc.ErrorCode = 1106;
 				wExc.ErrorCode2 = 5;
@@ -2839,8 +2839,8 @@ namespace PrivaDor
 			}
 
 			try {
-				L = FStream.Read(FileBuff, 46, W);
-				if (L != W) {
+				wReadLen = FStream.Read(FileBuff, 46, wDataLen);
+				if (wReadLen != wDataLen) {
 					wExc = new PrivaDorException("レコードデータ情報がありません。");
 					wExc.ErrorCode = 1106;
 					wExc.ErrorCode2 = 6;
@@ -3293,15 +3293,15 @@ namespace PrivaDor
 			データレコード削除位置チェック
 		********************************************************************************/
 		private void ChkDeleteRecordPos(DataRecord inRec, DataRecordPos_T inDelPos) {
-			DataRecord							wRec, wRec2, wRec3, wRec4;
+			DataRecord							wRec, wLtMax, wGtMin, wRec4;
 			DataRecord							wParent, wLtChild, wGtChild;
-			int									wI, wJ;
+			int									wLtDepth, wGtDepth;
 
 			PrivaDorException						wExc;
 
 			wRec = null;
-			wRec2 = null;
-			wRec3 = null;
+			wLtMax = null;
+			wGtMin = null;
 
 			if (inRec == null) {
 				wExc = new PrivaDorException("データレコードが未設定です。");
@@ -3562,18 +3562,18 @@ namespace PrivaDor
 							throw wExc;
 						}
 					}
-					// wI and wJ count how deep the rightmost node of the left subtree and the
-					// leftmost node of the right subtree lie. The deeper side is lifted into the
-					// deleted record's place, and the other subtree hangs off the far end of that
-					// path.
-					wI = 0;
+					// wLtDepth and wGtDepth count how deep the rightmost node of the left subtree and
+					// the leftmost node of the right subtree lie. The side with the shallower one is
+					// lifted into the deleted record's place (the right side on a tie), and the other
+					// subtree hangs off that node.
+					wLtDepth = 0;
 					if (wLtChild.getGtChildRecPos() == 0) {
-						wRec2 = wLtChild;
+						wLtMax = wLtChild;
 					}
 					else {
 						try {
 							wRec = getRecHeader(wLtChild.getGtChildRecPos());
-							wI = 1;
+							wLtDepth = 1;
 						}
 						catch (Exception e) {
 							wExc = new PrivaDorException("削除二分木キー小レコード深度検索時にエラーが発生しました。", e);
@@ -3585,7 +3585,7 @@ namespace PrivaDor
 							try {
 								wRec4 = wRec;
 								wRec = getRecHeader(wRec.getGtChildRecPos());
-								wI++;
+								wLtDepth++;
 								if (wRec4 != null) wRec4.Dispose();
 							}
 							catch (Exception e) {
@@ -3597,7 +3597,7 @@ namespace PrivaDor
 						}
 						// The list predecessor is already held in PrevPos: that object takes the
 						// new child too, so no stale copy of its header is written after it.
-						wRec2 = (wRec.getRecPos() == inRec.getPrevRecPos()) ? inDelPos.PrevPos : wRec;
+						wLtMax = (wRec.getRecPos() == inRec.getPrevRecPos()) ? inDelPos.PrevPos : wRec;
 					}
 
 					if (inRec.getGtChildRecPos() == inRec.getNextRecPos()) {
@@ -3616,14 +3616,14 @@ namespace PrivaDor
 							throw wExc;
 						}
 					}
-					wJ = 0;
+					wGtDepth = 0;
 					if (wGtChild.getLtChildRecPos() == 0) {
-						wRec3 = wGtChild;
+						wGtMin = wGtChild;
 					}
 					else {
 						try {
 							wRec = getRecHeader(wGtChild.getLtChildRecPos());
-							wJ = 1;
+							wGtDepth = 1;
 						}
 						catch (Exception e) {
 							wExc = new PrivaDorException("削除二分木キー大レコード深度検索時にエラーが発生しました。", e);
@@ -3635,7 +3635,7 @@ namespace PrivaDor
 							try {
 								wRec4 = wRec;
 								wRec = getRecHeader(wRec.getLtChildRecPos());
-								wJ++;
+								wGtDepth++;
 								if (wRec4 != null) wRec4.Dispose();
 							}
 							catch (Exception e) {
@@ -3645,10 +3645,10 @@ namespace PrivaDor
 								throw wExc;
 							}
 						}
-						wRec3 = (wRec.getRecPos() == inRec.getNextRecPos()) ? inDelPos.NextPos : wRec;
+						wGtMin = (wRec.getRecPos() == inRec.getNextRecPos()) ? inDelPos.NextPos : wRec;
 					}
 					//深い方に子ノードを入替
-					if (wI < wJ) {
+					if (wLtDepth < wGtDepth) {
 						if (wParent == null) {	//自身が親だったら再整列へ
 							wLtChild.setParentRecPos(0);
 							RecRootPos = wLtChild.getRecPos();
@@ -3670,11 +3670,11 @@ namespace PrivaDor
 								wParent.setGtChildRecPos(wLtChild.getRecPos());
 							}
 						}
-						wRec2.setGtChildRecPos(wGtChild.getRecPos());
-						wGtChild.setParentRecPos(wRec2.getRecPos());
+						wLtMax.setGtChildRecPos(wGtChild.getRecPos());
+						wGtChild.setParentRecPos(wLtMax.getRecPos());
 						// ExtRecPos holds the extra node whose child changed, unless it is the
 						// lifted child itself, which is already held in another slot.
-						if (wRec2.Equals(wLtChild) == false) inDelPos.ExtRecPos = wRec2;
+						if (wLtMax.Equals(wLtChild) == false) inDelPos.ExtRecPos = wLtMax;
 					}
 					else {
 						if (wParent == null) {	//自身が親だったら再整列へ
@@ -3700,9 +3700,9 @@ namespace PrivaDor
 						}
 						// This mirrors the left case: the left subtree becomes the left child of
 						// the leftmost node of the right side.
-						wRec3.setLtChildRecPos(wLtChild.getRecPos());
-						wLtChild.setParentRecPos(wRec3.getRecPos());
-						if (wRec3.Equals(wGtChild) == false) inDelPos.ExtRecPos = wRec3;
+						wGtMin.setLtChildRecPos(wLtChild.getRecPos());
+						wLtChild.setParentRecPos(wGtMin.getRecPos());
+						if (wGtMin.Equals(wGtChild) == false) inDelPos.ExtRecPos = wGtMin;
 					}
 				}
 			}
