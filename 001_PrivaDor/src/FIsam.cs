@@ -64,7 +64,7 @@ namespace PrivaDor
 		********************************************************************************/
 		public int Open(string inFname, int inBufsz, IsamOpenMode inMode) {
 
-			string				wStr;
+			string				wFilePath;
 			SubIndex			wSubIdx;
 			PrivaDorException		wExc;
 			int					I;
@@ -106,13 +106,13 @@ namespace PrivaDor
 				// The extension is compared ignoring case. A name without ".fis" has it added, so
 				// "data" opens "data.fis".
 				if (String.Compare(Path.GetExtension(inFname), fis_SUFFIX, true) != 0) {
-					wStr = inFname + fis_SUFFIX;
+					wFilePath = inFname + fis_SUFFIX;
 				}
 				else {
-					wStr = String.Copy(inFname);
+					wFilePath = String.Copy(inFname);
 				}
 
-				if (File.Exists(wStr) == false) {
+				if (File.Exists(wFilePath) == false) {
 					wExc = new PrivaDorException("指定されたファイルが存在しません。");
 					wExc.ErrorCode = 1001;
 					wExc.ErrorCode2 = 6;
@@ -126,13 +126,13 @@ namespace PrivaDor
 				UserInfo = new string('\0', fis_USER_INFO_LEN);
 				SubIdx = new List<SubIndex>();
 
-				FilePath = wStr;
+				FilePath = wFilePath;
 				try {
 					if (inMode == IsamOpenMode.READ_WRITE) {
-						FStream = File.Open(wStr, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+						FStream = File.Open(wFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
 					}
 					else {
-						FStream = File.Open(wStr, FileMode.Open, FileAccess.Read, FileShare.Read);
+						FStream = File.Open(wFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 					}
 				}
 				catch (Exception e) {
@@ -269,8 +269,7 @@ namespace PrivaDor
 		********************************************************************************/
 		public int Create(string inFname, string inFID, KeyInfo inKeyInfo, string inUserInfo, int inBufsz, FileSecurity inFileSecurity) {
 
-			string								wStr;
-			KeyInfo								wKeyInfo;
+			string								wFilePath;
 
 			PrivaDorException						wExc;
 
@@ -329,13 +328,13 @@ namespace PrivaDor
 				throw wExc;
 			}
 			if (String.Compare(Path.GetExtension(inFname), fis_SUFFIX, true) != 0) {
-				wStr = inFname + fis_SUFFIX;
+				wFilePath = inFname + fis_SUFFIX;
 			}
 			else {
-				wStr = String.Copy(inFname);
+				wFilePath = String.Copy(inFname);
 			}
 
-			if (File.Exists(wStr) == true) {
+			if (File.Exists(wFilePath) == true) {
 				wExc = new PrivaDorException("同じ名前のファイル名が存在します。");
 				wExc.ErrorCode = 1002;
 				wExc.ErrorCode2 = 9;
@@ -348,10 +347,10 @@ namespace PrivaDor
 			try {
 				FStream = null;
 				if (inFileSecurity == null) {
-					FStream = File.Create(wStr, FileBuff.Length, FileOptions.RandomAccess);
+					FStream = File.Create(wFilePath, FileBuff.Length, FileOptions.RandomAccess);
 				}
 				else {
-					FStream = File.Create(wStr, FileBuff.Length, FileOptions.RandomAccess, inFileSecurity);
+					FStream = File.Create(wFilePath, FileBuff.Length, FileOptions.RandomAccess, inFileSecurity);
 				}
 			}
 			catch (Exception ee) {
@@ -371,8 +370,7 @@ namespace PrivaDor
 				wExc.ErrorCode2 = 11;
 				throw wExc;
 			}
-			wKeyInfo = inKeyInfo;
-			ISKeyInfo = new KeyInfo(wKeyInfo);
+			ISKeyInfo = new KeyInfo(inKeyInfo);
 			if (inUserInfo != null) {
 				UserInfo = String.Copy(inUserInfo);
 			}
@@ -406,7 +404,7 @@ namespace PrivaDor
 				throw wExc;
 			}
 
-			FilePath = String.Copy(wStr);
+			FilePath = String.Copy(wFilePath);
 
 			CreateBuildID();
 
@@ -668,7 +666,6 @@ namespace PrivaDor
 		********************************************************************************/
 		public int getIdxNum(string inKeyName) {
 
-			KeyInfo				wKeyInfo;
 			SubIndex			wSubIdx;
 			PrivaDorException		wExc;
 
@@ -679,8 +676,7 @@ namespace PrivaDor
 				throw wExc;
 			}
 
-			wKeyInfo = ISKeyInfo;
-			if (String.Compare(wKeyInfo.getKeyName(null), inKeyName) == 0) return 1;
+			if (String.Compare(ISKeyInfo.getKeyName(null), inKeyName) == 0) return 1;
 			for (int I=0; I<(IdxCnt-1); I++) {
 				wSubIdx = SubIdx[I];
 				if (wSubIdx != null) {
@@ -2535,8 +2531,8 @@ namespace PrivaDor
 				wKeyInfo = new KeyInfo();
 				ISKeyInfo = wKeyInfo;
 
-				// Key info has a variable length here. Read returns the offset that follows it,
-				// where the user info begins.
+				// Read returns the offset that follows the key info block, where the user info
+				// begins.
 				wI = wKeyInfo.Read(FileBuff, wI);
 				UserInfo = SyriVan.ArrayToString(FileBuff, wI, 512);
 				wI = wI + 512;
@@ -3815,8 +3811,8 @@ namespace PrivaDor
 		/********************************************************************************
 			Dispose
 		********************************************************************************/
-		protected virtual void Dispose(bool b1) {
-			if (b1) {
+		protected virtual void Dispose(bool disposing) {
+			if (disposing) {
 				Close();
 			}
 		}
