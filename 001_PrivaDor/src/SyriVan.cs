@@ -745,11 +745,10 @@ namespace PrivaDor
 
                 // inLen is in bytes. Each UTF-16 character takes 2 bytes, so inLen 6 yields 3
                 // characters. One extra slot is added for a terminating '\0'.
-                int intType = 0;
+                int charCount = 0;
                 char[] ch;
-                string str;
-                intType = inLen / 2;
-                ch = new char[intType + 1];
+                charCount = inLen / 2;
+                ch = new char[charCount + 1];
 
                 // BlockCopy copies raw bytes into the char array in the platform byte order. On a
                 // little-endian machine, bytes 41 00 become 'A'.
@@ -758,11 +757,9 @@ namespace PrivaDor
                 // The returned string always ends with one '\0' beyond the copied characters. A
                 // 6-byte input therefore gives a 4-character string. Keys read with the same
                 // length carry the same terminator.
-                ch[intType] = '\0';
+                ch[charCount] = '\0';
 
-                str = new string(ch);
-
-                return str;
+                return new string(ch);
             }
             else
             {
@@ -1488,7 +1485,7 @@ namespace PrivaDor
         /// <returns>キー比較・キー保存用の文字列（大文字、空白・アポストロフィ除去、アクセント記号除去）</returns>
         public static string KeyStringConv(string inStr)
         {
-            int mData;
+            int mOutPos;
 
             if (inStr == null)
             {
@@ -1501,7 +1498,7 @@ namespace PrivaDor
             char[] c = inStr.ToUpper().ToCharArray();
 
             // 格納位置を初期化
-            mData = 0;
+            mOutPos = 0;
 
             // The buffer is sized to the input because removals can only shorten the text and
             // every mapping is one character to one character.
@@ -1521,7 +1518,7 @@ namespace PrivaDor
                     case ' ':       // 空白・アポストロフィ・全角空白は詰める
                     case '\'':
                     case '\u3000':
-                        mData--;
+                        mOutPos--;
                         break;
 
                     // 'Æ' folds to a single 'A' and 'Þ' to 'T', so these characters compare equal
@@ -1534,33 +1531,33 @@ namespace PrivaDor
                     case 'Ä':
                     case 'Å':
                     case 'Æ':
-                        buff[mData] = 'A';
+                        buff[mOutPos] = 'A';
                         break;
 
                     case 'Ç':
-                        buff[mData] = 'C';
+                        buff[mOutPos] = 'C';
                         break;
 
                     case 'È':
                     case 'É':
                     case 'Ê':
                     case 'Ë':
-                        buff[mData] = 'E';
+                        buff[mOutPos] = 'E';
                         break;
 
                     case 'Ì':
                     case 'Í':
                     case 'Î':
                     case 'Ï':
-                        buff[mData] = 'I';
+                        buff[mOutPos] = 'I';
                         break;
 
                     case 'Ð':
-                        buff[mData] = 'D';
+                        buff[mOutPos] = 'D';
                         break;
 
                     case 'Ñ':
-                        buff[mData] = 'N';
+                        buff[mOutPos] = 'N';
                         break;
 
                     case 'Ò':
@@ -1569,42 +1566,42 @@ namespace PrivaDor
                     case 'Õ':
                     case 'Ö':
                     case 'Ø':
-                        buff[mData] = 'O';
+                        buff[mOutPos] = 'O';
                         break;
 
                     case 'Ù':
                     case 'Ú':
                     case 'Û':
                     case 'Ü':
-                        buff[mData] = 'U';
+                        buff[mOutPos] = 'U';
                         break;
 
                     case 'Ý':
-                        buff[mData] = 'Y';
+                        buff[mOutPos] = 'Y';
                         break;
 
                     case 'Þ':
-                        buff[mData] = 'T';
+                        buff[mOutPos] = 'T';
                         break;
 
                     case 'ß':
-                        buff[mData] = 'S';
+                        buff[mOutPos] = 'S';
                         break;
 
                     default:
                         // 他はそのまま
-                        buff[mData] = sData;
+                        buff[mOutPos] = sData;
                         break;
                 }
 
-                mData++;
+                mOutPos++;
             }
 
             // This only matters when characters were removed. The slot is already '\0' in a
             // freshly allocated char array.
-            if (mData < c.Length)
+            if (mOutPos < c.Length)
             {
-                buff[mData] = '\0';
+                buff[mOutPos] = '\0';
             }
 
             return new string(buff);
