@@ -1024,7 +1024,7 @@ namespace PrivaDor
 		********************************************************************************/
 		public unsafe int setUserInfo(string inUInfo) {
 
-			byte[]				wA;
+			byte[]				wUInfoData;
 			PrivaDorException		wExc;
 
 			if (inUInfo == null) {
@@ -1042,14 +1042,14 @@ namespace PrivaDor
 
 			UserInfo = String.Copy(inUInfo);
 
-			wA = SyriVan.StringToArray(UserInfo, null, 0, fis_USER_INFO_LEN * 2);
+			wUInfoData = SyriVan.StringToArray(UserInfo, null, 0, fis_USER_INFO_LEN * 2);
 
 			// This offset is where user info starts in the header: 64 bytes of strings, 76 bytes
 			// of counters and positions, then the key info block.
 			FStream.Seek(sizeof(keyType_EN) * 2 + 191, SeekOrigin.Begin);
 			// The byte count is twice the character count because characters are stored in two
 			// bytes each.
-			FStream.Write(wA, 0, fis_USER_INFO_LEN * 2);
+			FStream.Write(wUInfoData, 0, fis_USER_INFO_LEN * 2);
 
 			return 0;
 		}
@@ -1943,7 +1943,7 @@ namespace PrivaDor
 			KeyInfo								wKeyInfo;
 			byte[]								wNewData, wOldData;
 			byte[]								wOldKeyData, wNewKeyData;
-			int									wI;
+			int									wCmp;
 			int									wIdx;	// Index番号
 			PrivaDorException						wExc;
 
@@ -2014,8 +2014,8 @@ namespace PrivaDor
 			// Index 0 compares main and sort keys over the whole record. If they are
 			// unchanged, the record keeps its place in the tree and list, and only its data is
 			// rewritten.
-			wI = SyriVan.KeyCompare(wNewData, wOldData, ISKeyInfo, 0, KeyCmpOpt_EN.All);
-			if (wI == 0) {
+			wCmp = SyriVan.KeyCompare(wNewData, wOldData, ISKeyInfo, 0, KeyCmpOpt_EN.All);
+			if (wCmp == 0) {
 				if (b_Size_Up == false) {
 					wDelPos = null;
 					wAddPos = null;
@@ -2179,7 +2179,7 @@ namespace PrivaDor
 			if (RecMaxLen < inRec.getDataLength()) RecMaxLen = inRec.getDataLength();
 			if (RecMinLen > inRec.getDataLength()) RecMinLen = inRec.getDataLength();
 
-			if (wI != 0) {
+			if (wCmp != 0) {
 				if ((wRec.getEachKeyFlg() == 0)&&(inRec.getEachKeyFlg() != 0)) {
 					KeyCnt = KeyCnt - 1u;
 				}

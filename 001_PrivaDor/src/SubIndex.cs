@@ -65,17 +65,17 @@ namespace PrivaDor
 			if (inIdxNum <= 1)
 				throw new PrivaDorException(" インデックス番号が不正です。") { ErrorCode = 3002, ErrorCode2 = 4 };
 
-			String inFname;
+			String myFname;
 			try
 			{
-				inFname = CreateFileName(myParent.getFilePath(null), inIdxNum);
+				myFname = CreateFileName(myParent.getFilePath(null), inIdxNum);
 			}
 			catch (Exception e)
 			{
 				throw new PrivaDorException("サブインデックスファイル名が不正です。", e) { ErrorCode = 3002, ErrorCode2 = 5 };
 			}
 
-			if (File.Exists(inFname))
+			if (File.Exists(myFname))
 				throw new PrivaDorException("同じ名前のファイル名が存在します。") { ErrorCode = 3002, ErrorCode2 = 6 };
 
 			// 4096-byte buffer shared by header and record I/O. It is also the stream's buffer
@@ -89,7 +89,7 @@ namespace PrivaDor
 				FileSecurity fSecurity = null;
 				try { fSecurity = new FileSecurity(myParent.getFilePath(null), AccessControlSections.Access); }
 				catch (PlatformNotSupportedException) { }
-				FStream = File.Create(inFname, FileBuff.Length, FileOptions.RandomAccess, fSecurity);
+				FStream = File.Create(myFname, FileBuff.Length, FileOptions.RandomAccess, fSecurity);
 			}
 			catch (Exception e)
 			{
@@ -122,7 +122,7 @@ namespace PrivaDor
 				Close();
 				throw new PrivaDorException("サブインデックス情報の作成に失敗しました。", e) { ErrorCode = 3002, ErrorCode2 = 8 };
 			}
-			FilePath = inFname;
+			FilePath = myFname;
 			IdxNum = inIdxNum;
 			return;
 		}
@@ -138,7 +138,7 @@ namespace PrivaDor
 		public	SubIndex(System.Object inParent, int inIdxNum, IsamOpenMode inMode)
 		{
 			FStream = null;
-			String inFname = null;
+			String myFname = null;
 			FIsam myParent = null;
 			String myFID = null;
 			if (inParent == null)
@@ -162,13 +162,13 @@ namespace PrivaDor
 				case IsamOpenMode.READ_ONLY:
 					try
 					{
-						inFname = CreateFileName(myParent.getFilePath(null), inIdxNum);
+						myFname = CreateFileName(myParent.getFilePath(null), inIdxNum);
 					}
 					catch (Exception e)
 					{
 						throw new PrivaDorException("サブインデックスファイル名が不正です。", e) { ErrorCode = 3001, ErrorCode2 = 6 };
 					}
-					if (File.Exists(inFname) == false)
+					if (File.Exists(myFname) == false)
 						throw new PrivaDorException("指定されたファイルが存在しません。") { ErrorCode = 3001, ErrorCode2 = 7 };
 
 
@@ -178,11 +178,11 @@ namespace PrivaDor
 						{
 							// Read-only opens share read access, and read-write opens lock the
 							// file exclusively.
-							FStream = File.Open(inFname, FileMode.Open, FileAccess.Read, FileShare.Read);
+							FStream = File.Open(myFname, FileMode.Open, FileAccess.Read, FileShare.Read);
 						}
 						else
 						{
-							FStream = File.Open(inFname, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+							FStream = File.Open(myFname, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
 						}
 					}
 					catch (Exception e)
@@ -192,7 +192,7 @@ namespace PrivaDor
 
 					FileBuff = new Byte[4096];
 					ParentFile = inParent;
-					FilePath = inFname;
+					FilePath = myFname;
 					IdxNum = inIdxNum;
 
 					try
@@ -1029,7 +1029,7 @@ namespace PrivaDor
 				else
 				{
 					SubIndexRecord outRec = ReadRecord(inKey);
-					SubIndexRecord outRecParent = null;
+					SubIndexRecord outPrevRec = null;
 					while (true)
 					{
 						if (outRec == null)
@@ -1041,9 +1041,9 @@ namespace PrivaDor
 						{
 							// レコードが見つかった。
 							Rec = outRec;
-							if (outRecParent != null)
+							if (outPrevRec != null)
 							{
-								outRecParent.Dispose();
+								outPrevRec.Dispose();
 							}
 							break;
 						}
@@ -1054,14 +1054,14 @@ namespace PrivaDor
 						    (outRec.getNextRecPos() == 0))
 						{
 							outRec.Dispose();
-							if (outRecParent != null)
+							if (outPrevRec != null)
 							{
-								outRecParent.Dispose();
+								outPrevRec.Dispose();
 							}
 							throw new PrivaDorException("削除対象のレコードがありません。") { ErrorCode = 3401, ErrorCode2 = 6 };
 						}
-						outRecParent = outRec;
-						outRec = NextRecord(outRecParent);
+						outPrevRec = outRec;
+						outRec = NextRecord(outPrevRec);
 					}
 				}
 
