@@ -1044,7 +1044,7 @@ namespace PrivaDor
 
 			wUInfoData = SyriVan.StringToArray(UserInfo, null, 0, fis_USER_INFO_LEN * 2);
 
-			// This offset is where user info starts in the header: 64 bytes of strings, 76 bytes
+			// This offset is where user info starts in the header: 64 bytes of strings, 68 bytes
 			// of counters and positions, then the key info block.
 			FStream.Seek(sizeof(keyType_EN) * 2 + 191, SeekOrigin.Begin);
 			// The byte count is twice the character count because characters are stored in two

@@ -109,9 +109,9 @@ namespace PrivaDor
         /// <summary>
         /// Validates in a fixed order and throws PrivaDorException with ErrorCode 0xbb9. ErrorCode2
         /// gives the failing rule: 1 null name, 2 name over 20 chars, 3 zero length, 4 bad order, 5
-        /// bad unique flag, 6 bad sort order, 9 odd length for C, 10 bad numeric length. Fields are
-        /// assigned as checks pass, so a throw can leave the object partly updated. Returns 0 on
-        /// success.
+        /// bad unique flag, 6 bad sort order, 9 odd length for a Unicode key, 10 bad numeric
+        /// length. Fields are assigned as checks pass, so a throw can leave the object partly
+        /// updated. Returns 0 on success.
         /// </summary>
         public int Set(string inKeyName, int inKeyPos, int inKeyLen, keyType_EN inKeyType, byte inKeyOrder, byte inKeyUniqueFlg, int inSrtKeyPos, int inSrtKeyLen, keyType_EN inSrtKeyType, byte inSrtKeyOrder)
         {
