@@ -469,7 +469,7 @@ namespace PrivaDor
             return offset;
         }
 
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        private void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
         }
 
