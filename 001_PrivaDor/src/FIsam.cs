@@ -1325,7 +1325,7 @@ namespace PrivaDor
 		********************************************************************************/
 		public DataRecord NextRecord(DataRecord inRec) {
 
-			DataRecord							wRec, wRec2;
+			DataRecord							wRec, wHdrRec;
 			SubIndex							wSubIdx;
 			SubIndexRecord						wSubIdxRec;
 			int									wIdx;
@@ -1334,7 +1334,7 @@ namespace PrivaDor
 			PrivaDorException						wExc;
 
 			wRec = null;
-			wRec2 = null;
+			wHdrRec = null;
 			wSubIdx = null;
 			wSubIdxRec = null;
 
@@ -1363,7 +1363,7 @@ namespace PrivaDor
 
 			if (wIdx == 1) {
 				try {
-					wRec2 = getRecHeader(inRec.getRecPos());
+					wHdrRec = getRecHeader(inRec.getRecPos());
 				}
 				catch (Exception e) {
 					wExc = new PrivaDorException("レコード状態取得に失敗しました。", e);
@@ -1371,8 +1371,8 @@ namespace PrivaDor
 					wExc.ErrorCode2 = 4;
 					throw wExc;
 				}
-				wPos = wRec2.getNextRecPos();
-				if (wRec2 != null) wRec2.Dispose();
+				wPos = wHdrRec.getNextRecPos();
+				if (wHdrRec != null) wHdrRec.Dispose();
 				if (wPos == 0) return null;
 				try {
 					wRec = getRecord(wPos);
@@ -1441,7 +1441,7 @@ namespace PrivaDor
 		********************************************************************************/
 		public DataRecord PrevRecord(DataRecord inRec) {
 
-			DataRecord							wRec, wRec2;
+			DataRecord							wRec, wHdrRec;
 			SubIndex							wSubIdx;
 			SubIndexRecord						wSubIdxRec;
 			int									wIdx;
@@ -1450,7 +1450,7 @@ namespace PrivaDor
 			PrivaDorException						wExc;
 
 			wRec = null;
-			wRec2 = null;
+			wHdrRec = null;
 			wSubIdx = null;
 			wSubIdxRec = null;
 
@@ -1477,7 +1477,7 @@ namespace PrivaDor
 
 			if (wIdx == 1) {
 				try {
-					wRec2 = getRecHeader(inRec.getRecPos());
+					wHdrRec = getRecHeader(inRec.getRecPos());
 				}
 				catch (Exception e) {
 					wExc = new PrivaDorException("レコード状態取得に失敗しました。", e);
@@ -1485,8 +1485,8 @@ namespace PrivaDor
 					wExc.ErrorCode2 = 4;
 					throw wExc;
 				}
-				wPos = wRec2.getPrevRecPos();
-				if (wRec2 != null) wRec2.Dispose();
+				wPos = wHdrRec.getPrevRecPos();
+				if (wHdrRec != null) wHdrRec.Dispose();
 				if (wPos == 0) return null;
 				try {
 					wRec = getRecord(wPos);
@@ -1554,7 +1554,7 @@ namespace PrivaDor
 			キーによる複数レコード読込み
 		********************************************************************************/
 		public List<DataRecord> ReadRecordWords(string inKey, int inIdxNum) {
-			DataRecord							wRec, wRec2;
+			DataRecord							wRec, wCurRec;
 			SubIndexRecord						wIRec;
 			List<DataRecord>					wRList;
 			List<SubIndexRecord>				wIRList;
@@ -1635,11 +1635,11 @@ namespace PrivaDor
 						wRList.Add(wRec);
 
 						//先行レコードチェック
-						wRec2 = wRec;
-						while (wRec2.getPrevRecPos() != 0) {
+						wCurRec = wRec;
+						while (wCurRec.getPrevRecPos() != 0) {
 							try {
-								wRec2 = PrevRecord(wRec2);
-								if (wRec2 == null) {
+								wCurRec = PrevRecord(wCurRec);
+								if (wCurRec == null) {
 									wExc = new PrivaDorException("レコードが存在しません。");
 									wExc.ErrorCode = 1701;
 									wExc.ErrorCode2 = 8;
@@ -1653,7 +1653,7 @@ namespace PrivaDor
 								throw wExc;
 							}
 							try {
-								wCmp = String.Compare(wKeyStr, 0, SyriVan.KeyStringConv(SyriVan.ArrayToString(wRec2.getData(null), getKeyPos(1), getKeyLen(1))), 0, wKeyStrLen, StringComparison.Ordinal);
+								wCmp = String.Compare(wKeyStr, 0, SyriVan.KeyStringConv(SyriVan.ArrayToString(wCurRec.getData(null), getKeyPos(1), getKeyLen(1))), 0, wKeyStrLen, StringComparison.Ordinal);
 							}
 							catch (Exception e) {
 								wExc = new PrivaDorException("レコードの内容が不正です。", e);
@@ -1662,15 +1662,15 @@ namespace PrivaDor
 								throw wExc;
 							}
 							if (wCmp != 0) break;
-							wRList.Insert(0, wRec2);
+							wRList.Insert(0, wCurRec);
 						}
 
 						//後続レコードチェック
-						wRec2 = wRec;
-						while (wRec2.getNextRecPos() != 0) {
+						wCurRec = wRec;
+						while (wCurRec.getNextRecPos() != 0) {
 							try {
-								wRec2 = NextRecord(wRec2);
-								if (wRec2 == null) {
+								wCurRec = NextRecord(wCurRec);
+								if (wCurRec == null) {
 									wExc = new PrivaDorException("レコードが存在しません。");
 									wExc.ErrorCode = 1701;
 									wExc.ErrorCode2 = 11;
@@ -1684,7 +1684,7 @@ namespace PrivaDor
 								throw wExc;
 							}
 							try {
-								wCmp = String.Compare(wKeyStr, 0, SyriVan.KeyStringConv(SyriVan.ArrayToString(wRec2.getData(null), getKeyPos(1), getKeyLen(1))), 0, wKeyStrLen, StringComparison.Ordinal);
+								wCmp = String.Compare(wKeyStr, 0, SyriVan.KeyStringConv(SyriVan.ArrayToString(wCurRec.getData(null), getKeyPos(1), getKeyLen(1))), 0, wKeyStrLen, StringComparison.Ordinal);
 							}
 							catch (Exception e) {
 								wExc = new PrivaDorException("レコードの内容が不正です。", e);
@@ -1693,7 +1693,7 @@ namespace PrivaDor
 								throw wExc;
 							}
 							if (wCmp != 0) break;
-							wRList.Add(wRec2);
+							wRList.Add(wCurRec);
 						}
 						return wRList;
 					}
@@ -1936,7 +1936,7 @@ namespace PrivaDor
 			データ更新
 		********************************************************************************/
 		public void UpdateRecord(DataRecord inRec) {
-			DataRecord							wRec, wRec2, wRec3;
+			DataRecord							wRec, wOldRec, wDelLastRec;
 			DataRecordPos_T						wDelPos, wAddPos;
 			bool								b_Size_Up;
 			SubIndex							wSubIdx;
@@ -1948,8 +1948,8 @@ namespace PrivaDor
 			PrivaDorException						wExc;
 
 			wRec = null;
-			wRec2 = null;
-			wRec3 = null;
+			wOldRec = null;
+			wDelLastRec = null;
 			wDelPos = null;
 			wAddPos = null;
 
@@ -1983,14 +1983,14 @@ namespace PrivaDor
 
 			try {
 				wRec = getRecord(inRec.getRecPos());
-				wRec2 = new DataRecord();
-				wRec2.setParentFile(this);
-				wRec2.setRecPos(wRec.getRecPos());
-				wRec2.setPrevRecPos(wRec.getPrevRecPos());//更新するレコードとしてはUpdateしないが、このデータを元に処理を進める
-				wRec2.setNextRecPos(wRec.getNextRecPos());
-				wRec2.setParentRecPos(wRec.getParentRecPos());
-				wRec2.setLtChildRecPos(wRec.getLtChildRecPos());
-				wRec2.setGtChildRecPos(wRec.getGtChildRecPos());
+				wOldRec = new DataRecord();
+				wOldRec.setParentFile(this);
+				wOldRec.setRecPos(wRec.getRecPos());
+				wOldRec.setPrevRecPos(wRec.getPrevRecPos());//更新するレコードとしてはUpdateしないが、このデータを元に処理を進める
+				wOldRec.setNextRecPos(wRec.getNextRecPos());
+				wOldRec.setParentRecPos(wRec.getParentRecPos());
+				wOldRec.setLtChildRecPos(wRec.getLtChildRecPos());
+				wOldRec.setGtChildRecPos(wRec.getGtChildRecPos());
 			}
 			catch (Exception e) {
 				wExc = new PrivaDorException("レコード状況検索中にエラーが発生しました。", e);
@@ -2093,9 +2093,9 @@ namespace PrivaDor
 					// Until it is inserted again the record counts as removed, so first, last and
 					// root move off it as in DeleteRecord, and onto it as in AddRecord below.
 					RecCnt = RecCnt - 1u;
-					if (RecFirstPos == wRec2.getRecPos()) RecFirstPos = wRec2.getNextRecPos();
-					if (RecLastPos == wRec2.getRecPos()) RecLastPos = wRec2.getPrevRecPos();
-					if (RecRootPos == wRec2.getRecPos()) {
+					if (RecFirstPos == wOldRec.getRecPos()) RecFirstPos = wOldRec.getNextRecPos();
+					if (RecLastPos == wOldRec.getRecPos()) RecLastPos = wOldRec.getPrevRecPos();
+					if (RecRootPos == wOldRec.getRecPos()) {
 						if (wRec.getEachKeyFlg() == 1) RecRootPos = wDelPos.NextPos.getRecPos();
 						else if (RecCnt == 0) RecRootPos = 0;
 					}
@@ -2140,7 +2140,7 @@ namespace PrivaDor
 				//更新前のレコードを再利用レコードリストへ追加
 				if (DelRecLastPos != 0) {
 					try {
-						wRec3 = getRecord(DelRecLastPos);
+						wDelLastRec = getRecord(DelRecLastPos);
 					}
 					catch (Exception e) {
 						wExc = new PrivaDorException("削除済みレコードリスト検索時にエラーが発生しました。", e);
@@ -2148,9 +2148,9 @@ namespace PrivaDor
 						wExc.ErrorCode2 = 10;
 						throw wExc;
 					}
-					wRec3.setNextRecPos(wRec.getRecPos());
+					wDelLastRec.setNextRecPos(wRec.getRecPos());
 					try {
-						WriteRecHeader(wRec3);
+						WriteRecHeader(wDelLastRec);
 					}
 					catch (Exception e) {
 						wExc = new PrivaDorException("削除済みレコードリスト書込時にエラーが発生しました。", e);
@@ -2159,7 +2159,7 @@ namespace PrivaDor
 						throw wExc;
 					}
 					wRec.setPrevRecPos(DelRecLastPos);
-					if (wRec3 != null) wRec3.Dispose();
+					if (wDelLastRec != null) wDelLastRec.Dispose();
 				}
 				try {
 					wRec.DeleteRec();
@@ -2193,9 +2193,9 @@ namespace PrivaDor
 			if (b_Size_Up == true) {
 				AllRecCnt = AllRecCnt + 1u;
 				DelRecCnt = DelRecCnt + 1u;
-				if (RecFirstPos == wRec2.getRecPos()) RecFirstPos = inRec.getRecPos();
-				if (RecLastPos == wRec2.getRecPos()) RecLastPos = inRec.getRecPos();
-				if (RecRootPos == wRec2.getRecPos()) RecRootPos = inRec.getRecPos();
+				if (RecFirstPos == wOldRec.getRecPos()) RecFirstPos = inRec.getRecPos();
+				if (RecLastPos == wOldRec.getRecPos()) RecLastPos = inRec.getRecPos();
+				if (RecRootPos == wOldRec.getRecPos()) RecRootPos = inRec.getRecPos();
 				if (DelRecFirstPos == 0) DelRecFirstPos = wRec.getRecPos();
 				DelRecLastPos = wRec.getRecPos();
 			}
@@ -2242,7 +2242,7 @@ namespace PrivaDor
 			}
 
 			if (wRec != null) wRec.Dispose();
-			if (wRec2 != null) wRec2.Dispose();
+			if (wOldRec != null) wOldRec.Dispose();
 
 			if (wDelPos != null) {
 				if (wDelPos.PrevPos != null) wDelPos.PrevPos.Dispose();
@@ -2267,7 +2267,7 @@ namespace PrivaDor
 			データ削除
 		********************************************************************************/
 		public void DeleteRecord(DataRecord inRec) {
-			DataRecord							wRec, wRec2, wRec3;
+			DataRecord							wRec, wOldRec, wDelLastRec;
 			DataRecordPos_T						wDelPos;
 			SubIndex							wSubIdx;
 			KeyInfo								wKeyInfo;
@@ -2277,8 +2277,8 @@ namespace PrivaDor
 			PrivaDorException						wExc;
 
 			wRec = null;
-			wRec2 = null;
-			wRec3 = null;
+			wOldRec = null;
+			wDelLastRec = null;
 
 			if (inRec == null) {
 				wExc = new PrivaDorException("データレコードが未指定です。");
@@ -2320,14 +2320,14 @@ namespace PrivaDor
 					throw wExc;
 				}
 
-				wRec2 = new DataRecord();
-				wRec2.setParentFile(this);
-				wRec2.setRecPos(wRec.getRecPos());
-				wRec2.setPrevRecPos(wRec.getPrevRecPos());
-				wRec2.setNextRecPos(wRec.getNextRecPos());
-				wRec2.setParentRecPos(wRec.getParentRecPos());
-				wRec2.setLtChildRecPos(wRec.getLtChildRecPos());
-				wRec2.setGtChildRecPos(wRec.getGtChildRecPos());
+				wOldRec = new DataRecord();
+				wOldRec.setParentFile(this);
+				wOldRec.setRecPos(wRec.getRecPos());
+				wOldRec.setPrevRecPos(wRec.getPrevRecPos());
+				wOldRec.setNextRecPos(wRec.getNextRecPos());
+				wOldRec.setParentRecPos(wRec.getParentRecPos());
+				wOldRec.setLtChildRecPos(wRec.getLtChildRecPos());
+				wOldRec.setGtChildRecPos(wRec.getGtChildRecPos());
 			}
 			catch (Exception e) {
 				wExc = new PrivaDorException("削除レコードの状況確認時にエラーが発生しました。", e);
@@ -2363,7 +2363,7 @@ namespace PrivaDor
 			//削除前のレコードを再利用レコードリストへ追加
 			if (DelRecLastPos != 0) {
 				try {
-					wRec3 = getRecord(DelRecLastPos);
+					wDelLastRec = getRecord(DelRecLastPos);
 				}
 				catch (Exception e) {
 					wExc = new PrivaDorException("削除済みレコードリスト検索時にエラーが発生しました。", e);
@@ -2371,9 +2371,9 @@ namespace PrivaDor
 					wExc.ErrorCode2 = 8;
 					throw wExc;
 				}
-				wRec3.setNextRecPos(wRec.getRecPos());
+				wDelLastRec.setNextRecPos(wRec.getRecPos());
 				try {
-					WriteRecHeader(wRec3);
+					WriteRecHeader(wDelLastRec);
 				}
 				catch (Exception e) {
 					wExc = new PrivaDorException("削除済みレコードリスト書込時にエラーが発生しました。", e);
@@ -2382,7 +2382,7 @@ namespace PrivaDor
 					throw wExc;
 				}
 				wRec.setPrevRecPos(DelRecLastPos);
-				if (wRec3 != null) wRec3.Dispose();
+				if (wDelLastRec != null) wDelLastRec.Dispose();
 			}
 			try {
 				wRec.DeleteRec();
@@ -2402,14 +2402,14 @@ namespace PrivaDor
 			if (wRec.getEachKeyFlg() == 0) KeyCnt = KeyCnt - 1u;
 			RecCnt = RecCnt - 1u;
 			DelRecCnt = DelRecCnt + 1u;
-			// First and last are moved from the list neighbours of the deleted record. wRec2 keeps
+			// First and last are moved from the list neighbours of the deleted record. wOldRec keeps
 			// the record's original links, because wRec's links were overwritten to join the
 			// deleted list.
-			if (RecFirstPos == wRec2.getRecPos()) RecFirstPos = wRec2.getNextRecPos();
-			if (RecLastPos == wRec2.getRecPos()) RecLastPos = wRec2.getPrevRecPos();
+			if (RecFirstPos == wOldRec.getRecPos()) RecFirstPos = wOldRec.getNextRecPos();
+			if (RecLastPos == wOldRec.getRecPos()) RecLastPos = wOldRec.getPrevRecPos();
 			// When the root is a group head, the promoted next member takes the root's place. A
 			// root without a group was already replaced inside ChkDeleteRecordPos.
-			if (RecRootPos == wRec2.getRecPos()) {
+			if (RecRootPos == wOldRec.getRecPos()) {
 				if (wRec.getEachKeyFlg() == 1) RecRootPos = wDelPos.NextPos.getRecPos();
 				else if (RecCnt == 0) RecRootPos = 0;
 			}
@@ -2450,7 +2450,7 @@ namespace PrivaDor
 			}
 
 			if (wRec != null) wRec.Dispose();
-			if (wRec2 != null) wRec2.Dispose();
+			if (wOldRec != null) wOldRec.Dispose();
 
 			if (wDelPos.PrevPos != null) wDelPos.PrevPos.Dispose();
 			if (wDelPos.NextPos != null) wDelPos.NextPos.Dispose();
@@ -3018,7 +3018,7 @@ namespace PrivaDor
 		********************************************************************************/
 		private void FindInsertRecordPos(DataRecord inRec, DataRecordPos_T inAddPos) {
 
-			DataRecord							wRec, wRec2, wRec3;
+			DataRecord							wRec, wParentRec, wLinkRec;
 			byte[]								wRCmpKey, wRCmpKeySrt, wRData;
 			KeyInfo								wKeyInfo;
 
@@ -3051,7 +3051,7 @@ namespace PrivaDor
 			inAddPos.LtChildPos = null;
 			inAddPos.GtChildPos = null;
 
-			wRec2 = null;
+			wParentRec = null;
 
 			// With no records the new record needs no relations. The caller makes it root, first
 			// and last.
@@ -3067,7 +3067,7 @@ namespace PrivaDor
 						wRCmpKeySrt = inRec.getSrtKeyData(null, wKeyInfo);
 					}
 					wPos = this.RecRootPos;
-					wRec2 = null;
+					wParentRec = null;
 				}
 				catch (Exception e) {
 					wExc = new PrivaDorException("レコード追加位置検索情報初期化時にエラーが発生しました。", e);
@@ -3095,8 +3095,8 @@ namespace PrivaDor
 							if (wCmp < 0) wPos = wRec.getLtChildRecPos();
 							else wPos = wRec.getGtChildRecPos();
 							if (wPos != 0) {
-								if (wRec2 != null) wRec2.Dispose();
-								wRec2 = wRec;
+								if (wParentRec != null) wParentRec.Dispose();
+								wParentRec = wRec;
 								wRec = getRecord(wPos);
 								continue;
 							}
@@ -3115,17 +3115,17 @@ namespace PrivaDor
 								inAddPos.NextPos = wRec;
 
 								//同一キーグループの最先頭の場合
-								if (wRec2 != null) {
-									inAddPos.ParentPos = wRec2;
+								if (wParentRec != null) {
+									inAddPos.ParentPos = wParentRec;
 									// When the new record becomes the head of its key group, the
 									// parent's child pointer that led to the old head is
 									// redirected to the new record, so the tree keeps reaching the
 									// group through its head.
-									if (wRec2.getLtChildRecPos() == wRec.getRecPos()) {
-										wRec2.setLtChildRecPos(inRec.getRecPos());
+									if (wParentRec.getLtChildRecPos() == wRec.getRecPos()) {
+										wParentRec.setLtChildRecPos(inRec.getRecPos());
 									}
 									else {
-										wRec2.setGtChildRecPos(inRec.getRecPos());
+										wParentRec.setGtChildRecPos(inRec.getRecPos());
 									}
 
 									// If the parent was also the list predecessor of the old head,
@@ -3137,9 +3137,9 @@ namespace PrivaDor
 									}
 								}
 								if ((inRec.getPrevRecPos() != 0)&&(inRec.getParentRecPos() != inRec.getPrevRecPos())) {
-									wRec3 = getRecHeader(inRec.getPrevRecPos());
-									inAddPos.PrevPos = wRec3;
-									wRec3.setNextRecPos(inRec.getRecPos());
+									wLinkRec = getRecHeader(inRec.getPrevRecPos());
+									inAddPos.PrevPos = wLinkRec;
+									wLinkRec.setNextRecPos(inRec.getRecPos());
 								}
 
 								// Flag 1 marks the head of a group with more members, 0 a record
@@ -3165,15 +3165,15 @@ namespace PrivaDor
 										inAddPos.PrevPos.setParentRecPos(inRec.getRecPos());
 									}
 									else {
-										wRec3 = getRecHeader(inRec.getLtChildRecPos());
-										inAddPos.LtChildPos = wRec3;
-										wRec3.setParentRecPos(inRec.getRecPos());
+										wLinkRec = getRecHeader(inRec.getLtChildRecPos());
+										inAddPos.LtChildPos = wLinkRec;
+										wLinkRec.setParentRecPos(inRec.getRecPos());
 									}
 								}
 								if (inRec.getGtChildRecPos() != 0) {
-									wRec3 = getRecHeader(inRec.getGtChildRecPos());
-									inAddPos.GtChildPos = wRec3;
-									wRec3.setParentRecPos(inRec.getRecPos());
+									wLinkRec = getRecHeader(inRec.getGtChildRecPos());
+									inAddPos.GtChildPos = wLinkRec;
+									wLinkRec.setParentRecPos(inRec.getRecPos());
 								}
 								break;
 							}
@@ -3189,18 +3189,18 @@ namespace PrivaDor
 							// single record (flag 0). The new record is inserted before the first
 							// member whose sort key is greater.
 							while ((wRec.getEachKeyFlg() != 3)&&(wRec.getEachKeyFlg() != 0)) {
-								if (wRec2 != null) wRec2.Dispose();
-								wRec2 = wRec;
+								if (wParentRec != null) wParentRec.Dispose();
+								wParentRec = wRec;
 								wRec = getRecord(wRec.getNextRecPos());
 								wRData = wRec.getData(null);
 								//整列キー位置の入替(UP)
 								if (SyriVan.KeyCompare(wRCmpKeySrt, wRData, ISKeyInfo, 1, KeyCmpOpt_EN.Srt) < 0) {
 									inRec.setEachKeyFlg(2);
-									inRec.setPrevRecPos(wRec2.getRecPos());
+									inRec.setPrevRecPos(wParentRec.getRecPos());
 									inRec.setNextRecPos(wRec.getRecPos());
 
-									inAddPos.PrevPos = wRec2;
-									wRec2.setNextRecPos(inRec.getRecPos());
+									inAddPos.PrevPos = wParentRec;
+									wParentRec.setNextRecPos(inRec.getRecPos());
 									inAddPos.NextPos = wRec;
 									wRec.setPrevRecPos(inRec.getRecPos());
 
@@ -3224,9 +3224,9 @@ namespace PrivaDor
 							// file, so no following header needs its prev link changed.
 							if (inRec.getNextRecPos() == 0) break;
 
-							wRec3 = getRecHeader(inRec.getNextRecPos());
-							inAddPos.NextPos = wRec3;
-							wRec3.setPrevRecPos(inRec.getRecPos());
+							wLinkRec = getRecHeader(inRec.getNextRecPos());
+							inAddPos.NextPos = wLinkRec;
+							wLinkRec.setPrevRecPos(inRec.getRecPos());
 							break;
 						}
 
@@ -3241,9 +3241,9 @@ namespace PrivaDor
 							inRec.setPrevRecPos(wRec.getPrevRecPos());
 							inRec.setNextRecPos(wRec.getRecPos());
 							if (inRec.getPrevRecPos() != 0) {
-								wRec3 = getRecHeader(inRec.getPrevRecPos());
-								inAddPos.PrevPos = wRec3;
-								wRec3.setNextRecPos(inRec.getRecPos());
+								wLinkRec = getRecHeader(inRec.getPrevRecPos());
+								inAddPos.PrevPos = wLinkRec;
+								wLinkRec.setNextRecPos(inRec.getRecPos());
 							}
 							wRec.setPrevRecPos(inRec.getRecPos());
 						}
@@ -3256,8 +3256,8 @@ namespace PrivaDor
 							// for example after a head, a middle and a tail it is linked after the
 							// tail.
 							while ((wRec.getEachKeyFlg() != 0)&&(wRec.getEachKeyFlg() != 3)) {
-								if (wRec2 != null) wRec2.Dispose();
-								wRec2 = wRec;
+								if (wParentRec != null) wParentRec.Dispose();
+								wParentRec = wRec;
 								wRec = getRecord(wRec.getNextRecPos());
 							}
 							inRec.setPrevRecPos(wRec.getRecPos());
@@ -3268,9 +3268,9 @@ namespace PrivaDor
 							// would make the caller write the same header twice.
 							if (inAddPos.ParentPos != wRec) inAddPos.PrevPos = wRec;
 							if (inRec.getNextRecPos() != 0) {
-								wRec3 = getRecHeader(inRec.getNextRecPos());
-								inAddPos.NextPos = wRec3;
-								wRec3.setPrevRecPos(inRec.getRecPos());
+								wLinkRec = getRecHeader(inRec.getNextRecPos());
+								inAddPos.NextPos = wLinkRec;
+								wLinkRec.setPrevRecPos(inRec.getRecPos());
 							}
 						}
 						break;
