@@ -741,12 +741,12 @@ namespace PrivaDor
 				return null;
 
 			long mypos = RecRootPos;
-			// Prefix search: only the first inKeyString.Length characters of each stored key are
+			// Prefix search: only the first myKeyString.Length characters of each stored key are
 			// compared. Example: "AB" matches "ABC" and "ABX". The padding left by removed spaces
 			// and apostrophes is not part of the prefix, unless nothing else is left.
-			String inKeyString = SyriVan.KeyStringConv(inKey);
-			if (inKeyString.TrimEnd('\0').Length > 0)
-				inKeyString = inKeyString.TrimEnd('\0');
+			String myKeyString = SyriVan.KeyStringConv(inKey);
+			if (myKeyString.TrimEnd('\0').Length > 0)
+				myKeyString = myKeyString.TrimEnd('\0');
 			do
 			{
 				try
@@ -762,8 +762,8 @@ namespace PrivaDor
 				int cmpResult;
 				try
 				{
-					cmpResult = String.Compare(inKeyString, 0,
-					SyriVan.KeyStringConv(SyriVan.ArrayToString(myRec.getKeyData(null), 0, getKeyLen())), 0, inKeyString.Length,
+					cmpResult = String.Compare(myKeyString, 0,
+					SyriVan.KeyStringConv(SyriVan.ArrayToString(myRec.getKeyData(null), 0, getKeyLen())), 0, myKeyString.Length,
 					StringComparison.Ordinal);
 				}
 				catch (Exception e)
@@ -794,8 +794,8 @@ namespace PrivaDor
 						}
 						try
 						{
-							cmpResult = String.Compare(inKeyString, 0,
-							SyriVan.KeyStringConv(SyriVan.ArrayToString(currentRec.getKeyData(null), 0, getKeyLen())), 0, inKeyString.Length,
+							cmpResult = String.Compare(myKeyString, 0,
+							SyriVan.KeyStringConv(SyriVan.ArrayToString(currentRec.getKeyData(null), 0, getKeyLen())), 0, myKeyString.Length,
 							StringComparison.Ordinal);
 						}
 						catch (Exception e)
@@ -822,8 +822,8 @@ namespace PrivaDor
 						}
 						try
 						{
-							cmpResult = String.Compare(inKeyString, 0,
-							SyriVan.KeyStringConv(SyriVan.ArrayToString(currentRec.getKeyData(null), 0, getKeyLen())), 0, inKeyString.Length,
+							cmpResult = String.Compare(myKeyString, 0,
+							SyriVan.KeyStringConv(SyriVan.ArrayToString(currentRec.getKeyData(null), 0, getKeyLen())), 0, myKeyString.Length,
 							StringComparison.Ordinal);
 						}
 						catch (Exception e)
