@@ -16,11 +16,7 @@ namespace WordDic
         /// </summary>
         private byte[] GroupGt;             //分類大
         private byte[] GroupLt;             //分類小
-        /// <summary>
-        /// This field hides TreeNode.Name; the accessors here read this field, not the base
-        /// property.
-        /// </summary>
-        private string Name;                //名称
+        private string GroupName;           //名称
         private String ShortName;           //略称
 
         /// <summary>
@@ -49,7 +45,7 @@ namespace WordDic
                 if (ChName != null)
                 {
                     string ChNameNew = string.Copy(ChName);
-                    this.Name = ChNameNew;
+                    this.GroupName = ChNameNew;
                     this.Text = ChNameNew;      //ノードの表示テキストに名称を反映する
                 }
                 string ChShortName = inGroup.getShortName(null);
@@ -71,7 +67,7 @@ namespace WordDic
             this.GroupLt = new byte[2];           //分類小
             if (inText != null)
             {
-                this.Name = string.Copy(inText);
+                this.GroupName = string.Copy(inText);
             }
         }
 
@@ -233,14 +229,14 @@ namespace WordDic
             {
                 // Strings are immutable, so the caller's string is not filled; a new string
                 // holding the name is returned and only that result carries the value.
-                inData = inData.Remove(0); inData = inData.Insert(0, this.Name);
+                inData = inData.Remove(0); inData = inData.Insert(0, this.GroupName);
                 return inData;
             }
             /* コピー先未設定 */
             else
             {
                 /* コピー先の領域を新規作成する */
-                return string.Copy(this.Name);
+                return string.Copy(this.GroupName);
             }
         }
 
@@ -381,11 +377,11 @@ namespace WordDic
 
             try
             {
-                if (this.Name != null)
+                if (this.GroupName != null)
                 {
-                    this.Name = null;
+                    this.GroupName = null;
                 }
-                this.Name = string.Copy(inData);
+                this.GroupName = string.Copy(inData);
                 // Keeps the node's display text in step with the stored name.
                 this.Text = inData;         //ノードの表示テキストを更新する
             }
