@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace WDDatas
 {
@@ -539,7 +538,7 @@ namespace WDDatas
         /// ReleaseData runs only on explicit disposal, and the finally block makes sure the base is
         /// always disposed even if ReleaseData throws.
         /// </summary>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool p_disposing)
+        protected override void Dispose(bool p_disposing)
         {
             if(p_disposing){
                 try{

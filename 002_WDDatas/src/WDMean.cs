@@ -1,6 +1,5 @@
 namespace WDDatas {
 using System;
-using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
 using PrivaDor;
@@ -1646,7 +1645,7 @@ public class WDMean : WDRec {
 	// ---------------------------------------------------------- //
 	protected
 	override void
-	Dispose([MarshalAs(UnmanagedType.U1)] bool explicitDisposing) {
+	Dispose(bool explicitDisposing) {
 		// Group arrays are cleared only on explicit disposal; the base is released on both paths,
 		// and in the finally block even when heapFree throws.
 		if ( explicitDisposing ) {

@@ -796,7 +796,7 @@ namespace WDDatas
         /// The base class is always disposed, through the finally block, even when releasing this
         /// class's own fields throws.
         /// </summary>
-        protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        protected override void Dispose(bool disposing)
         {
             if (disposing)
             {

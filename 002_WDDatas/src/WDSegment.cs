@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace WDDatas
 {
@@ -448,7 +447,7 @@ namespace WDDatas
         /// <summary>
         /// The base is disposed in a finally block, so it runs even if ReleaseData throws.
         /// </summary>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool p_disposing)
+        protected override void Dispose(bool p_disposing)
         {
             if(p_disposing){
                 try{
