@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace PrivaDor
 {
@@ -95,7 +94,7 @@ namespace PrivaDor
         // (5)  サブインデックス要素番号
         // (6)  サブインデックスポインタ
         //   
-        public DataRecord(byte[] inBuff, object inParent, long inRecPos, [MarshalAs(UnmanagedType.U1)]bool inHeaderOnly, int inIdxNum, SubIndexRecord inIdxRec)
+        public DataRecord(byte[] inBuff, object inParent, long inRecPos, bool inHeaderOnly, int inIdxNum, SubIndexRecord inIdxRec)
         {
             // Set validates the arguments and throws PrivaDorException; nothing is assigned if the
             // sub-index arguments are rejected.
@@ -235,7 +234,6 @@ namespace PrivaDor
         //
         // ヘッダ部のみ読み込まれているか？
         //
-        [return: MarshalAs(UnmanagedType.U1)]
         public bool isHeaderOnly()
         {
             return IsHeaderOnly;
@@ -352,7 +350,6 @@ namespace PrivaDor
                     IdxRec = null; DataLen = 0; DelFLG = 0; EachKeyFLG = 0;
                     PrevRecPos = 0; NextRecPos = 0; ParentRecPos = 0;
                     LtChildRecPos = 0; GtChildRecPos = 0;
-                    if (Data != null) Data = null;
                     Data = null;
                     break;
                 // 旧レコード
@@ -611,7 +608,7 @@ namespace PrivaDor
         //
         // キーデータを読む
         //
-        public byte[] getKeyData(byte[] otBuff, KeyInfo inKeyInfo, [MarshalAs(UnmanagedType.U1)]bool KeyOnly)
+        public byte[] getKeyData(byte[] otBuff, KeyInfo inKeyInfo, bool KeyOnly)
         {
             if (inKeyInfo == null)
             {
@@ -748,7 +745,7 @@ namespace PrivaDor
         // 書き出しバイナリを作って返す
         // inHeaderOnly=true(ヘッダ部のみ必要な時)
         //
-        public byte[] WriteRecData(byte[] otWriter, [MarshalAs(UnmanagedType.U1)]bool inHeaderOnly)
+        public byte[] WriteRecData(byte[] otWriter, bool inHeaderOnly)
         {
               if (otWriter == null)
                 {
@@ -952,9 +949,9 @@ namespace PrivaDor
             }
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]bool isExecByDispose)
+        protected virtual void Dispose(bool disposing)
         {
-            if (isExecByDispose == true)
+            if (disposing == true)
             {
                 if (Data != null) Data = null;
                 // Only the sub-index record is actually released; it is shared with whoever passed

@@ -218,18 +218,13 @@ namespace PrivaDor
 			SubIndex	wSubIdx;
 
 			if (FStream == null) return 0;
-			if (FileBuff != null) FileBuff = null;
 			FileBuff = null;
 
-			if (FID != null) FID = null;
 			FID = null;
-			if (ISAMVer != null) ISAMVer = null;
 			ISAMVer = null;
 			if (ISKeyInfo != null) ISKeyInfo.Dispose();
 			ISKeyInfo = null;
-			if (UserInfo != null) UserInfo = null;
 			UserInfo = null;
-			if (FilePath != null) FilePath = null;
 			FilePath = null;
 
 			FStream.Close(); FStream.Dispose();
@@ -1063,7 +1058,7 @@ namespace PrivaDor
 			SubIndexRecord						wIdxRec;
 			SubIndex							wSubIdx;
 			long								wPos;
-			int									R;
+			int									wCmp;
 
 			PrivaDorException						wExc;
 
@@ -1109,7 +1104,7 @@ namespace PrivaDor
 						throw wExc;
 					}
 					try {
-						R = SyriVan.KeyCompare(inKey, wRec.getData(null), ISKeyInfo, 1, KeyCmpOpt_EN.Key);
+						wCmp = SyriVan.KeyCompare(inKey, wRec.getData(null), ISKeyInfo, 1, KeyCmpOpt_EN.Key);
 					}
 					catch (Exception ee) {
 						wExc = new PrivaDorException("レコードの内容が不正です。", ee);
@@ -1117,8 +1112,8 @@ namespace PrivaDor
 						wExc.ErrorCode2 = 5;
 						throw wExc;
 					}
-					if (R == 0) return wRec;
-					else if (R < 0) wPos = wRec.getLtChildRecPos();
+					if (wCmp == 0) return wRec;
+					else if (wCmp < 0) wPos = wRec.getLtChildRecPos();
 					else wPos = wRec.getGtChildRecPos();
 					if (wRec != null) wRec.Dispose();
 				} while (wPos != 0);

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace PrivaDor
 {
@@ -469,7 +468,7 @@ namespace PrivaDor
             return offset;
         }
 
-        private void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        private void Dispose(bool disposing)
         {
         }
 

@@ -99,7 +99,7 @@ namespace PrivaDor
 		}
 
 		public SubIndexRecord(byte[] inBuff, object inParent, long inRecPos,
-		                      [In, MarshalAs(UnmanagedType.U1)] bool inHeaderOnly)
+		                      bool inHeaderOnly)
 		{
 			// サブインデックスレコードを生成
 			Set(inBuff, inParent, inRecPos, inHeaderOnly);
@@ -331,7 +331,6 @@ namespace PrivaDor
 		//  [戻　値]  true        ：ヘッダー部のみにする
 		//            false       ：全部にする
 		//======================================================================
-		[return:MarshalAs(UnmanagedType.U1)]
 		public bool isHeaderOnly()
 		{
 			return this.IsHeaderOnly;
@@ -1009,7 +1008,7 @@ namespace PrivaDor
 		//
 		//  [戻　値]  出力バッファ
 		//======================================================================
-		public byte[] WriteRecData(byte[] otBuff, [In, MarshalAs(UnmanagedType.U1)] bool inHeaderOnly)
+		public byte[] WriteRecData(byte[] otBuff, bool inHeaderOnly)
 		{
 			// 出力バッファが未指定なら確保する
 			if (otBuff == null)
@@ -1150,7 +1149,7 @@ namespace PrivaDor
 		//  [戻　値]  なし
 		//======================================================================
 		private void Set(byte[] inReader, object inParent, long inRecPos, 
-		                 [In, MarshalAs(UnmanagedType.U1)] bool inHeaderOnly)
+		                 bool inHeaderOnly)
 		{
 			// パラメータチェック
 			if (inReader == null)
@@ -1355,9 +1354,9 @@ namespace PrivaDor
 		/// Dispose only drops references to the key arrays; this class holds no unmanaged
 		/// resources.
 		/// </summary>
-		protected virtual void Dispose([In, MarshalAs(UnmanagedType.U1)] bool inDispose)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (inDispose)
+			if (disposing)
 			{
 				if (this.KeyData != null)
 				{
