@@ -419,8 +419,8 @@ namespace WDDatas
                 }
                 else if (base.getRecord().getRecStat() == DataRecStat_EN.REC_OLD)
                 {
-                    // Only OLD records are removed from the file. Any other status throws, and
-                    // the fields are then left as they were.
+                    // Only OLD records are removed from the file. Any other status but NEW throws,
+                    // and the fields are then left as they were.
                     isam.DeleteRecord(getRecord());
                 }
                 else
@@ -959,7 +959,7 @@ namespace WDDatas
                 }
 
                 // The write offsets follow the fixed layout: three 100-byte text fields at 0, 100
-                // and 200, WordID at 300, five single bytes at 304 to 309, Type at 310, and the
+                // and 200, WordID at 300, six single bytes at 304 to 309, Type at 310, and the
                 // reserved area at 314. The end is 314 + 86 = 400.
                 i = 0;						// 値を逐次設定して行く
                 SyriVan.StringToArray(Word, b, i, 100);
