@@ -277,7 +277,7 @@ namespace WDDatas
                 { ErrorCode = 10505, ErrorCode2 = 3 };
             }
 
-            // The fields are reset only after a successful file delete. If the delete throws, the
+            // The fields are reset only if the file step succeeds. If the delete throws, the
             // object keeps its values.
             this.WordID = 0;
             this.MeanNo = 0;
