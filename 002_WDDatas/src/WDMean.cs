@@ -40,8 +40,7 @@ public class WDMean : WDRec {
 	// ---------------------------------------------------------- //
 	public
 	WDMean(DataRecord inRec) {
-		// ErrorCode names the method and ErrorCode2 the failing step, so each pair points to
-		// exactly one throw site.
+		// ErrorCode names the method and ErrorCode2 the failing step.
 		WDDatasException	v_Ex = null;
 
 		// Any failure here, including the length check, disposes the base before rethrowing, so
@@ -1003,8 +1002,8 @@ public class WDMean : WDRec {
 	// ---------------------------------------------------------- //
 	public byte[]
 	getGroupGt(int inIdx, byte[] inData) {
-		// Copies two bytes into inData when it is given and at least two long, otherwise into a
-		// new two-byte array, and returns the array that was filled.
+		// Copies two bytes into inData when it is given (throwing if shorter than two), otherwise
+		// into a new two-byte array, and returns the array that was filled.
 		WDDatasException		v_Ex2 = null;
 		WDDatasException		v_Ex3 = null;
 		WDDatasException		v_Ex4 = null;
