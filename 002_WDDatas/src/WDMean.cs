@@ -897,7 +897,7 @@ public class WDMean : WDRec {
 		// Returns null when no group exists, and a copy otherwise. Its arrays are new and DataRec
 		// is null, so changing it does not touch this instance and it cannot be written.
 		WDMeanGroup		v_MeanGrp;
-		WDMeanGroup		v_MeanGroup = null;
+		WDMeanGroup		v_Copy = null;
 		WDDatasException		v_Ex;
 		WDDatasException		v_Ex2 = null;
 		
@@ -923,16 +923,16 @@ public class WDMean : WDRec {
 			//-------------------------
 			try {
 				v_MeanGrp = MeanGroup[inIdx];
-				v_MeanGroup = new WDMeanGroup();
-				v_MeanGroup.MeanFlg = v_MeanGrp.MeanFlg;
-				v_MeanGroup.GroupGt = new byte[2];
+				v_Copy = new WDMeanGroup();
+				v_Copy.MeanFlg = v_MeanGrp.MeanFlg;
+				v_Copy.GroupGt = new byte[2];
 				Buffer.BlockCopy(v_MeanGrp.GroupGt, 0,
-					v_MeanGroup.GroupGt, 0, 2);
-				v_MeanGroup.GroupLt = new byte[2];
+					v_Copy.GroupGt, 0, 2);
+				v_Copy.GroupLt = new byte[2];
 				Buffer.BlockCopy(v_MeanGrp.GroupLt, 0,
-					v_MeanGroup.GroupLt, 0, 2);
-				v_MeanGroup.GroupRank = v_MeanGrp.GroupRank;
-				v_MeanGroup.DataRec = null;
+					v_Copy.GroupLt, 0, 2);
+				v_Copy.GroupRank = v_MeanGrp.GroupRank;
+				v_Copy.DataRec = null;
 			}
 			catch ( Exception v_Ex4 ) {
 				v_Ex = new WDDatasException(
@@ -943,7 +943,7 @@ public class WDMean : WDRec {
 			}
 		}
 
-		return v_MeanGroup;
+		return v_Copy;
 	}
 
 
