@@ -933,7 +933,7 @@ namespace WDDatas
             WDDatasException copyErr;
             WDDatasException lenErr = null;
             byte[] b = null;
-            int i;
+            int pos;
             copyErr = null;
 
             // 値を設定する前に妥当性を確認する
@@ -961,45 +961,45 @@ namespace WDDatas
                 // The write offsets follow the fixed layout: three 100-byte text fields at 0, 100
                 // and 200, WordID at 300, six single bytes at 304 to 309, Type at 310, and the
                 // reserved area at 314. The end is 314 + 86 = 400.
-                i = 0;						// 値を逐次設定して行く
-                SyriVan.StringToArray(Word, b, i, 100);
-                i += 100;
-                SyriVan.StringToArray(Read1, b, i, 100);
-                i += 100;
-                SyriVan.StringToArray(Read2, b, i, 100);
-                i += 100;
-                SyriVan.Int32ToArray(WordID, b, i);
-                i += 4;
-                b[i] = ReadPattern;
-                i += 1;
+                pos = 0;						// 値を逐次設定して行く
+                SyriVan.StringToArray(Word, b, pos, 100);
+                pos += 100;
+                SyriVan.StringToArray(Read1, b, pos, 100);
+                pos += 100;
+                SyriVan.StringToArray(Read2, b, pos, 100);
+                pos += 100;
+                SyriVan.Int32ToArray(WordID, b, pos);
+                pos += 4;
+                b[pos] = ReadPattern;
+                pos += 1;
                 // The base flag is written inverted: true goes out as 0 and false as 1. setData
                 // reads 0 back as true, so both methods must change together or existing files
                 // will read with the flag flipped.
                 if (BaseFlg == true)
                 {
-                    b[i] = 0;
+                    b[pos] = 0;
                 }
                 else
                 {
-                    b[i] = 1;
+                    b[pos] = 1;
                 }
-                i += 1;
-                b[i] = Practical;
-                i += 1;
-                b[i] = Plurality;
-                i += 1;
-                b[i] = Gramatical;
-                i += 1;
-                b[i] = Sex;
-                i += 1;
-                SyriVan.Int32ToArray(Type, b, i);
-                i += 4;						// 以下、Control(86byte)分
+                pos += 1;
+                b[pos] = Practical;
+                pos += 1;
+                b[pos] = Plurality;
+                pos += 1;
+                b[pos] = Gramatical;
+                pos += 1;
+                b[pos] = Sex;
+                pos += 1;
+                SyriVan.Int32ToArray(Type, b, pos);
+                pos += 4;						// 以下、Control(86byte)分
                 // The 86 reserved bytes are zeroed on every call, so a reused record buffer never
                 // carries old bytes into the Control area.
                 for (int j = 0; j < 86; j++)
                 {
-                    Buffer.SetByte(b, i, 0x00);
-                    i++;
+                    Buffer.SetByte(b, pos, 0x00);
+                    pos++;
                 }
             }
             catch (Exception ex)
