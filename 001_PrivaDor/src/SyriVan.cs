@@ -20,8 +20,8 @@ namespace PrivaDor
         public static int KeyCompare(byte[] inKey, byte[] inData, KeyInfo inKeyInfo, int inIdxNum, KeyCmpOpt_EN Opt)
         {
             int rc = 0;
+            int lpKeyPos = 0;
             int lpDataPos = 0;
-            int lpDataPos2 = 0;
             int lpLen = 0;
             int lpIdx = 0;
             int mKeyLen = 0;
@@ -75,30 +75,30 @@ namespace PrivaDor
                 {
                     case 0:
                         // 主キー比較
+                        lpKeyPos = inKeyInfo.getKeyPos();
                         lpDataPos = inKeyInfo.getKeyPos();
-                        lpDataPos2 = inKeyInfo.getKeyPos();
                         break;
                     case 1:
                         // 複合キー比較
-                        lpDataPos = 0;
-                        lpDataPos2 = inKeyInfo.getKeyPos();
+                        lpKeyPos = 0;
+                        lpDataPos = inKeyInfo.getKeyPos();
                         break;
                     default:
                         // 複合キー以上のインデックス
+                        lpKeyPos = 0;
                         lpDataPos = 0;
-                        lpDataPos2 = 0;
                         break;
                 }
 
                 // These length checks sit outside the try block, so they surface with their own
                 // ErrorCode2 values (5 and 6) instead of being rewrapped as 10.
-                if (inKey.Length < lpDataPos + mKeyLen)
+                if (inKey.Length < lpKeyPos + mKeyLen)
                 {
                     // レングス不正です。（インデックス数分のデータ位置・キー項目データ構造体で指定された項目レングス以上のレングスが必要です。）
                     throw new PrivaDorException("キー長が不足しています。") { ErrorCode = 5001, ErrorCode2 = 5 };
                 }
 
-                if (inData.Length < lpDataPos2 + mKeyLen)
+                if (inData.Length < lpDataPos + mKeyLen)
                 {
                     // レングス不正です。（インデックス数分のデータ位置・キー項目データ構造体で指定された項目レングス以上のレングスが必要です。）
                     throw new PrivaDorException("データ長が不足しています。") { ErrorCode = 5001, ErrorCode2 = 6 };
@@ -119,8 +119,8 @@ namespace PrivaDor
                                 // ArrayToString requires mKeyLen to be even and at least 2. An odd
                                 // Unicode key length therefore fails and is reported as ErrorCode2
                                 // 10.
-                                string sKey = KeyStringConv(SyriVan.ArrayToString(inKey, lpDataPos, mKeyLen));
-                                string sCmpData = KeyStringConv(SyriVan.ArrayToString(inData, lpDataPos2, mKeyLen));
+                                string sKey = KeyStringConv(SyriVan.ArrayToString(inKey, lpKeyPos, mKeyLen));
+                                string sCmpData = KeyStringConv(SyriVan.ArrayToString(inData, lpDataPos, mKeyLen));
                                 // This is an ordinal comparison of the normalised strings, so the
                                 // order follows UTF-16 code values and not culture rules. The
                                 // result's magnitude can exceed 1, and only its sign is
@@ -135,14 +135,14 @@ namespace PrivaDor
                             {
                                 byte cKey, Data;
 
-                                cKey = inKey[lpLen + lpDataPos];
+                                cKey = inKey[lpLen + lpKeyPos];
 
                                 // Only ASCII 'a'–'z' are folded, by subtracting 32. Every other
                                 // byte, including multibyte SJIS bytes, is compared as an unsigned
                                 // value unchanged.
                                 if (cKey >= 'a' && cKey <= 'z') cKey -= 32;
 
-                                Data = inData[lpLen + lpDataPos2];
+                                Data = inData[lpLen + lpDataPos];
 
                                 if (Data >= 'a' && Data <= 'z') Data -= 32;
 
@@ -164,8 +164,8 @@ namespace PrivaDor
                             {
                                 byte cKey, Data;
 
-                                cKey = inKey[lpLen + lpDataPos];
-                                Data = inData[lpLen + lpDataPos2];
+                                cKey = inKey[lpLen + lpKeyPos];
+                                Data = inData[lpLen + lpDataPos];
 
                                 rc = cKey.CompareTo(Data);
 
@@ -182,8 +182,8 @@ namespace PrivaDor
                                 case 0:
                                     {
                                         sbyte cKey, Data;
-                                        cKey = SyriVan.ArrayToSByte(inKey, lpDataPos);
-                                        Data = SyriVan.ArrayToSByte(inData, lpDataPos2);
+                                        cKey = SyriVan.ArrayToSByte(inKey, lpKeyPos);
+                                        Data = SyriVan.ArrayToSByte(inData, lpDataPos);
                                         if (cKey == Data)
                                         {
                                             rc = 0;
@@ -201,8 +201,8 @@ namespace PrivaDor
                                 case 1:
                                     {
                                         Int16 cKey, Data;
-                                        cKey = SyriVan.ArrayToInt16(inKey, lpDataPos);
-                                        Data = SyriVan.ArrayToInt16(inData, lpDataPos2);
+                                        cKey = SyriVan.ArrayToInt16(inKey, lpKeyPos);
+                                        Data = SyriVan.ArrayToInt16(inData, lpDataPos);
                                         if (cKey == Data)
                                         {
                                             rc = 0;
@@ -226,8 +226,8 @@ namespace PrivaDor
                                     {
                                         // データは４バイト固定長
                                         int cKey, Data;
-                                        cKey = SyriVan.ArrayToInt32(inKey, lpDataPos);
-                                        Data = SyriVan.ArrayToInt32(inData, lpDataPos2);
+                                        cKey = SyriVan.ArrayToInt32(inKey, lpKeyPos);
+                                        Data = SyriVan.ArrayToInt32(inData, lpDataPos);
                                         rc = cKey.CompareTo(Data);
                                         break;
                                     }
@@ -235,8 +235,8 @@ namespace PrivaDor
                                     {
                                         // データは８バイト固定長
                                         Int64 cKey, Data;
-                                        cKey = SyriVan.ArrayToInt64(inKey, lpDataPos);
-                                        Data = SyriVan.ArrayToInt64(inData, lpDataPos2);
+                                        cKey = SyriVan.ArrayToInt64(inKey, lpKeyPos);
+                                        Data = SyriVan.ArrayToInt64(inData, lpDataPos);
                                         if (cKey == Data)
                                         {
                                             rc = 0;
@@ -265,8 +265,8 @@ namespace PrivaDor
                                         byte cKey, Data;
                                         // A 1-byte unsigned key is read directly, because a byte
                                         // needs no conversion.
-                                        cKey = inKey[lpDataPos];
-                                        Data = inData[lpDataPos2];
+                                        cKey = inKey[lpKeyPos];
+                                        Data = inData[lpDataPos];
                                         if (cKey == Data)
                                         {
                                             rc = 0;
@@ -285,8 +285,8 @@ namespace PrivaDor
                                     {
                                         // データは２バイト固定長
                                         UInt16 cKey, Data;
-                                        cKey = SyriVan.ArrayToUInt16(inKey, lpDataPos);
-                                        Data = SyriVan.ArrayToUInt16(inData, lpDataPos2);
+                                        cKey = SyriVan.ArrayToUInt16(inKey, lpKeyPos);
+                                        Data = SyriVan.ArrayToUInt16(inData, lpDataPos);
                                         if (cKey == Data)
                                         {
                                             rc = 0;
@@ -310,8 +310,8 @@ namespace PrivaDor
                                     {
                                         // データは４バイト固定長
                                         UInt32 cKey, Data;
-                                        cKey = SyriVan.ArrayToUInt32(inKey, lpDataPos);
-                                        Data = SyriVan.ArrayToUInt32(inData, lpDataPos2);
+                                        cKey = SyriVan.ArrayToUInt32(inKey, lpKeyPos);
+                                        Data = SyriVan.ArrayToUInt32(inData, lpDataPos);
                                         if (cKey == Data)
                                         {
                                             rc = 0;
@@ -330,8 +330,8 @@ namespace PrivaDor
                                     {
                                         // データは８バイト固定長
                                         UInt64 cKey, Data;
-                                        cKey = SyriVan.ArrayToUInt64(inKey, lpDataPos);
-                                        Data = SyriVan.ArrayToUInt64(inData, lpDataPos2);
+                                        cKey = SyriVan.ArrayToUInt64(inKey, lpKeyPos);
+                                        Data = SyriVan.ArrayToUInt64(inData, lpDataPos);
                                         if (cKey == Data)
                                         {
                                             rc = 0;
@@ -409,20 +409,20 @@ namespace PrivaDor
             {
                 case 0:
                     // 主キー比較
+                    lpKeyPos = inKeyInfo.getSrtKeyPos();
                     lpDataPos = inKeyInfo.getSrtKeyPos();
-                    lpDataPos2 = inKeyInfo.getSrtKeyPos();
                     break;
                 case 1:
                     // 複合キー比較
                     if (Opt == KeyCmpOpt_EN.Srt)
                     {
-                        lpDataPos = 0;
+                        lpKeyPos = 0;
                     }
                     else
                     {
-                        lpDataPos = inKeyInfo.getKeyLen();
+                        lpKeyPos = inKeyInfo.getKeyLen();
                     }
-                    lpDataPos2 = inKeyInfo.getSrtKeyPos();
+                    lpDataPos = inKeyInfo.getSrtKeyPos();
                     break;
                 // For index 2 and higher outside Srt, both buffers share the
                 // main-key-then-sort-key layout, so both offsets are getKeyLen.
@@ -430,24 +430,24 @@ namespace PrivaDor
                     // 複合キー以上のインデックス
                     if (Opt == KeyCmpOpt_EN.Srt)
                     {
+                        lpKeyPos = 0;
                         lpDataPos = 0;
-                        lpDataPos2 = 0;
                     }
                     else
                     {
+                        lpKeyPos = inKeyInfo.getKeyLen();
                         lpDataPos = inKeyInfo.getKeyLen();
-                        lpDataPos2 = inKeyInfo.getKeyLen();
                     }
                     break;
             }
 
-            if (inKey.Length < (lpDataPos + mKeyLen))
+            if (inKey.Length < (lpKeyPos + mKeyLen))
             {
                 // レングス不正です。（インデックス数分のデータ位置・キー項目データ構造体で指定された項目レングス以上のレングスが必要です。）
                 throw new PrivaDorException("キー長が不足しています。") { ErrorCode = 5001, ErrorCode2 = 11 };
             }
 
-            if (inData.Length < (lpDataPos2 + mKeyLen))
+            if (inData.Length < (lpDataPos + mKeyLen))
             {
                 // レングス不正です。（インデックス数分のデータ位置・キー項目データ構造体で指定された項目レングス以上のレングスが必要です。）
                 throw new PrivaDorException("データ長が不足しています。") { ErrorCode = 5001, ErrorCode2 = 12 };
@@ -463,9 +463,9 @@ namespace PrivaDor
 
                         {
                             string sKey = KeyStringConv(
-                                SyriVan.ArrayToString(inKey, lpDataPos, mKeyLen));
+                                SyriVan.ArrayToString(inKey, lpKeyPos, mKeyLen));
                             string sCmpData = KeyStringConv(
-                                SyriVan.ArrayToString(inData, lpDataPos2, mKeyLen));
+                                SyriVan.ArrayToString(inData, lpDataPos, mKeyLen));
                             // Unlike the main key, the sort key uses a case-insensitive,
                             // culture-sensitive comparison. The two Unicode comparisons can
                             // therefore order the same pair of strings differently.
@@ -479,11 +479,11 @@ namespace PrivaDor
                         {
                             byte cKey, Data;
 
-                            cKey = inKey[lpLen + lpDataPos];
+                            cKey = inKey[lpLen + lpKeyPos];
 
                             if (cKey >= 'a' && cKey <= 'z') cKey -= 32;
 
-                            Data = inData[lpLen + lpDataPos2];
+                            Data = inData[lpLen + lpDataPos];
 
                             if (Data >= 'a' && Data <= 'z') Data -= 32;
 
@@ -504,8 +504,8 @@ namespace PrivaDor
                             {
                                 byte cKey, Data;
 
-                                cKey = inKey[lpIdx + lpDataPos];
-                                Data = inData[lpIdx + lpDataPos2];
+                                cKey = inKey[lpIdx + lpKeyPos];
+                                Data = inData[lpIdx + lpDataPos];
 
                                 rc = cKey.CompareTo(Data);
 
@@ -519,8 +519,8 @@ namespace PrivaDor
                             case 0:
                                 {
                                     sbyte cKey, Data;
-                                    cKey = SyriVan.ArrayToSByte(inKey, lpDataPos);
-                                    Data = SyriVan.ArrayToSByte(inData, lpDataPos2);
+                                    cKey = SyriVan.ArrayToSByte(inKey, lpKeyPos);
+                                    Data = SyriVan.ArrayToSByte(inData, lpDataPos);
                                     if (cKey == Data)
                                     {
                                         rc = 0;
@@ -538,8 +538,8 @@ namespace PrivaDor
                             case 1:
                                 {
                                     Int16 cKey, Data;
-                                    cKey = SyriVan.ArrayToInt16(inKey, lpDataPos);
-                                    Data = SyriVan.ArrayToInt16(inData, lpDataPos2);
+                                    cKey = SyriVan.ArrayToInt16(inKey, lpKeyPos);
+                                    Data = SyriVan.ArrayToInt16(inData, lpDataPos);
                                     if (cKey == Data)
                                     {
                                         rc = 0;
@@ -563,8 +563,8 @@ namespace PrivaDor
                                 {
                                     // データは４バイト固定長
                                     int cKey, Data;
-                                    cKey = SyriVan.ArrayToInt32(inKey, lpDataPos);
-                                    Data = SyriVan.ArrayToInt32(inData, lpDataPos2);
+                                    cKey = SyriVan.ArrayToInt32(inKey, lpKeyPos);
+                                    Data = SyriVan.ArrayToInt32(inData, lpDataPos);
                                     rc = cKey.CompareTo(Data);
                                     break;
                                 }
@@ -572,8 +572,8 @@ namespace PrivaDor
                                 {
                                     // データは８バイト固定長
                                     Int64 cKey, Data;
-                                    cKey = SyriVan.ArrayToInt64(inKey, lpDataPos);
-                                    Data = SyriVan.ArrayToInt64(inData, lpDataPos2);
+                                    cKey = SyriVan.ArrayToInt64(inKey, lpKeyPos);
+                                    Data = SyriVan.ArrayToInt64(inData, lpDataPos);
                                     if (cKey == Data)
                                     {
                                         rc = 0;
@@ -601,8 +601,8 @@ namespace PrivaDor
                                 {
                                     byte cKey, Data;
 
-                                    cKey = inKey[lpDataPos];
-                                    Data = inData[lpDataPos2];
+                                    cKey = inKey[lpKeyPos];
+                                    Data = inData[lpDataPos];
 
                                     if (cKey == Data)
                                     {
@@ -622,8 +622,8 @@ namespace PrivaDor
                                 {
                                     // データは２バイト固定長
                                     UInt16 cKey, Data;
-                                    cKey = SyriVan.ArrayToUInt16(inKey, lpDataPos);
-                                    Data = SyriVan.ArrayToUInt16(inData, lpDataPos2);
+                                    cKey = SyriVan.ArrayToUInt16(inKey, lpKeyPos);
+                                    Data = SyriVan.ArrayToUInt16(inData, lpDataPos);
                                     if (cKey == Data)
                                     {
                                         rc = 0;
@@ -647,8 +647,8 @@ namespace PrivaDor
                                 {
                                     // データは４バイト固定長
                                     UInt32 cKey, Data;
-                                    cKey = SyriVan.ArrayToUInt32(inKey, lpDataPos);
-                                    Data = SyriVan.ArrayToUInt32(inData, lpDataPos2);
+                                    cKey = SyriVan.ArrayToUInt32(inKey, lpKeyPos);
+                                    Data = SyriVan.ArrayToUInt32(inData, lpDataPos);
                                     if (cKey == Data)
                                     {
                                         rc = 0;
@@ -667,8 +667,8 @@ namespace PrivaDor
                                 {
                                     // データは８バイト固定長
                                     UInt64 cKey, Data;
-                                    cKey = SyriVan.ArrayToUInt64(inKey, lpDataPos);
-                                    Data = SyriVan.ArrayToUInt64(inData, lpDataPos2);
+                                    cKey = SyriVan.ArrayToUInt64(inKey, lpKeyPos);
+                                    Data = SyriVan.ArrayToUInt64(inData, lpDataPos);
                                     if (cKey == Data)
                                     {
                                         rc = 0;
