@@ -763,8 +763,7 @@ namespace PrivaDor
                 }
                 else
                 {
-                    int bufsize = (IsHeaderOnly == true ? 0 : DataLen) + HeaderLen;
-                    tooShort = (otWriter.Length < bufsize);
+                    tooShort = (otWriter.Length < (IsHeaderOnly == true ? 0 : DataLen) + HeaderLen);
                 }
                 if (tooShort)
                 {
