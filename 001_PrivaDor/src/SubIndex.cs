@@ -1319,7 +1319,7 @@ namespace PrivaDor
 		{
 			SubIndexRecord outRec;
 			SubIndexRecord outOldRec = null;
-			SubIndexRecord outUpRec = null;
+			SubIndexRecord outDelLastRec = null;
 			SubIndexRecord DelRec = null;
 
 			if (inKey == null)
@@ -1425,25 +1425,25 @@ namespace PrivaDor
 			{
 				try
 				{
-					outUpRec = getRecord(DelRecLastPos);
+					outDelLastRec = getRecord(DelRecLastPos);
 				}
 				catch (Exception e)
 				{
 					throw new PrivaDorException("削除済みレコードリスト検索時にエラーが発生しました。", e) { ErrorCode = 3501, ErrorCode2 = 10 };
 				}
-				outUpRec.setNextRecPos(DelRec.getRecPos());
+				outDelLastRec.setNextRecPos(DelRec.getRecPos());
 				try
 				{
-					WriteRecHeader(outUpRec);
+					WriteRecHeader(outDelLastRec);
 				}
 				catch (Exception e)
 				{
 					throw new PrivaDorException("削除済みレコードリスト書込時にエラーが発生しました。", e) { ErrorCode = 3501, ErrorCode2 = 11 };
 				}
 				DelRec.setPrevRecPos(DelRecLastPos);
-				if (outUpRec != null)
+				if (outDelLastRec != null)
 				{
-					outUpRec.Dispose();
+					outDelLastRec.Dispose();
 				}
 			}
 			try
@@ -1889,7 +1889,7 @@ namespace PrivaDor
 			}
 			else
 			{
-				long parentRecPos;
+				long childRecPos;
 				try
 				{
 					//格納したいKey値とSortKey値を作業領域に格納(先に読んでおき検索速度向上)
@@ -1897,7 +1897,7 @@ namespace PrivaDor
 					srtKeyVal = inRec.getSrtKeyData(null);
 
 					//サーチスタート位置初期化
-					parentRecPos = RecRootPos;
+					childRecPos = RecRootPos;
 					parentRec = null;
 				}
 				catch (Exception e)
@@ -1928,19 +1928,19 @@ namespace PrivaDor
 						else
 						{
 							if (result < 0)
-								parentRecPos = currentRec.getLtChildRecPos();
+								childRecPos = currentRec.getLtChildRecPos();
 							else
-								parentRecPos = currentRec.getGtChildRecPos();
+								childRecPos = currentRec.getGtChildRecPos();
 
 							//子があれば下の階層へ進む
-							if (parentRecPos != 0)
+							if (childRecPos != 0)
 							{
 								if (parentRec != null)
 								{
 									parentRec.Dispose();
 								}
 								parentRec = currentRec;
-								currentRec = getRecord(parentRecPos);
+								currentRec = getRecord(childRecPos);
 								continue;
 							}
 
