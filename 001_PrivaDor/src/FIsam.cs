@@ -3284,7 +3284,7 @@ namespace PrivaDor
 			データレコード削除位置チェック
 		********************************************************************************/
 		private void ChkDeleteRecordPos(DataRecord inRec, DataRecordPos_T inDelPos) {
-			DataRecord							wRec, wLtMax, wGtMin, wRec4;
+			DataRecord							wRec, wLtMax, wGtMin, wWorkRec;
 			DataRecord							wParent, wLtChild, wGtChild;
 			int									wLtDepth, wGtDepth;
 
@@ -3574,10 +3574,10 @@ namespace PrivaDor
 						}
 						while (wRec.getGtChildRecPos() != 0) {	//削除対象レコードにLTの下にGTが存在する場合
 							try {
-								wRec4 = wRec;
+								wWorkRec = wRec;
 								wRec = getRecHeader(wRec.getGtChildRecPos());
 								wLtDepth++;
-								if (wRec4 != null) wRec4.Dispose();
+								if (wWorkRec != null) wWorkRec.Dispose();
 							}
 							catch (Exception e) {
 								wExc = new PrivaDorException("削除二分木キー小レコード深度検索時にエラーが発生しました。", e);
@@ -3624,10 +3624,10 @@ namespace PrivaDor
 						}
 						while (wRec.getLtChildRecPos() != 0) {	//削除対象レコードにGTの下にLTが存在する場合
 							try {
-								wRec4 = wRec;
+								wWorkRec = wRec;
 								wRec = getRecHeader(wRec.getLtChildRecPos());
 								wGtDepth++;
-								if (wRec4 != null) wRec4.Dispose();
+								if (wWorkRec != null) wWorkRec.Dispose();
 							}
 							catch (Exception e) {
 								wExc = new PrivaDorException("削除二分木キー大レコード深度検索時にエラーが発生しました。", e);
