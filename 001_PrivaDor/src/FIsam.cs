@@ -3015,7 +3015,6 @@ namespace PrivaDor
 
 			DataRecord							wRec, wParentRec, wLinkRec;
 			byte[]								wRCmpKey, wRCmpKeySrt, wRData;
-			KeyInfo								wKeyInfo;
 
 			int									wCmp, wCmpSrt;
 			long								wPos;
@@ -3057,9 +3056,8 @@ namespace PrivaDor
 				//レコード位置で該当検索レコードデータを取得
 				try {
 					wRCmpKey = inRec.getKeyData(null, ISKeyInfo, true);
-					wKeyInfo = ISKeyInfo;
-					if (wKeyInfo.getSrtKeyLen() > 0) {
-						wRCmpKeySrt = inRec.getSrtKeyData(null, wKeyInfo);
+					if (ISKeyInfo.getSrtKeyLen() > 0) {
+						wRCmpKeySrt = inRec.getSrtKeyData(null, ISKeyInfo);
 					}
 					wPos = this.RecRootPos;
 					wParentRec = null;
