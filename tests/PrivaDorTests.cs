@@ -45,8 +45,8 @@ namespace Tests
                     rec.setParentFile(file);
                     file.AddRecord(rec);
                 }
-                // A copy of a new record without data, and a record read as its header only,
-                // take data.
+                // A copy of a new record has no data, and a record read as its header only
+                // takes data.
                 DataRecord empty = new DataRecord(new DataRecord());
                 Assert.Equal(0, empty.getDataLength());
                 DataRecord head = new DataRecord(SyriVan.Int32ToArray(40, new byte[46]), file, FIsam.Length(), true, 1, null);

@@ -2130,7 +2130,7 @@ namespace PrivaDor
 			}
 
 			// The old area becomes a deleted record at the tail of the deleted list. Its prev link
-			// points at the former tail, and its other links are cleared.
+			// points at the former tail, if any, and its other links are cleared.
 			if (b_Size_Up == true) {
 				//更新前のレコードを再利用レコードリストへ追加
 				if (DelRecLastPos != 0) {

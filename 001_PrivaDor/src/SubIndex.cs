@@ -1448,7 +1448,7 @@ namespace PrivaDor
 			}
 			try
 			{
-				// The deleted record keeps a Prev link into the deleted chain. Its other links are
+				// The deleted record keeps its Prev link. Its other links are
 				// cleared because it is now the last deleted record.
 				DelRec.DeleteRec();
 				DelRec.setParentRecPos(0);
