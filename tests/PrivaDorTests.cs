@@ -75,12 +75,12 @@ namespace Tests
             public override string ToString() { return Code + "/" + Name + "/" + Age + "/" + (36 + Extra); }
         }
 
-        private string Path1 { get { return Path.Combine(Dir, "cust.fis"); } }
+        private string CustPath { get { return Path.Combine(Dir, "cust.fis"); } }
 
         private FIsam CreateCustomers(string path = null)
         {
             FIsam f = new FIsam();
-            f.Create(path ?? Path1, "CUST", new KeyInfo("CUSTOMERCODE", 0, 12, keyType_EN.ISKEY_UNICODE, 0x41, 0xff, 32, 4, keyType_EN.ISKEY_SNUM, 0x41), "users", 4096, null);
+            f.Create(path ?? CustPath, "CUST", new KeyInfo("CUSTOMERCODE", 0, 12, keyType_EN.ISKEY_UNICODE, 0x41, 0xff, 32, 4, keyType_EN.ISKEY_SNUM, 0x41), "users", 4096, null);
             f.CreateSubIndex(new KeyInfo("NAME", 12, 20, keyType_EN.ISKEY_UNICODE, 0x41, 0x00, 0, 0, keyType_EN.ISKEY_UNICODE, 0x41));
             f.CreateSubIndex(new KeyInfo("AGE", 32, 4, keyType_EN.ISKEY_SNUM, 0x41, 0x00, 12, 20, keyType_EN.ISKEY_BYTE, 0x41));
             return f;
@@ -168,13 +168,13 @@ namespace Tests
             Row a = new Row("C02", "Tanaka", 40), b = new Row("C01", "Abe", 30), c = new Row("C03", "Mori", 50);
             FIsam f = CreateCustomers();
             Add(f, a, b);
-            f = Reopen(f, Path1, IsamOpenMode.READ_ONLY);
+            f = Reopen(f, CustPath, IsamOpenMode.READ_ONLY);
             Assert.Equal(3, f.getIdxCnt());
             Check(f, a, b);
-            f = Reopen(f, Path1, IsamOpenMode.READ_WRITE);
+            f = Reopen(f, CustPath, IsamOpenMode.READ_WRITE);
             Add(f, c);
             Check(f, a, b, c);
-            f = Reopen(f, Path1, IsamOpenMode.READ_ONLY);
+            f = Reopen(f, CustPath, IsamOpenMode.READ_ONLY);
             Check(f, a, b, c);
             f.Dispose();
             // A bare file name keeps the sub-index files beside the data file.
@@ -257,7 +257,7 @@ namespace Tests
             FIsam f = CreateCustomers();
             Add(f, new Row("C01", "Abe", 30), new Row("C02", "Sato", 40, 10));
             f.setUserInfo("owner: sales");
-            f = Reopen(f, Path1, IsamOpenMode.READ_ONLY);
+            f = Reopen(f, CustPath, IsamOpenMode.READ_ONLY);
             Assert.Equal("CUST", f.getFID(null).TrimEnd('\0'));
             Assert.Equal("owner: sales", f.getUserInfo(null).TrimEnd('\0'));
             // A non-null argument gets the same values.
@@ -312,7 +312,7 @@ namespace Tests
             Add(f, b);
             Assert.Equal(2, Assert.Throws<PrivaDorException>(() => f.ReadRecord(Key(a, 1), 4)).ErrorCode2);
             Assert.Equal(1, Assert.Throws<PrivaDorException>(() => f.FirstRecord(0)).ErrorCode2);
-            f = Reopen(f, Path1, IsamOpenMode.READ_ONLY);
+            f = Reopen(f, CustPath, IsamOpenMode.READ_ONLY);
             Assert.Equal(3, f.getIdxCnt());
             Assert.Equal(5, Assert.Throws<PrivaDorException>(() => Add(f, new Row("C03", "Mori", 50))).ErrorCode2);
             Check(f, a, b);
@@ -364,7 +364,7 @@ namespace Tests
             Update(f, 2, d, d1);
             Check(f, a3, b1, c2, d1);
             Gone(f, d, 2);
-            f = Reopen(f, Path1, IsamOpenMode.READ_WRITE);
+            f = Reopen(f, CustPath, IsamOpenMode.READ_WRITE);
             Check(f, a3, b1, c2, d1);
             Assert.Equal(new uint[] { 4, 8, 4 }, new[] { f.getRecCnt(), f.getAllRecCnt(), f.getDelRecCnt() });
             f.Dispose();
@@ -398,7 +398,7 @@ namespace Tests
             Delete(f, 2, y);
             Check(f, g);
             Gone(f, y, 1, 2, 3);
-            f = Reopen(f, Path1, IsamOpenMode.READ_WRITE);
+            f = Reopen(f, CustPath, IsamOpenMode.READ_WRITE);
             Check(f, g);
             Assert.Equal(new uint[] { 1, 5, 4 }, new[] { f.getRecCnt(), f.getAllRecCnt(), f.getDelRecCnt() });
             Add(f, leaf);
