@@ -2489,7 +2489,8 @@ namespace WordDic
               writeXml.WriteEndElement();
 
               writeXml.WriteStartElement("SUBBASEGRP");
-              // Base words for other reading patterns start at index 1. Empty slots are skipped.
+              // Base words for the other read patterns, from pattern 1 up. Patterns without one are
+              // skipped.
               for(iCnt=1;iCnt<inWordGrp.getReadPatternCnt();iCnt++)
               {
                     wkWordCls = inWordGrp.getBaseWord(iCnt);

@@ -33,8 +33,8 @@ namespace WordDic
         /// </summary>
         public WDGroupTreeNode(WDGroup inGroup)
         {
-            // With a null group every field stays null, so the getters and setters for codes and
-            // names throw on such a node.
+            // With a null group every field stays null, so the getters and the code setters throw
+            // on such a node.
             if (inGroup != null)
             {
                 // The WDGroup getters called with null return new two-byte copies, so the node

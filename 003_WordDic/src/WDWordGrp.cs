@@ -288,8 +288,8 @@ namespace WordDic
         /// </summary>
         public WDWord getSchWord()
         {
-            // The searched word is exposed only when the last search was by word; a meaning search
-            // returns null here even though SchWord may be set.
+            // The searched word is exposed only when the group was searched by word; otherwise
+            // null is returned.
             if (this.SchMethod == 1)
             {
                 return this.SchWord;
