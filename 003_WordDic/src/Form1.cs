@@ -3843,8 +3843,8 @@ namespace WordDic
           WordDicException TmpExp;
 
           DataRecord outRec;
-          WDWordGrp wrdGrpLcl;
-          WDDatas.WDWord wrdClsLcl;
+          WDWordGrp tmpGrp;
+          WDDatas.WDWord tmpWord;
           switch (inLang)
           {
               // 日本語本文データクラスを使っている場合
@@ -3905,12 +3905,12 @@ namespace WordDic
                           }
                           // A new group is built here instead of reusing one from the result list,
                           // so the link works even when the word was never searched.
-                          wrdGrpLcl = new WDWordGrp(1, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
-                          wrdClsLcl = new WDDatas.WDWord(outRec);
-                          wrdGrpLcl.addWord(wrdClsLcl, false);
+                          tmpGrp = new WDWordGrp(1, WDConfigParm.WordListDispA, WDConfigParm.WordListSubDispA);
+                          tmpWord = new WDDatas.WDWord(outRec);
+                          tmpGrp.addWord(tmpWord, false);
                           // 関連する単語情報をリードし、表示する
-                          WordGrpLoadA(wrdGrpLcl);
-                          WordGrpDispA(wrdGrpLcl);
+                          WordGrpLoadA(tmpGrp);
+                          WordGrpDispA(tmpGrp);
                       }
                       else if (inLang == 2)
                       {
@@ -3924,12 +3924,12 @@ namespace WordDic
                               throw ErrExp;
                           }
 
-                          wrdGrpLcl = new WDWordGrp(2, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
-                          wrdClsLcl = new WDDatas.WDWord(outRec);
-                          wrdGrpLcl.addWord(wrdClsLcl, false);
+                          tmpGrp = new WDWordGrp(2, WDConfigParm.WordListDispB, WDConfigParm.WordListSubDispB);
+                          tmpWord = new WDDatas.WDWord(outRec);
+                          tmpGrp.addWord(tmpWord, false);
                           // 関連する単語情報をリードし、表示する
-                          WordGrpLoadB(wrdGrpLcl);
-                          WordGrpDispB(wrdGrpLcl);
+                          WordGrpLoadB(tmpGrp);
+                          WordGrpDispB(tmpGrp);
                       }
                   }
                   catch (Exception tmpExp)
