@@ -4374,7 +4374,7 @@ namespace WordDic
       // *** 例外処理共通本体 ***
       private void ExceptionWrite(Exception exp)
       {
-          string LocalExpName;
+          string ExpTypeName;
           StreamWriter LclTextWriter;
 
           //デバッグ用処理
@@ -4391,11 +4391,11 @@ namespace WordDic
           LclTextWriter.AutoFlush = true;
           Console.SetOut(LclTextWriter);
 
-          LocalExpName = exp.GetType().Name;
+          ExpTypeName = exp.GetType().Name;
           // The check is by type name. The three custom exception types carry ErrorCode (the
           // calling method) and ErrorCode2 (the step within it) and are printed as "Type :
           // code-code2 : message".
-          if (String.Compare(LocalExpName, "PrivaDorException") == 0)
+          if (String.Compare(ExpTypeName, "PrivaDorException") == 0)
           {
               PrivaDor.PrivaDorException tmpExp = (PrivaDor.PrivaDorException)exp;
               Console.WriteLine("{0} : {1}-{2} : {3} \n",
@@ -4404,7 +4404,7 @@ namespace WordDic
                   tmpExp.ErrorCode2,
                   tmpExp.Message);
           }
-          else if (String.Compare(LocalExpName, "WDDatasException") == 0)
+          else if (String.Compare(ExpTypeName, "WDDatasException") == 0)
           {
               WDDatas.WDDatasException tmpExp = (WDDatas.WDDatasException)exp;
               Console.WriteLine("{0} : {1}-{2} : {3} \n",
@@ -4413,7 +4413,7 @@ namespace WordDic
                   tmpExp.ErrorCode2,
                   tmpExp.Message);
           }
-          else if (String.Compare(LocalExpName, "WordDicException") == 0)
+          else if (String.Compare(ExpTypeName, "WordDicException") == 0)
           {
               WordDicException tmpExp = (WordDicException)exp;
               Console.WriteLine("{0} : {1}-{2} : {3} \n",
@@ -4437,7 +4437,7 @@ namespace WordDic
               do
               {
                   exp = exp.InnerException;
-                  LocalExpName = exp.GetType().Name;
+                  ExpTypeName = exp.GetType().Name;
                   if (String.Compare(exp.GetType().Name, "PrivaDorException") == 0)
                   {
                       PrivaDor.PrivaDorException tmpExp = (PrivaDor.PrivaDorException)exp;
@@ -4447,7 +4447,7 @@ namespace WordDic
                           tmpExp.ErrorCode2,
                           tmpExp.Message);
                   }
-                  else if (String.Compare(LocalExpName, "WDDatasException") == 0)
+                  else if (String.Compare(ExpTypeName, "WDDatasException") == 0)
                   {
                       WDDatas.WDDatasException tmpExp = (WDDatas.WDDatasException)exp;
                       Console.WriteLine(" + {0} : {1}-{2} : {3} \n",
@@ -4456,7 +4456,7 @@ namespace WordDic
                           tmpExp.ErrorCode2,
                           tmpExp.Message);
                   }
-                  else if (String.Compare(LocalExpName, "WordDicException") == 0)
+                  else if (String.Compare(ExpTypeName, "WordDicException") == 0)
                   {
                       WordDicException tmpExp = (WordDicException)exp;
                       Console.WriteLine(" + {0} : {1}-{2} : {3} \n",
