@@ -2522,21 +2522,21 @@ namespace WordDic
 
                   writeXml.WriteAttributeString("MEANNO", wkMeanCls.getMeanNo().ToString());
                   // 翻訳
-                  WDDatas.WDTrans TransPriCls = null;
+                  WDDatas.WDTrans TransCls = null;
                   // The translation and relation records are matched to this meaning by meaning
                   // number.
-                  TransPriCls = inWordGrp.getTransNo(wkMeanCls.getMeanNo());
-                  if (TransPriCls != null)
+                  TransCls = inWordGrp.getTransNo(wkMeanCls.getMeanNo());
+                  if (TransCls != null)
                   {
                       writeXml.WriteStartElement("TRANSES");
-                      for (jCnt = 0; jCnt < TransPriCls.CountTransID(); jCnt++)
+                      for (jCnt = 0; jCnt < TransCls.CountTransID(); jCnt++)
                       {
                           writeXml.WriteStartElement("TITEM");
                           // Translation IDs point into set B, so the link text "B.<id>" opens the
                           // Portuguese entry through BrowserLinkChk.
-                          writeXml.WriteElementString("TRANSID", String.Format("B.{0}", TransPriCls.getTransID(jCnt).ToString()));
+                          writeXml.WriteElementString("TRANSID", String.Format("B.{0}", TransCls.getTransID(jCnt).ToString()));
                           // getTransWordA resolves the ID to a set B word, using the cache first.
-                          writeXml.WriteElementString("TRANS", getTransWordA(TransPriCls.getTransID(jCnt)));
+                          writeXml.WriteElementString("TRANS", getTransWordA(TransCls.getTransID(jCnt)));
                           writeXml.WriteEndElement();
                       }
                       writeXml.WriteEndElement();
@@ -2888,18 +2888,18 @@ namespace WordDic
                   outStr = wkMeanCls.getMeanNo().ToString();
                   writeXml.WriteAttributeString("MEANNO", outStr);
                   // 翻訳
-                  WDDatas.WDTrans TransPriCls = null;
-                  TransPriCls = inWordGrp.getTransNo(wkMeanCls.getMeanNo());
-                  if (TransPriCls != null)
+                  WDDatas.WDTrans TransCls = null;
+                  TransCls = inWordGrp.getTransNo(wkMeanCls.getMeanNo());
+                  if (TransCls != null)
                   {
                       writeXml.WriteStartElement("TRANSES");
-                      for (jCnt = 0; jCnt < TransPriCls.CountTransID(); jCnt++)
+                      for (jCnt = 0; jCnt < TransCls.CountTransID(); jCnt++)
                       {
                           writeXml.WriteStartElement("TITEM");
                           // Set B translations point into set A, so the links use the "A." prefix.
-                          outStr = String.Format("A.{0}", TransPriCls.getTransID(jCnt).ToString());
+                          outStr = String.Format("A.{0}", TransCls.getTransID(jCnt).ToString());
                           writeXml.WriteElementString("TRANSID", outStr);
-                          outStr = getTransWordB(TransPriCls.getTransID(jCnt));
+                          outStr = getTransWordB(TransCls.getTransID(jCnt));
                           writeXml.WriteElementString("TRANS", outStr);
                           writeXml.WriteEndElement();
                       }
