@@ -3473,8 +3473,7 @@ namespace WordDic
               // ワ→和の場合は、単語IDからランダムリード
               {
                   // 関連語情報から関連語IDを取得
-                  byte[] work = SyriVan.Int32ToArray(inWordID, null, 0);
-                  tmpRec = WordFileA.ReadRecord(work, 2);
+                  tmpRec = WordFileA.ReadRecord(SyriVan.Int32ToArray(inWordID, null, 0), 2);
                   while (true)
                   {
                       if (tmpRec == null)
@@ -3621,8 +3620,7 @@ namespace WordDic
               // ポ→和の場合は、単語IDからランダムリード
               {
                   // 関連語情報から関連語IDを取得
-                  byte[] work = SyriVan.Int32ToArray(inWordID, null, 0);
-                  tmpRec = WordFileB.ReadRecord(work, 2);
+                  tmpRec = WordFileB.ReadRecord(SyriVan.Int32ToArray(inWordID, null, 0), 2);
                   while (true)
                   {
                       if (tmpRec == null)
@@ -4110,8 +4108,7 @@ namespace WordDic
           //16進数UTF-8で表現
           //
           //UTF-8に変換
-          Encoding lclCoding = System.Text.Encoding.UTF8;
-          byte[] bytes = lclCoding.GetBytes(tmpStr);
+          byte[] bytes = System.Text.Encoding.UTF8.GetBytes(tmpStr);
 
           int StrNo = 0;
           int OutCnt = 2;
