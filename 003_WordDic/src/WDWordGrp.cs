@@ -650,8 +650,7 @@ namespace WordDic
             {
                 // A duplicate by the word comparer is silently ignored, and this happens before
                 // the search fields are set, so a searched duplicate does not set SchMethod.
-                int Ret = WDWordComp.Compare(Item, inWord);
-                if (Ret == 0)
+                if (WDWordComp.Compare(Item, inWord) == 0)
                 {
                     return;     //既に取得済
                 }
@@ -839,8 +838,7 @@ namespace WordDic
             //翻訳リストに追加（重複は除外する）
             foreach (var item in this.TransLst)
             {
-                int Ret =WDTransComp.Compare(item, inTrans);
-                if (Ret == 0)
+                if (WDTransComp.Compare(item, inTrans) == 0)
                 {
                     return;             //追加済
                 }
@@ -888,8 +886,7 @@ namespace WordDic
             //関連語リストに追加（重複は除外する）
             foreach (var item in this.RelationLst)
             {
-                int Ret = WDRelationComp.Compare(item, inRelation);
-                if (Ret == 0)
+                if (WDRelationComp.Compare(item, inRelation) == 0)
                 {
                     return;             //追加済
                 }
