@@ -768,7 +768,7 @@ namespace WordDic
                 this.WordID = inMean.getWordID();           //単語IDの設定
             }
 
-            bool Flg = false;
+            bool FoundFlg = false;
             try
             {
                 //意味リストに追加
@@ -778,13 +778,13 @@ namespace WordDic
                     // groups into the stored meaning instead of adding a second entry.
                     if (itmMean.getWordID() == inMean.getWordID() && itmMean.getMeanNo() == inMean.getMeanNo())
                     {
-                        Flg = true;             //同一データ見つかった
+                        FoundFlg = true;             //同一データ見つかった
                         //同一データの場合分類リストをマージ
                         itmMean.MergeMean(inMean);
                     }
                 }
 
-                if (!Flg)
+                if (!FoundFlg)
                 {
                     MeanLst.Add(inMean);                    //見つからない場合、リスト追加
                 }
@@ -798,7 +798,7 @@ namespace WordDic
             }
 
             //ソート
-            if (!Flg && this.MeanLst.Count > 1)
+            if (!FoundFlg && this.MeanLst.Count > 1)
             {
                 // A merge changes no entry's position in the list, so the sort is only needed when
                 // a new meaning was appended.
